@@ -1,0 +1,1728 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+public class PlayerHandler : MonoBehaviour
+{
+
+  /*************/
+  /* Variables */
+  /*************/
+  private bool isEnabled;
+  private bool walking;
+  private bool hopping;
+  private bool nudgeLock;
+  private bool otherPlayerCollisionLock;
+  private byte direction;
+  private byte steps;
+  private byte tryingToMove;
+
+  private int triggerResetX;
+  private int triggerResetZ;
+  private int triggerResetType;
+
+  private float stepTick;
+  private float initialDpadX;
+  private float initialDpadY;
+  private float dpadTimeout;
+  private float triggerResetTime;
+
+  [Header("UI Fields")]
+  public int verticalDpadOffset;
+  public float walkStepTime;
+  public float hopStepTime;
+  public GameObject swirl;
+  public GameObject arrow;
+  public GameObject upButton;
+  public GameObject downButton;
+  public GameObject leftButton;
+  public GameObject rightButton;
+  public GameObject glowy;
+  public GameObject menuButton;
+  public GameObject bagButton;
+  public RectTransform dpad;
+  public RectTransform actionButton;
+
+  private Vector3 startActionButtonPosition;
+
+  private Touch mouseTouch;
+
+  private AudioSource sounder;
+  private TextureShower textureShower;
+
+  private GameHandler gameHandler;
+  private MapHandler mapHandler;
+  private PrefabStore prefabStore;
+
+
+
+  /********************/
+  /* Lifecycle Events */
+  /********************/
+  void Start()
+  {
+    mouseTouch = new Touch();
+    textureShower = GetComponentInChildren<TextureShower>();
+    sounder = GetComponent<AudioSource>();
+
+    gameHandler = GameObject.Find( "GameHandler" ).GetComponent<GameHandler>();
+    mapHandler = GameObject.Find( "MapHandler" ).GetComponent<MapHandler>();
+    prefabStore = GameObject.Find( "PrefabStore" ).GetComponent<PrefabStore>();
+
+    direction = 2;
+    startActionButtonPosition = actionButton.position;
+    SetEnabled( true );
+  }
+
+
+
+  /************** 
+   * Public API *
+   **************/
+  public void Initialise()
+  {
+    UpdateSprite();
+    UpdateSwirl();
+  }
+
+
+
+  /***********
+   * Updates *
+   ***********/
+  private void Update()
+  {
+    if ( isEnabled )
+    {
+      // Handle movement input
+      HandleDpadInput();
+    }
+
+    // Handle counters
+    HandleTimers();
+  }
+
+
+
+  /************************
+   * Handle Input Methods *
+   ************************/
+  private void HandleDpadInput()
+  {
+    float horizontal = Input.GetAxis( "Horizontal" );
+    float vertical = Input.GetAxis( "Vertical" );
+
+    float screenMidPointX = Screen.width / 2;
+    float inputX = 0f;
+    float inputY = 0f;
+    bool somethingDown = false;
+
+    List<Touch> touches = new List<Touch>();
+
+    foreach ( Touch touch in Input.touches )
+    {
+      touches.Add( touch );
+    }
+
+    foreach ( Touch touch in touches )
+    {
+      switch ( touch.phase )
+      {
+        case TouchPhase.Began:
+          // A touch that starts on a UI element (menu, bag, action button) must not move the pad.
+          // The pad also stays put while a dialog is being skipped, so the tap that closes it does
+          // not start a walk.
+          if ( !GameState.skippingDialog &&
+            !EventSystem.current.IsPointerOverGameObject( touch.fingerId ) &&
+            !EventSystem.current.IsPointerOverGameObject() )
+          {
+            dpad.gameObject.SetActive( true );
+
+            upButton.SetActive( false );
+            downButton.SetActive( false );
+            leftButton.SetActive( false );
+            rightButton.SetActive( false );
+
+            dpad.position = new Vector3( touch.position.x, touch.position.y, transform.position.z );
+
+            // The action button is placed on the opposite half of the screen from the thumb
+            // holding the pad, so the two never overlap.
+            if ( dpad.position.x > screenMidPointX )
+            {
+              actionButton.position = new Vector3( 0f, 0f );
+              actionButton.pivot = new Vector2( 0f, 0.0f );
+            }
+            else
+            {
+              actionButton.position = startActionButtonPosition;
+              actionButton.pivot = new Vector2( 1f, 0.0f );
+            }
+
+            initialDpadX = touch.position.x;
+            initialDpadY = touch.position.y;
+          }
+
+          // The touch still counts as held even when it began over UI. In that case touch movement
+          // replaces keyboard axes with zero, and the keyboard is ignored while any finger is
+          // down.
+          somethingDown = true;
+          break;
+
+        case TouchPhase.Stationary:
+        case TouchPhase.Moved:
+          if ( !GameState.skippingDialog &&
+            !EventSystem.current.IsPointerOverGameObject( touch.fingerId ) &&
+            !EventSystem.current.IsPointerOverGameObject() )
+          {
+            dpad.gameObject.SetActive( true );
+
+            // Angle of the drag measured from the first touch point, in degrees 0..360 where 0/360
+            // is up, 90 right, 180 down, 270 left. For example, a drag right (dx 50, dy 0) gives
+            // Atan2(-50, 0) = -90, so 180 - 90 = 90.
+            float segment = ATanFull( initialDpadX - touch.position.x, initialDpadY - touch.position.y );
+
+            // Compares squared pixel distance against GameState.dpadDistance, so that value is a
+            // squared threshold. A drag shorter than it moves nothing and clears the arrow
+            // buttons.
+            if ( Vector2.SqrMagnitude( new Vector2( initialDpadX, initialDpadY ) - new Vector2( touch.position.x, touch.position.y ) ) > GameState.dpadDistance )
+            {
+              // Four 90-degree sectors centred on the axes. Up wraps around 0, so it needs an OR
+              // rather than a range.
+              if ( segment >= 315f || segment < 45f )
+              {
+                inputY = 1f;
+
+                upButton.SetActive( true );
+                downButton.SetActive( false );
+                leftButton.SetActive( false );
+                rightButton.SetActive( false );
+              }
+              else if ( segment >= 45f && segment < 135f )
+              {
+                inputX = 1f;
+
+                upButton.SetActive( false );
+                downButton.SetActive( false );
+                leftButton.SetActive( false );
+                rightButton.SetActive( true );
+              }
+              else if ( segment >= 135f && segment < 225f )
+              {
+                inputY = -1f;
+
+                upButton.SetActive( false );
+                downButton.SetActive( true );
+                leftButton.SetActive( false );
+                rightButton.SetActive( false );
+              }
+              else if ( segment >= 225f && segment < 315f )
+              {
+                inputX = -1f;
+
+                upButton.SetActive( false );
+                downButton.SetActive( false );
+                leftButton.SetActive( true );
+                rightButton.SetActive( false );
+              }
+            }
+            else
+            {
+              upButton.SetActive( false );
+              downButton.SetActive( false );
+              leftButton.SetActive( false );
+              rightButton.SetActive( false );
+            }
+          }
+
+          somethingDown = true;
+          break;
+
+        case TouchPhase.Ended:
+        case TouchPhase.Canceled:
+          dpad.gameObject.SetActive( false );
+
+          upButton.SetActive( false );
+          downButton.SetActive( false );
+          leftButton.SetActive( false );
+          rightButton.SetActive( false );
+          break;
+      }
+
+      // A finger resting without moving for more than 10 seconds hides the pad. The timer resets
+      // whenever any touch is not stationary.
+      if ( touch.phase == TouchPhase.Stationary )
+      {
+        dpadTimeout += Time.deltaTime;
+
+        if ( dpadTimeout > 10f )
+        {
+          dpad.gameObject.SetActive( false );
+
+          upButton.SetActive( false );
+          downButton.SetActive( false );
+          leftButton.SetActive( false );
+          rightButton.SetActive( false );
+        }
+      }
+      else
+      {
+        dpadTimeout = 0f;
+      }
+    }
+
+    // When any touch is held, touch input fully overrides the keyboard axes. With no touches the
+    // keyboard values are used and the pad is hidden.
+    if ( somethingDown )
+    {
+      horizontal = inputX;
+      vertical = inputY;
+    }
+    else
+    {
+      dpad.gameObject.SetActive( false );
+
+      upButton.SetActive( false );
+      downButton.SetActive( false );
+      leftButton.SetActive( false );
+      rightButton.SetActive( false );
+    }
+
+    // Vertical input wins over horizontal, so a diagonal move resolves to north or south.
+    // Direction codes are 0 north, 1 east, 2 south, 3 west, and 4 means no input.
+    if ( vertical < -0.01f )
+    {
+      tryingToMove = 2;
+    }
+    else if ( vertical > 0.01f )
+    {
+      tryingToMove = 0;
+    }
+    else if ( horizontal < -0.01f )
+    {
+      tryingToMove = 3;
+    }
+    else if ( horizontal > 0.01f )
+    {
+      tryingToMove = 1;
+    }
+    else
+    {
+      tryingToMove = 4;
+    }
+
+    // A new move is chosen only when the previous one has finished its steps. Until then, input is
+    // read but ignored and the current move is advanced.
+    if ( steps <= 0 )
+    {
+      switch ( tryingToMove )
+      {
+        case 0:
+          direction = 0;
+          arrow.SetActive( false );
+
+          if ( mapHandler.TileIsWalkable( GameState.playerX, GameState.playerZ + 1 ) )
+          {
+            walking = true;
+            nudgeLock = false;
+            steps = 10;
+          }
+          else
+          {
+            // nudgeLock makes holding a direction against a wall count one bop and one
+            // interaction, instead of one every frame. Any successful walk or releasing input
+            // clears it.
+            if ( !nudgeLock )
+            {
+              GameState.wallsBopped++;
+              CheckForObjectCollision( GameState.playerX, GameState.playerZ + 1, false );
+            }
+            nudgeLock = true;
+          }
+          break;
+
+        case 2:
+          direction = 2;
+          arrow.SetActive( false );
+
+          // Only southward moves can hop. A hop covers two tiles in 20 sub-steps, where a walk
+          // covers one tile in 10.
+          if ( mapHandler.TileIsHoppable( GameState.playerX, GameState.playerZ - 1 ) )
+          {
+            hopping = true;
+            walking = false;
+            PlaySound( 0 );
+            steps = 20;
+          }
+          else if ( mapHandler.TileIsWalkable( GameState.playerX, GameState.playerZ - 1 ) )
+          {
+            walking = true;
+            nudgeLock = false;
+            steps = 10;
+          }
+          else
+          {
+            if ( !nudgeLock )
+            {
+              GameState.wallsBopped++;
+              CheckForObjectCollision( GameState.playerX, GameState.playerZ - 1, false );
+            }
+            nudgeLock = true;
+          }
+          break;
+
+        case 1:
+          direction = 1;
+          arrow.SetActive( false );
+
+          if ( mapHandler.TileIsWalkable( GameState.playerX + 1, GameState.playerZ ) )
+          {
+            walking = true;
+            nudgeLock = false;
+            steps = 10;
+          }
+          else
+          {
+            if ( !nudgeLock )
+            {
+              GameState.wallsBopped++;
+              CheckForObjectCollision( GameState.playerX + 1, GameState.playerZ, false );
+            }
+            nudgeLock = true;
+          }
+          break;
+
+        case 3:
+          direction = 3;
+          arrow.SetActive( false );
+
+          if ( mapHandler.TileIsWalkable( GameState.playerX - 1, GameState.playerZ ) )
+          {
+            walking = true;
+            nudgeLock = false;
+            steps = 10;
+          }
+          else
+          {
+            if ( !nudgeLock )
+            {
+              GameState.wallsBopped++;
+              CheckForObjectCollision( GameState.playerX - 1, GameState.playerZ, false );
+            }
+            nudgeLock = true;
+          }
+          break;
+
+        default:
+          walking = false;
+          hopping = false;
+          nudgeLock = false;
+          break;
+      }
+    }
+    else
+    {
+      CompleteMovement();
+    }
+
+    UpdateSprite();
+
+    // Action is edge-triggered by GetKeyDown, so holding the key fires once.
+    bool key_space = Input.GetKeyDown( KeyCode.Space );
+    bool key_enter = Input.GetKeyDown( KeyCode.Return );
+    bool key_numpad_enter = Input.GetKeyDown( KeyCode.KeypadEnter );
+
+    if ( key_space || key_enter || key_numpad_enter )
+    {
+      GameState.keyLock = true;
+
+      if ( CheckForObjectInFront() )
+      {
+        PlaySound( 15 );
+      }
+      else
+      {
+        PlaySound( 16 );
+
+        switch ( direction )
+        {
+          case 0:
+            if ( !mapHandler.TileIsWalkable( GameState.playerX, GameState.playerZ + 1 ) )
+            {
+              GameState.wallsBopped++;
+            }
+            break;
+
+          case 1:
+            if ( !mapHandler.TileIsWalkable( GameState.playerX + 1, GameState.playerZ ) )
+            {
+              GameState.wallsBopped++;
+            }
+            break;
+
+          case 2:
+            if ( !mapHandler.TileIsWalkable( GameState.playerX, GameState.playerZ - 1 ) )
+            {
+              GameState.wallsBopped++;
+            }
+            break;
+
+          case 3:
+            if ( !mapHandler.TileIsWalkable( GameState.playerX - 1, GameState.playerZ ) )
+            {
+              GameState.wallsBopped++;
+            }
+            break;
+        }
+      }
+    }
+
+    // keyLock still holds last frame's value here, except when action was just pressed.
+    // skippingDialog clears only after a frame with no touch and no action key.
+    if ( !GameState.keyLock )
+    {
+      GameState.skippingDialog = false;
+    }
+
+    if ( !walking )
+    {
+      otherPlayerCollisionLock = false;
+    }
+
+    // keyLock is true this frame if any finger is down or an action key was pressed. Other code
+    // reads it to tell held input apart from a fresh press.
+    GameState.keyLock = somethingDown || key_space || key_enter || key_numpad_enter;
+  }
+
+
+
+  /************************
+   * Step Taking Methods  *
+   ************************/
+  private void CompleteMovement()
+  {
+    // One sub-step is taken per stepTime interval, not per frame, so movement speed does not
+    // depend on frame rate. Hops use their own interval.
+    if ( stepTick >= ( hopping ? hopStepTime : walkStepTime ) )
+    {
+      switch ( direction )
+      {
+        case 0:
+          transform.Translate( Constant.STEP_NORTH );
+          break;
+
+        case 1:
+          transform.Translate( Constant.STEP_EAST );
+          break;
+
+        case 2:
+          transform.Translate( Constant.STEP_SOUTH );
+          break;
+
+        case 3:
+          transform.Translate( Constant.STEP_WEST );
+          break;
+      }
+
+      steps--;
+
+      // Grid coordinates change only after the last sub-step. Until then GameState.playerX/Z still
+      // name the tile being left.
+      if ( steps <= 0 )
+      {
+        switch ( direction )
+        {
+          case 0:
+            GameState.playerZ++;
+            GameState.tilesWalked++;
+            break;
+
+          case 1:
+            GameState.playerX++;
+            GameState.tilesWalked++;
+            break;
+
+          case 2:
+            GameState.playerZ--;
+            GameState.tilesWalked++;
+            // A hop passes over one tile, so it moves Z by two and counts two tiles walked.
+            if ( hopping )
+            {
+              GameState.playerZ--;
+              GameState.tilesWalked++;
+              hopping = false;
+            }
+            break;
+
+          case 3:
+            GameState.playerX--;
+            GameState.tilesWalked++;
+            break;
+        }
+
+        arrow.SetActive( false );
+
+        // Arrival runs the object reactions before the tile pickups and the other-player checks.
+        // An entrance or exit moves GameState.playerX/Z, so the later checks and the snap use the
+        // destination tile.
+        CheckForObjectCollision( GameState.playerX, GameState.playerZ, true );
+        CheckForTileCollision( GameState.playerX, GameState.playerZ );
+        CheckForOtherPlayers( GameState.playerX, GameState.playerZ );
+
+        UpdateSwirl();
+
+        // The position is snapped to the integer grid after the translated sub-steps, which
+        // removes any drift from summing the step vectors.
+        transform.position = new Vector3( GameState.playerX, 0, GameState.playerZ );
+      }
+
+      stepTick = 0f;
+    }
+
+    stepTick += Time.deltaTime;
+  }
+
+
+
+  /************************
+   * Update Logic Methods *
+   ************************/
+  private void UpdateSprite()
+  {
+    int characterFrame;
+
+    if ( walking )
+    {
+      // The frame index comes from a sheet 8 frames wide. Each direction uses 3 frames: the
+      // standing frame plus two walking frames alternated by GameState.flash. Hopping uses the
+      // fixed offset 12.
+      characterFrame = GameState.characterFrame + ( direction * 3 ) + ( GameState.flash ? 1 : 2 );
+      // Column is index mod 8 and row is index div 8. For example, base 16 facing east while
+      // walking with flash on gives 16 + 3 + 1 = 20, which is column 4, row 2.
+      textureShower.SetUv( characterFrame % 8, characterFrame / 8 );
+    }
+    else if ( hopping )
+    {
+      characterFrame = GameState.characterFrame + 12;
+      textureShower.SetUv( characterFrame % 8, characterFrame / 8 );
+    }
+    else
+    {
+      characterFrame = GameState.characterFrame + ( direction * 3 );
+      textureShower.SetUv( characterFrame % 8, characterFrame / 8 );
+    }
+  }
+
+
+
+  /************************
+   * Trigger Methods      *
+   ************************/
+  private void CheckForObjectCollision( int x, int z, bool onTile )
+  {
+    ObjectHandler objectHandler = mapHandler.GetObject( x, z );
+
+    if ( onTile )
+    {
+      ReactToObjectOn( objectHandler );
+    }
+    else
+    {
+      ReactToObjectInFront( objectHandler );
+
+      // Facing tile 135 also shows a line built from the player's name and the statue time. This
+      // runs whether or not an object is in front.
+      if ( mapHandler.GetTile( x, z ) == 135 )
+      {
+        gameHandler.Dialog( 13, GameState.language.GetText( "statue1" ) + GameState.playerName + GameState.language.GetText( "statue2" ) + CharacterHandler.StringifyTimePlayed( GameState.statueSeconds ), false );
+      }
+    }
+  }
+
+  public bool CheckForObjectInFront()
+  {
+    ObjectHandler objectHandler;
+
+    switch ( direction )
+    {
+      case 0:
+        objectHandler = mapHandler.GetObject( GameState.playerX, GameState.playerZ + 1 );
+        break;
+
+      case 1:
+        objectHandler = mapHandler.GetObject( GameState.playerX + 1, GameState.playerZ );
+        break;
+
+      case 2:
+        objectHandler = mapHandler.GetObject( GameState.playerX, GameState.playerZ - 1 );
+        break;
+
+      case 3:
+        objectHandler = mapHandler.GetObject( GameState.playerX - 1, GameState.playerZ );
+        break;
+
+      default:
+        objectHandler = null;
+        break;
+    }
+
+    return ReactToObjectInFront( objectHandler );
+  }
+
+  private void ReactToObjectOn( ObjectHandler objectHandler )
+  {
+    if ( objectHandler != null )
+    {
+      switch ( objectHandler.GetObjectType() )
+      {
+        // INVALID
+        case -1:
+          gameHandler.Message( GameState.language.GetText( "invalidObject" ) );
+          break;
+
+        // ON Entrance
+        case 0:
+          // Entrances and exits are paired objects. An entrance (type 0) teleports to the object
+          // one index later, and an exit to the one index earlier. The destination's type decides
+          // whether the player counts as indoors.
+          ObjectHandler tempOn = mapHandler.GetObjectWithOffsetIndex( objectHandler.GetX(), objectHandler.GetZ(), 1 );
+          GameState.playerX = tempOn.GetX();
+          GameState.playerZ = tempOn.GetZ();
+          if ( tempOn.GetObjectType() == 1 )
+          {
+            GameState.indoors = true;
+          }
+          PlaySound( 1 );
+          if ( objectHandler.GetMessage().Length > 0 )
+          {
+            gameHandler.Message( objectHandler.GetMessage() );
+          }
+
+          GameState.teleportCount++;
+          break;
+
+        // ON Exit
+        case 1:
+        case 21:
+          ObjectHandler tempOut = mapHandler.GetObjectWithOffsetIndex( objectHandler.GetX(), objectHandler.GetZ(), -1 );
+          GameState.playerX = tempOut.GetX();
+          GameState.playerZ = tempOut.GetZ();
+          GameState.indoors = false;
+          PlaySound( 1 );
+          if ( objectHandler.GetMessage().Length > 0 )
+          {
+            gameHandler.Message( objectHandler.GetMessage() );
+          }
+
+          GameState.teleportCount++;
+          break;
+
+        // MINIGAMES
+        case 7:
+          gameHandler.ToggleCoconutGame();
+          GameState.minigameCount++;
+          break;
+
+        case 8:
+          gameHandler.ToggleBoatGame();
+          GameState.minigameCount++;
+          break;
+
+        case 9:
+          gameHandler.ToggleFishingGame();
+          GameState.minigameCount++;
+          break;
+
+        case 10:
+          gameHandler.TogglePyramidGame();
+          GameState.minigameCount++;
+          break;
+
+        case 11:
+          gameHandler.ToggleTrackGame();
+          GameState.minigameCount++;
+          break;
+
+        case 12:
+          gameHandler.ToggleBallGame();
+          GameState.minigameCount++;
+          break;
+
+        case 17:
+          gameHandler.ToggleSkiingGame();
+          GameState.minigameCount++;
+          break;
+
+        case 18:
+          gameHandler.ToggleDivingGame();
+          GameState.minigameCount++;
+          break;
+
+        // SNAKE DIALOG
+        case 19:
+          gameHandler.Message( 11, Constant.SNAKE_MESSAGES[GameState.snakeMessage] );
+          GameState.snakeMessage++;
+          GameState.snakeSteps++;
+          // The message index wraps to 0 after the last message, so the messages cycle.
+          if ( GameState.snakeMessage >= Constant.SNAKE_MESSAGES.Length )
+          {
+            GameState.snakeMessage = 0;
+          }
+          break;
+      }
+    }
+  }
+
+  private bool ReactToObjectInFront( ObjectHandler objectHandler )
+  {
+    if ( objectHandler != null )
+    {
+      int objectType = objectHandler.GetObjectType();
+
+      switch ( objectType )
+      {
+        // INVALID
+        case -1:
+          gameHandler.Message( GameState.language.GetText( "invalidObject" ) );
+          return false;
+
+        case 2:
+          gameHandler.Message( 16, objectHandler.GetMessage() );
+          return true;
+
+        // NPCs
+        case 3:
+          HandleNpc( objectHandler, 1 );
+          return true;
+
+        case 4:
+          HandleNpc( objectHandler, 2 );
+          return true;
+
+        case 5:
+          HandleNpc( objectHandler, 3 );
+          return true;
+
+        case 6:
+          HandleNpc( objectHandler, 4 );
+          return true;
+
+        case 16:
+          HandleNpc( objectHandler, 5 );
+          return true;
+
+        case 20:
+          HandleNpc( objectHandler, 6 );
+          return true;
+
+        // TROPHY COLLECTOR
+        case 15:
+          // The object's message holds a numeric trophy id. Unknown ids produce the invalid-trophy
+          // text.
+          gameHandler.Dialog( 7, GetTrophyMessage( int.Parse( objectHandler.GetMessage() ) ), false );
+          return true;
+
+        case 22:
+          gameHandler.Dialog( 1, objectHandler.GetMessage() );
+          return true;
+
+        case 23:
+          if ( CountItem( 6 ) <= 0 )
+          {
+            gameHandler.Message( 6, GameState.language.GetText( "getMap" ) );
+            GiveItem( 6, 1 );
+          }
+          return true;
+
+        case 24:
+          HandleNpc( objectHandler, 8 );
+          return true;
+
+        case 25:
+          HandleNpc( objectHandler, 9 );
+          return true;
+
+        case 26:
+          HandleNpc( objectHandler, 10 );
+          return true;
+
+        case 27:
+          HandleNpc( objectHandler, 11 );
+          return true;
+
+        case 28:
+          if ( direction == 2 )
+          {
+            HandleNpc( objectHandler, 1 );
+            return true;
+          }
+          return false;
+
+        // TRIGGER
+        case 29:
+          // The trigger message is five comma-separated integers: x, z, the tile to set now, the
+          // seconds until reset, and the tile to restore later.
+          string[] triggerData = objectHandler.GetMessage().Split( new char[] { ',' } );
+
+          mapHandler.UpdateTile( int.Parse( triggerData[0] ), int.Parse( triggerData[1] ), int.Parse( triggerData[2] ) );
+          triggerResetX = int.Parse( triggerData[0] );
+          triggerResetZ = int.Parse( triggerData[1] );
+          triggerResetTime = int.Parse( triggerData[3] );
+          triggerResetType = int.Parse( triggerData[4] );
+          UpdateSwirl();
+
+          return true;
+
+        // SOLITAIRE
+        case 30:
+          gameHandler.ToggleSolitaireGame();
+          GameState.minigameCount++;
+          // The solitaire and coin machine cases exit the switch with break, so this method
+          // returns false for them even though a game is started.
+          break;
+
+        // COIN MACHINE
+        case 44:
+          gameHandler.ToggleCoinGame();
+          // The coin game bias alternates between 0 and 1 depending on whether the object's
+          // transientId is even or odd.
+          GameState.coinGameBias = objectHandler.transientId % 2;
+          GameState.minigameCount++;
+          break;
+
+        case 31:
+          HandleNpc( objectHandler, 12 );
+          return true;
+
+        case 45:
+          HandleNpc( objectHandler, 12 );
+          return true;
+
+        // PRIZES
+        case 32:
+        case 33:
+        case 34:
+        case 35:
+        case 42:
+        case 47:
+        case 48:
+        case 49:
+        case 50:
+        case 51:
+          gameHandler.OfferPrize( objectHandler.GetMessage() );
+          return true;
+      }
+    }
+
+    return false;
+  }
+
+  private void HandleNpc( ObjectHandler objectHandler, byte portrait )
+  {
+    gameHandler.Dialog( portrait, objectHandler.GetMessage() );
+
+    // The NPC is turned to face the player only when its Y scale is below 1.1. Otherwise nothing
+    // is flipped and no chat is counted. When the player is in the same column, the current facing
+    // is kept.
+    if ( objectHandler.geometry != null && objectHandler.geometry.transform.localScale.y < 1.1f )
+    {
+      if ( GameState.playerX < objectHandler.GetX() )
+      {
+        objectHandler.geometry.transform.localScale = new Vector3( -1, 1, 1 );
+      }
+      else if ( GameState.playerX > objectHandler.GetX() )
+      {
+        objectHandler.geometry.transform.localScale = new Vector3( 1, 1, 1 );
+      }
+
+      GameState.npcChats++;
+    }
+  }
+
+  private string GetTrophyMessage( int trophyId )
+  {
+    string m;
+
+    if ( Constant.TROPHY_CONVERSIONS.TryGetValue( trophyId, out m ) )
+    {
+      return GameState.language.GetText( m ) + "<end/>" + GameState.language.GetText( "awardedTo" ) + GameState.playerName;
+    }
+
+    return GameState.language.GetText( "invalidTrophy" );
+  }
+
+  private void CheckForTileCollision( int x, int z )
+  {
+    int tile = mapHandler.GetTile( x, z );
+
+    if ( tile == 63 || tile == 64 || tile == 65 || tile == 125 || tile == 127 || tile == 143 || tile == 222 )
+    {
+      CollectTrash( x, z );
+    }
+    else if ( tile == 152 )
+    {
+      PlaySound( 10 );
+      gameHandler.Message( 2, GameState.language.GetText( "getBucketAndSpade" ) );
+      GiveItem( 2, 1 );
+      gameHandler.Tweak( x, z, 116 );
+    }
+    else if ( tile == 153 )
+    {
+      PlaySound( 10 );
+      gameHandler.Message( 3, GameState.language.GetText( "getMetalDetector" ) );
+      GiveItem( 3, 1 );
+      gameHandler.Tweak( x, z, 137 );
+    }
+    else if ( tile == 236 )
+    {
+      PlaySound( 10 );
+      gameHandler.Message( 9, GameState.language.GetText( "getLavaLamp" ) );
+      GiveItem( 9, 1 );
+      gameHandler.Tweak( x, z, 248 );
+    }
+    else if ( tile == 237 )
+    {
+      PlaySound( 10 );
+      gameHandler.Message( 10, GameState.language.GetText( "getTeddy" ) );
+      GiveItem( 10, 1 );
+      gameHandler.Tweak( x, z, 248 );
+    }
+    else if ( tile == 238 )
+    {
+      PlaySound( 10 );
+      gameHandler.Message( 11, GameState.language.GetText( "getSnake" ) );
+      GiveItem( 11, 1 );
+      gameHandler.Tweak( x, z, 248 );
+    }
+    else if ( tile == 247 )
+    {
+      PlaySound( 10 );
+      gameHandler.Message( 5, GameState.language.GetText( "getBalloon" ) );
+      GiveItem( 5, 1 );
+      gameHandler.Tweak( x, z, 248 );
+    }
+    else if ( tile == 250 )
+    {
+      PlaySound( 10 );
+      gameHandler.Message( 4, GameState.language.GetText( "getTreasure" ) );
+      GiveItem( 4, 1 );
+      gameHandler.Tweak( x, z, 248 );
+    }
+    else if ( tile == 253 )
+    {
+      PlaySound( 10 );
+      gameHandler.Message( 17, GameState.language.GetText( "getPearl" ) );
+      GiveItem( 17, 1 );
+      gameHandler.Tweak( x, z, 248 );
+    }
+    else if ( tile == 256 )
+    {
+      PlaySound( 10 );
+      gameHandler.Message( 22, GameState.language.GetText( "getStool" ) );
+      GiveItem( 22, 1 );
+      gameHandler.Tweak( x, z, 248 );
+    }
+    else if ( tile == 257 )
+    {
+      PlaySound( 10 );
+      gameHandler.Message( 23, GameState.language.GetText( "getScallop" ) );
+      GiveItem( 23, 1 );
+      gameHandler.Tweak( x, z, 248 );
+    }
+    else if ( tile == 258 )
+    {
+      PlaySound( 10 );
+      gameHandler.Message( 24, GameState.language.GetText( "getConch" ) );
+      GiveItem( 24, 1 );
+      gameHandler.Tweak( x, z, 248 );
+    }
+    else if ( tile == 259 )
+    {
+      PlaySound( 10 );
+      gameHandler.Message( 25, GameState.language.GetText( "getCushion" ) );
+      GiveItem( 25, 1 );
+      gameHandler.Tweak( x, z, 248 );
+    }
+    else if ( tile == 260 )
+    {
+      PlaySound( 10 );
+      gameHandler.Message( 26, GameState.language.GetText( "getSeasonOrb" ) );
+      GiveItem( 26, 1 );
+      gameHandler.Tweak( x, z, 248 );
+    }
+    else if ( tile == 261 )
+    {
+      PlaySound( 10 );
+      gameHandler.Message( 27, GameState.language.GetText( "getShrub" ) );
+      GiveItem( 27, 1 );
+      gameHandler.Tweak( x, z, 248 );
+    }
+  }
+
+  private void CollectTrash( int x, int z )
+  {
+    gameHandler.Message( 1, GameState.language.GetText( "getTrash" ) );
+    GiveItem( 1, 1 );
+    PlaySound( 2 );
+    int tile;
+
+    if ( Constant.TRASH_CONVERSIONS.TryGetValue( mapHandler.GetTile( x, z ), out tile ) )
+    {
+      gameHandler.Tweak( x, z, tile );
+    }
+  }
+
+  private void CheckForOtherPlayers( int x, int z )
+  {
+    // Once a collision is shown, the lock holds until the player stops walking. Walking
+    // continuously into the same tiles therefore does not repeat messages.
+    if ( !otherPlayerCollisionLock )
+    {
+      if ( GameState.playerX == GameState.otherPlayerHandler1.GetX() && GameState.playerZ == GameState.otherPlayerHandler1.GetZ() )
+      {
+        CollideWithOtherPlayer( GameState.otherPlayerHandler1 );
+      }
+
+      if ( GameState.playerX == GameState.otherPlayerHandler2.GetX() && GameState.playerZ == GameState.otherPlayerHandler2.GetZ() )
+      {
+        CollideWithOtherPlayer( GameState.otherPlayerHandler2 );
+      }
+
+      if ( GameState.playerX == GameState.otherPlayerHandler3.GetX() && GameState.playerZ == GameState.otherPlayerHandler3.GetZ() )
+      {
+        CollideWithOtherPlayer( GameState.otherPlayerHandler3 );
+      }
+    }
+  }
+
+  private void CollideWithOtherPlayer( OtherPlayerHandler otherPlayer )
+  {
+    otherPlayerCollisionLock = true;
+
+    // The other player's character frame picks the portrait and name. Unlisted frames get a
+    // generic label.
+    switch ( otherPlayer.GetCharacterFrame() )
+    {
+      case 0:
+        gameHandler.Message( 12, "Mushroom Boy: " + Constant.OTHER_PLAYER_MESSAGES[GameState.otherPlayerMessage] );
+        break;
+
+      case 16:
+        gameHandler.Message( 13, "Moon Girl: " + Constant.OTHER_PLAYER_MESSAGES[GameState.otherPlayerMessage] );
+        break;
+
+      case 32:
+        gameHandler.Message( 14, "Dan Bro: " + Constant.OTHER_PLAYER_MESSAGES[GameState.otherPlayerMessage] );
+        break;
+
+      case 48:
+        gameHandler.Message( 15, "Rob Friend: " + Constant.OTHER_PLAYER_MESSAGES[GameState.otherPlayerMessage] );
+        break;
+
+      default:
+        gameHandler.Message( "Player: " + Constant.OTHER_PLAYER_MESSAGES[GameState.otherPlayerMessage] );
+        break;
+    }
+
+    GameState.otherPlayerMessage++;
+    GameState.otherPlayerSteps++;
+    if ( GameState.otherPlayerMessage >= Constant.OTHER_PLAYER_MESSAGES.Length )
+    {
+      GameState.otherPlayerMessage = 0;
+    }
+  }
+
+  private void UpdateSwirl()
+  {
+    // At most one swirl is shown. Neighbours are checked west, east, south, north, then the
+    // current tile, and the first match wins.
+    if ( mapHandler.TileIsSwirlable( GameState.playerX - 1, GameState.playerZ ) && mapHandler.GetEntranceObject( GameState.playerX - 1, GameState.playerZ ) != null )
+    {
+      swirl.transform.position = new Vector3( GameState.playerX + 0.5f - 1, 0.1f, GameState.playerZ + 0.5f );
+      swirl.SetActive( true );
+    }
+    else if ( mapHandler.TileIsSwirlable( GameState.playerX + 1, GameState.playerZ ) && mapHandler.GetEntranceObject( GameState.playerX + 1, GameState.playerZ ) != null )
+    {
+      swirl.transform.position = new Vector3( GameState.playerX + 0.5f + 1, 0.1f, GameState.playerZ + 0.5f );
+      swirl.SetActive( true );
+    }
+    else if ( mapHandler.TileIsSwirlable( GameState.playerX, GameState.playerZ - 1 ) && mapHandler.GetEntranceObject( GameState.playerX, GameState.playerZ - 1 ) != null )
+    {
+      swirl.transform.position = new Vector3( GameState.playerX + 0.5f, 0.1f, GameState.playerZ + 0.5f - 1 );
+      swirl.SetActive( true );
+    }
+    else if ( mapHandler.TileIsSwirlable( GameState.playerX, GameState.playerZ + 1 ) && mapHandler.GetEntranceObject( GameState.playerX, GameState.playerZ + 1 ) != null )
+    {
+      swirl.transform.position = new Vector3( GameState.playerX + 0.5f, 0.1f, GameState.playerZ + 0.5f + 1 );
+      swirl.SetActive( true );
+    }
+    else if ( mapHandler.TileIsSwirlable( GameState.playerX, GameState.playerZ ) && mapHandler.GetEntranceObject( GameState.playerX, GameState.playerZ ) != null )
+    {
+      swirl.transform.position = new Vector3( GameState.playerX + 0.5f, 0.1f, GameState.playerZ + 0.5f );
+      swirl.SetActive( true );
+    }
+    else
+    {
+      swirl.SetActive( false );
+    }
+  }
+
+  private void HandleTimers()
+  {
+    // When the countdown reaches 0, the recorded tile is restored once. The coordinates are then
+    // set to -1, and at -1 the tile check presumably stops it repeating.
+    if ( triggerResetTime > 0f )
+    {
+      triggerResetTime -= Time.deltaTime;
+    }
+    else
+    {
+      if ( mapHandler.GetTile( triggerResetX, triggerResetZ ) != triggerResetType )
+      {
+        mapHandler.UpdateTile( triggerResetX, triggerResetZ, triggerResetType );
+        triggerResetX = -1;
+        triggerResetZ = -1;
+        triggerResetType = -1;
+        UpdateSwirl();
+      }
+    }
+  }
+
+
+
+  public void SetEnabled( bool enable )
+  {
+    isEnabled = enable;
+  }
+
+  public void PlaySound( int index )
+  {
+    sounder.PlayOneShot( prefabStore.sounds[index] );
+  }
+
+  public void GiveItem( short type, short amount )
+  {
+    if ( type > 0 && amount > 0 )
+    {
+      int freeSlot = -1;
+
+      // A matching stack anywhere in the 16 slots is preferred over the first free slot. Each
+      // stack caps at 32767, the short maximum, and any excess is dropped.
+      for ( int i = 0; i < 16; i++ )
+      {
+        // A slot is free only if both its type and its count are empty.
+        if ( freeSlot == -1 && GameState.bag[i, 0] == 0 && GameState.bag[i, 1] <= 0 )
+        {
+          freeSlot = i;
+        }
+
+        if ( GameState.bag[i, 0] == type )
+        {
+          if ( GameState.bag[i, 1] + amount > 32767 )
+          {
+            GameState.bag[i, 1] = 32767;
+            return;
+          }
+          else
+          {
+            GameState.bag[i, 1] += amount;
+            return;
+          }
+        }
+      }
+
+      // Could not find the added item, add to bag if there is space
+
+      // If bag has space
+      if ( freeSlot > -1 )
+      {
+        GameState.bag[freeSlot, 0] = type;
+        GameState.bag[freeSlot, 1] = amount;
+
+        // Only creating a new stack lights the bag indicator. Adding to an existing stack does
+        // not.
+        glowy.SetActive( true );
+        if ( menuButton.activeInHierarchy )
+        {
+          bagButton.SetActive( true );
+        }
+      }
+      else
+      {
+        gameHandler.Message( GameState.language.GetText( "bagFull" ), 3 );
+      }
+    }
+  }
+
+  private void RemoveItem( short type )
+  {
+    for ( int i = 0; i < 16; i++ )
+    {
+      if ( GameState.bag[i, 0] == type && GameState.bag[i, 1] > 0 )
+      {
+        GameState.bag[i, 1]--;
+      }
+
+      // If item would be empty, do some compacting
+      if ( GameState.bag[i, 1] == 0 )
+      {
+        for ( int c = i; c < 15; c++ )
+        {
+          GameState.bag[c, 0] = GameState.bag[c + 1, 0];
+          GameState.bag[c, 1] = GameState.bag[c + 1, 1];
+        }
+
+        GameState.bag[15, 0] = 0;
+        GameState.bag[15, 1] = 0;
+      }
+    }
+
+    // If bag is now empty, hide the bag button
+    if ( !BagContainsItems() )
+    {
+      bagButton.SetActive( false );
+    }
+  }
+
+  public void RemoveItem( short type, short amount )
+  {
+    for ( int i = 0; i < 16; i++ )
+    {
+      if ( GameState.bag[i, 0] == type && GameState.bag[i, 1] >= amount )
+      {
+        GameState.bag[i, 1] -= amount;
+      }
+
+      // If item is empty, set this to 0
+      if ( GameState.bag[i, 1] == 0 )
+      {
+        GameState.bag[i, 0] = 0;
+      }
+    }
+
+    // If bag is now empty, hide the bag button
+    if ( !BagContainsItems() )
+    {
+      bagButton.SetActive( false );
+    }
+  }
+
+  public short CountItem( short type )
+  {
+    for ( int i = 0; i < 16; i++ )
+    {
+      // The scan stops at the first slot of the type. Along the way, empty slots have their type
+      // cleared, so counting also tidies the bag.
+      if ( GameState.bag[i, 0] == type )
+      {
+        return GameState.bag[i, 1];
+      }
+      else if ( GameState.bag[i, 1] == 0 )
+      {
+        GameState.bag[i, 0] = 0;
+      }
+    }
+
+    return 0;
+  }
+
+  public bool BagContainsItems()
+  {
+    for ( int i = 0; i < 16; i++ )
+    {
+      // Any slot with a positive count counts, since types are never negative.
+      if ( GameState.bag[i, 0] > -1 && GameState.bag[i, 1] > 0 )
+      {
+        return true;
+      }
+    }
+
+    return false;
+  }
+
+  public bool UseItem( short type )
+  {
+    for ( int i = 0; i < 16; i++ )
+    {
+      if ( GameState.bag[i, 0] == type && GameState.bag[i, 1] > 0 )
+      {
+        switch ( GameState.bag[i, 0] )
+        {
+          case 1:
+            // TRASH
+            return UseTrash( GameState.playerX, GameState.playerZ );
+
+          case 2:
+            // BUCKET AND SPADE
+            DigTile( GameState.playerX, GameState.playerZ );
+            return true;
+
+          case 3:
+            // METAL DETECTOR
+            DetectTreasure( GameState.playerX, GameState.playerZ );
+            return true;
+
+          case 4:
+            // TREASURE
+            return UseTreasure( GameState.playerX, GameState.playerZ );
+
+          case 5:
+            // BALLOON
+            if ( PlacePrize( 247 ) )
+            {
+              RemoveItem( 5 );
+            }
+            return true;
+
+          case 6:
+            // MAP
+            gameHandler.ToggleMapScreen();
+            return true;
+
+          case 7:
+            // TOKEN
+            gameHandler.Message( 7, GameState.language.GetText( "useToken" ) );
+            return false;
+
+          case 8:
+            gameHandler.Message( GameState.language.GetText( "notImplemented" ) );
+            return false;
+
+          case 9:
+            // LAVA LAMP
+            if ( PlacePrize( 236 ) )
+            {
+              RemoveItem( 9 );
+            }
+            return true;
+
+          case 10:
+            // TEDDY
+            if ( PlacePrize( 237 ) )
+            {
+              RemoveItem( 10 );
+            }
+            return true;
+
+          case 11:
+            // SNAKE
+            if ( PlacePrize( 238 ) )
+            {
+              RemoveItem( 11 );
+            }
+            return true;
+
+          case 17:
+            // PEARL
+            return UsePearl( GameState.playerX, GameState.playerZ );
+
+          case 22:
+            // STOOL
+            if ( PlacePrize( 256 ) )
+            {
+              RemoveItem( 22 );
+            }
+            return true;
+
+          case 23:
+            // SCALLOP
+            if ( PlacePrize( 257 ) )
+            {
+              RemoveItem( 23 );
+            }
+            return true;
+
+          case 24:
+            // CONCH
+            if ( PlacePrize( 258 ) )
+            {
+              RemoveItem( 24 );
+            }
+            return true;
+
+          case 25:
+            // CUSHION
+            if ( PlacePrize( 259 ) )
+            {
+              RemoveItem( 25 );
+            }
+            return true;
+
+          case 26:
+            // SEASON ORB
+            if ( PlacePrize( 260 ) )
+            {
+              RemoveItem( 26 );
+            }
+            return true;
+
+          case 27:
+            // SHRUB
+            if ( PlacePrize( 261 ) )
+            {
+              RemoveItem( 27 );
+            }
+            return true;
+
+          default:
+            gameHandler.Message( GameState.language.GetText( "noItemUse" ) );
+            return false;
+        }
+      }
+    }
+
+    return false;
+  }
+
+
+
+  private bool UseTrash( int x, int z )
+  {
+    if ( mapHandler.GetTile( x - 1, z ) == 87 || mapHandler.GetTile( x + 1, z ) == 87 ||
+      mapHandler.GetTile( x, z - 1 ) == 87 || mapHandler.GetTile( x, z + 1 ) == 87 ||
+      mapHandler.GetTile( x - 1, z ) == 221 || mapHandler.GetTile( x + 1, z ) == 221 ||
+      mapHandler.GetTile( x, z - 1 ) == 221 || mapHandler.GetTile( x, z + 1 ) == 221 )
+    {
+      gameHandler.Message( 1, GameState.language.GetText( "throwTrash" ), 0 );
+      // Throwing trash empties every trash item one at a time. The cleanup trophy is given only
+      // once the map has no trash left.
+      while ( CountItem( 1 ) > 0 )
+      {
+        RemoveItem( 1 );
+      }
+
+      if ( !mapHandler.ContainsTrash() )
+      {
+        gameHandler.GiveTrophy( 0 );
+      }
+
+      return true;
+    }
+    else if ( mapHandler.GetTile( x - 1, z ) == 26 || mapHandler.GetTile( x + 1, z ) == 26 ||
+      mapHandler.GetTile( x, z - 1 ) == 26 || mapHandler.GetTile( x, z + 1 ) == 26 )
+    {
+      gameHandler.Message( 1, GameState.language.GetText( "machineTrash" ), 0 );
+      return true;
+    }
+    else
+    {
+      gameHandler.Message( 1, GameState.language.GetText( "useTrash" ) );
+      return false;
+    }
+  }
+
+  private void DetectTreasure( int x, int z )
+  {
+    int targetX = -1;
+    int targetZ = -1;
+
+    int distance = int.MaxValue;
+
+    // The scan covers a 17 by 17 square around the player and keeps the nearest buried treasure
+    // tile (154) by squared distance. On ties, the first found wins.
+    for ( int xScan = x - 8; xScan <= x + 8; xScan++ )
+    {
+      for ( int zScan = z - 8; zScan <= z + 8; zScan++ )
+      {
+        int d2 = ( ( xScan - x ) * ( xScan - x ) ) + ( ( zScan - z ) * ( zScan - z ) );
+
+        if ( mapHandler.GetTile( xScan, zScan ) == 154 && d2 < distance )
+        {
+          targetX = xScan;
+          targetZ = zScan;
+
+          distance = d2;
+        }
+      }
+    }
+
+    if ( targetX > -1 && targetZ > -1 )
+    {
+      // The arrow points along Z first, then X, so it shows one axis step toward the target. When
+      // the target is on the player's own tile, a message is shown instead.
+      if ( targetZ < z )
+      {
+        arrow.transform.position = new Vector3( x + 0.5f, 0.1f, z + 0.5f - 1 );
+        arrow.transform.localEulerAngles = Constant.ANGLE_SOUTH;
+        arrow.SetActive( true );
+      }
+      else if ( targetZ > z )
+      {
+        arrow.transform.position = new Vector3( x + 0.5f, 0.1f, z + 0.5f + 1 );
+        arrow.transform.localEulerAngles = Constant.ANGLE_NORTH;
+        arrow.SetActive( true );
+      }
+      else if ( targetX < x )
+      {
+        arrow.transform.position = new Vector3( x + 0.5f - 1, 0.1f, z + 0.5f );
+        arrow.transform.localEulerAngles = Constant.ANGLE_WEST;
+        arrow.SetActive( true );
+      }
+      else if ( targetX > x )
+      {
+        arrow.transform.position = new Vector3( x + 0.5f + 1, 0.1f, z + 0.5f );
+        arrow.transform.localEulerAngles = Constant.ANGLE_EAST;
+        arrow.SetActive( true );
+      }
+      else
+      {
+        gameHandler.Message( 3, GameState.language.GetText( "onSignal" ), 4 );
+      }
+    }
+    else
+    {
+      gameHandler.Message( 3, GameState.language.GetText( "noSignal" ), 3 );
+    }
+  }
+
+  private void DigTile( int x, int z )
+  {
+    int tile = mapHandler.GetTile( x, z );
+
+    if ( tile == 3 || tile == 4 || tile == 35 || tile == 37 ||
+      tile == 132 || tile == 133 || tile == 155 )
+    {
+      // Digging sand finds a token about 1 time in 25, since Range(0, 25) over ints returns 0 to
+      // 24.
+      if ( UnityEngine.Random.Range( 0, 25 ) == 0 )
+      {
+        gameHandler.Message( 7, GameState.language.GetText( "foundToken" ) );
+        GiveItem( 7, 1 );
+      }
+      else
+      {
+        gameHandler.Message( 2, GameState.language.GetText( "getSand" ), 0 );
+      }
+    }
+    else if ( tile == 161 )
+    {
+      gameHandler.Message( 2, GameState.language.GetText( "getSnow" ), 0 );
+    }
+    else if ( tile == 154 )
+    {
+      gameHandler.Message( 4, GameState.language.GetText( "getTreasure" ), 5 );
+      GiveItem( 4, 1 );
+      // Dug treasure becomes tile 155, which can itself be dug for sand. The treasure trophy is
+      // given when none are left.
+      gameHandler.Tweak( x, z, 155 );
+
+      if ( !mapHandler.ContainsTreasure() )
+      {
+        gameHandler.GiveTrophy( 1 );
+      }
+    }
+    else
+    {
+      gameHandler.Message( 2, GameState.language.GetText( "noDig" ), 3 );
+    }
+  }
+
+  private bool UseTreasure( int x, int z )
+  {
+    if ( mapHandler.GetTile( x - 1, z ) == 26 || mapHandler.GetTile( x + 1, z ) == 26 ||
+      mapHandler.GetTile( x, z - 1 ) == 26 || mapHandler.GetTile( x, z + 1 ) == 26 )
+    {
+      // Next to tile 26, treasure is traded for 10 tokens if one is held. The call still reports
+      // success when none is held.
+      if ( CountItem( 4 ) > 0 )
+      {
+        RemoveItem( 4 );
+        gameHandler.IncreaseTokens( 10 );
+      }
+      return true;
+    }
+    else if ( PlacePrize( 250 ) )
+    {
+      RemoveItem( 4 );
+      return true;
+    }
+    else
+    {
+      gameHandler.Message( 4, GameState.language.GetText( "useTreasure" ), 2 );
+      return false;
+    }
+  }
+
+  private bool UsePearl( int x, int z )
+  {
+    if ( mapHandler.GetTile( x - 1, z ) == 26 || mapHandler.GetTile( x + 1, z ) == 26 ||
+      mapHandler.GetTile( x, z - 1 ) == 26 || mapHandler.GetTile( x, z + 1 ) == 26 )
+    {
+      if ( CountItem( 17 ) > 0 )
+      {
+        RemoveItem( 17 );
+        gameHandler.IncreaseTokens( 2 );
+      }
+
+      return true;
+    }
+    else if ( PlacePrize( 253 ) )
+    {
+      RemoveItem( 17 );
+      return true;
+    }
+    else
+    {
+      gameHandler.Message( 17, GameState.language.GetText( "usePearl" ), 1 );
+      return false;
+    }
+  }
+
+  private bool PlacePrize( int tile )
+  {
+    // Prizes can be placed only on tile 248. Tile 251 gets its own failure message.
+    if ( mapHandler.GetTile( GameState.playerX, GameState.playerZ ) == 248 )
+    {
+      gameHandler.Tweak( GameState.playerX, GameState.playerZ, tile );
+      return true;
+    }
+    else if ( mapHandler.GetTile( GameState.playerX, GameState.playerZ ) == 251 )
+    {
+      gameHandler.Message( GameState.language.GetText( "prizePlaceFailTiles" ), 0 );
+      return false;
+    }
+    else
+    {
+      gameHandler.Message( GameState.language.GetText( "prizePlaceFail" ) );
+      return false;
+    }
+  }
+
+
+
+  /***************
+   * Gui Methods *
+   ***************/
+  public void UpdateVolume()
+  {
+    // Sound levels 0, 1 and 2 map to mute, quarter and full volume. Other values leave the volume
+    // unchanged.
+    switch ( GameState.soundLevel )
+    {
+      case 0:
+        sounder.volume = 0f;
+        break;
+
+      case 1:
+        sounder.volume = 0.25f;
+        break;
+
+      case 2:
+        sounder.volume = 1f;
+        break;
+    }
+  }
+
+
+
+  /**********************
+   * Convenience Methods *
+   **********************/
+  public static float ATanFull( float adjacent, float opposite )
+  {
+    // Atan2(adjacent, opposite) gives degrees in -180..180; adding 180 maps it to 0..360. The
+    // caller passes start minus current, so a drag straight up (dx 0, dy positive) gives Atan2(0,
+    // negative) = 180, plus 180 = 360, which the up test treats like 0.
+    return 180f + Mathf.Atan2( adjacent, opposite ) / Mathf.Deg2Rad;
+  }
+}

@@ -43,7 +43,7 @@ public class BagHandler : MonoBehaviour
     		// empty-slot row fills its place.
     		if(GameState.bag[i,GameState.ITEM_ID] > 0 && GameState.bag[i,GameState.ITEM_AMOUNT] > 0)
     		{
-				GameObject slot = Instantiate(prefabStore.prefabs[PrefabStore.P_BAG_SLOT], scrollView);
+				GameObject slot = Instantiate(prefabStore.prefabs[PrefabStore.GO_BAG_SLOT], scrollView);
 				// Rows are 48 units apart, so row 3 sits at y -144.
 				slot.GetComponent<RectTransform>().localPosition = new Vector3(0.0f, -i*48.0f, 0.0f);
     			slot.GetComponent<BagSlotHandler>().Initialise(this, GameState.bag[i,GameState.ITEM_ID], GameState.bag[i,GameState.ITEM_AMOUNT]);
@@ -51,7 +51,7 @@ public class BagHandler : MonoBehaviour
     		}
     		else
     		{
-    			GameObject slot = Instantiate(prefabStore.prefabs[PrefabStore.P_BAG_SLOT_NOTHING], scrollView);
+    			GameObject slot = Instantiate(prefabStore.prefabs[PrefabStore.GO_EMPTY_BAG_SLOT], scrollView);
 				slot.GetComponent<RectTransform>().localPosition = new Vector3(0.0f, -i*48.0f, 0.0f);
 				bagSlots[i] = slot;
     		}

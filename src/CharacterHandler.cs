@@ -17,13 +17,13 @@ public class CharacterHandler : MonoBehaviour
     	// The portrait column is fixed at 0.75; only the row changes with the character frame.
     	switch(GameState.characterFrame)
     	{
-    		case GameState.WARD_2:
+    		case Constant.CHARACTER_FRAME_MOON:
 	    	icon.uvRect = new Rect(0.75f, 0.25f, 0.125f, 0.125f);
 	    	break;
-	    	case GameState.WARD_9:
+	    	case Constant.CHARACTER_FRAME_DAN:
 	    	icon.uvRect = new Rect(0.75f, 0.5f, 0.125f, 0.125f);
 	    	break;
-	    	case GameState.WARD_10:
+	    	case Constant.CHARACTER_FRAME_ROB:
 	    	icon.uvRect = new Rect(0.75f, 0.75f, 0.125f, 0.125f);
 	    	break;
 	    	default:
@@ -31,7 +31,7 @@ public class CharacterHandler : MonoBehaviour
 	    	break;
 	    }
 	    stats.text = "" + GameState.playerName + "\n" + GameState.language.GetText("time") + CharacterHandler.StringifyTimePlayed(GameState.seconds)
-	    + "\n" + GameState.language.GetText("tokens") + playerHandler.CountItem(GameState.I_TOKEN)
+	    + "\n" + GameState.language.GetText("tokens") + playerHandler.CountItem(Constant.ITEM_TOKEN)
 	    + "\n" + GameState.language.GetText("trophies") + gameHandler.GetTrophyCount();
     }
 

@@ -327,7 +327,7 @@ public class CoconutGameHandler : MonoBehaviour
 
 		if (PlayerIsCatching(snake.localPosition))
 		{
-			PlaySound(CoconutGameAudio.SNAKE_BITE);
+			PlaySound(PrefabStore.SND_OW);
 			SetState(STATE_GAME_OVER);
 		}
 	}
@@ -435,9 +435,9 @@ public class CoconutGameHandler : MonoBehaviour
         // game.
         if (score == 100)
         {
-            gameHandler.GiveTrophy(GameHandler.TIMER_TROPHY);
+            gameHandler.GiveTrophy(Constant.TROPHY_COCONUT_100);
         }
-        PlaySound(CoconutGameAudio.CATCH);
+        PlaySound(PrefabStore.SND_CATCH);
         UpdateScore();
     }
 
@@ -446,7 +446,7 @@ public class CoconutGameHandler : MonoBehaviour
 		if (playerOnFloor)
 		{
 			playerVelocityY = jumpPower;
-			PlaySound(CoconutGameAudio.JUMP);
+			PlaySound(PrefabStore.SND_HOP);
 			playerOnFloor = false;
 		}
 	}
@@ -595,30 +595,30 @@ public class CoconutGameHandler : MonoBehaviour
 		}
 		if (score < 5)
 		{
-			appraisalLabel.text = GameState.language.GetText("appraisal1") + gameHandler.GetSmiley(GameHandler.FLAT_SMILE);
+			appraisalLabel.text = GameState.language.GetText("appraisal1") + gameHandler.GetSmiley(Constant.SAD);
 		}
 		else if (score < 10)
 		{
-			appraisalLabel.text = GameState.language.GetText("appraisal2") + gameHandler.GetSmiley(GameHandler.GRIN_SMILE);
+			appraisalLabel.text = GameState.language.GetText("appraisal2") + gameHandler.GetSmiley(Constant.SMILE);
 		}
 		else if (score < 20)
 		{
-			appraisalLabel.text = GameState.language.GetText("appraisal3") + gameHandler.GetSmiley(GameHandler.COOL_SMILE);
+			appraisalLabel.text = GameState.language.GetText("appraisal3") + gameHandler.GetSmiley(Constant.GRIN);
 			gameHandler.IncreaseTokens(1);
 		}
 		else if (score < 50)
 		{
-			appraisalLabel.text = GameState.language.GetText("appraisal4") + gameHandler.GetSmiley(GameHandler.SMART_SMILE);
+			appraisalLabel.text = GameState.language.GetText("appraisal4") + gameHandler.GetSmiley(Constant.SURPRISE);
 			gameHandler.IncreaseTokens(2);
 		}
 		else if (score < 100)
 		{
-			appraisalLabel.text = GameState.language.GetText("appraisal5") + gameHandler.GetSmiley(GameHandler.HAPPY_SMILE);
+			appraisalLabel.text = GameState.language.GetText("appraisal5") + gameHandler.GetSmiley(Constant.VERY_SURPRISE);
 			gameHandler.IncreaseTokens(3);
 		}
 		else
 		{
-            appraisalLabel.text = GameState.language.GetText("appraisal6") + gameHandler.GetSmiley(GameHandler.HAPPY_HEART_SMILE);
+            appraisalLabel.text = GameState.language.GetText("appraisal6") + gameHandler.GetSmiley(Constant.QUESTION_SURPRISE);
 			gameHandler.IncreaseTokens(3);
 		}
 	}
@@ -632,13 +632,13 @@ public class CoconutGameHandler : MonoBehaviour
     {
         switch (GameState.soundLevel)
         {
-            case SoundHandler.SOUND_OFF:
+            case Constant.LEVEL_OFF:
                 sounder.volume = 0;
                 break;
-            case SoundHandler.SOUND_LOW:
+            case Constant.LEVEL_LOW:
                 sounder.volume = 0.25f;
                 break;
-            case SoundHandler.SOUND_HIGH:
+            case Constant.LEVEL_HIGH:
                 sounder.volume = 1;
                 break;
         }

@@ -77,7 +77,7 @@ public class CoinGameHandler : MonoBehaviour
             for (int i = 0; i < MAX_COINS; i++)
             {
 				coins[i] = new Coin();
-                GameObject coinPrefab = Instantiate(prefabStore.prefabs[PrefabStore.COIN], coinGameProps);
+                GameObject coinPrefab = Instantiate(prefabStore.prefabs[PrefabStore.GO_COIN], coinGameProps);
                 coinTransforms[i] = coinPrefab.transform;
 				coinTransforms[i].localEulerAngles = new Vector3(0, 0, Random.Range(0, 360));
 				if (i < MAX_INITIAL_COINS)
@@ -213,14 +213,14 @@ public class CoinGameHandler : MonoBehaviour
 					{
                         RemoveCoin(i);
 						coinTransforms[i].localPosition = OFF_SCREEN;
-						PlaySound(CoconutGameAudio.SLOT_FALL);
+						PlaySound(PrefabStore.SND_COIN_FALL);
 						ignoreMove = true;
 					}
 					if (x > bottomMaxX)
 					{
 						RemoveCoin(i);
 						coinTransforms[i].localPosition = OFF_SCREEN;
-						PlaySound(CoconutGameAudio.SLOT_FALL);
+						PlaySound(PrefabStore.SND_COIN_FALL);
 						ignoreMove = true;
 					}
 					if (y < minY)
@@ -309,10 +309,10 @@ public class CoinGameHandler : MonoBehaviour
                     coinTransforms[i].localPosition = OFF_SCREEN;
 					if (GameState.coinGameWarmingTime <= 0)
 					{
-						playerHandler.GiveItem(ItemHandler.COIN_ITEM, 1);
+						playerHandler.GiveItem(Constant.ITEM_TOKEN, 1);
 					}
 					UpdateUi();
-					PlaySound(CoconutGameAudio.SLOT_FALL);
+					PlaySound(PrefabStore.SND_COIN_FALL);
 				}
 			}
 		}
@@ -350,7 +350,7 @@ public class CoinGameHandler : MonoBehaviour
 	        }
 		}
         // Token items are checked here, but the spending goes through gameHandler.DecreaseTokens.
-        if (playerHandler.CountItem(ItemHandler.COIN_ITEM) > 0)
+        if (playerHandler.CountItem(Constant.ITEM_TOKEN) > 0)
 		{
 			coins[index].active = true;
 			coins[index].fallTime = 0;
@@ -358,7 +358,7 @@ public class CoinGameHandler : MonoBehaviour
 			coinTransforms[index].localEulerAngles = new Vector3(0, 0, Random.Range(0, 360));
 			gameHandler.DecreaseTokens(1);
 			UpdateUi();
-			PlaySound(CoconutGameAudio.COIN_LAUNCH);
+			PlaySound(PrefabStore.SND_COIN_IN);
 		}
 		else
 		{
@@ -368,7 +368,7 @@ public class CoinGameHandler : MonoBehaviour
 
 	private void UpdateUi()
 	{
-		tokenLabel.text = GameState.language.GetText("tokens") + playerHandler.CountItem(ItemHandler.COIN_ITEM);
+		tokenLabel.text = GameState.language.GetText("tokens") + playerHandler.CountItem(Constant.ITEM_TOKEN);
     }
 
 	/// <summary>
@@ -421,13 +421,13 @@ public class CoinGameHandler : MonoBehaviour
     {
         switch (GameState.soundLevel)
         {
-            case SoundHandler.SOUND_OFF:
+            case Constant.LEVEL_OFF:
                 sounder.volume = 0;
                 break;
-            case SoundHandler.SOUND_LOW:
+            case Constant.LEVEL_LOW:
                 sounder.volume = 0.25f;
                 break;
-            case SoundHandler.SOUND_HIGH:
+            case Constant.LEVEL_HIGH:
                 sounder.volume = 1;
                 break;
         }

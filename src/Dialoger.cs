@@ -61,7 +61,7 @@ public class Dialoger : MonoBehaviour
     			if(characterNumber > text.Length){characterNumber = text.Length;}
     			dirty = true;
     		}
-    		unfurlTime = GameState.UNFURL_TIME;
+    		unfurlTime = Constant.UNFURL_TICK;
     	}
    	}
    	

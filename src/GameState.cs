@@ -1,19 +1,5 @@
 using UnityEngine;
 
-/* ***Internationalisation***
- * 
- */
- public enum Language {
-	 /// <summary>
-	 /// Kept in a fixed order, so code that stores or compares a Language by its integer value
-	 /// depends on ENGLISH being 0 and on no entry being inserted before another.
-	 /// </summary>
-	 ENGLISH,
-	 FRENCH,
-	 GERMAN,
-	 SPANISH
- }
- 
  /* ***GameState***
   * This class is just a repository for variables that need to be carried
   * from scene to scene.
@@ -23,6 +9,11 @@ using UnityEngine;
     /// All fields are static and live for the whole process, so they survive scene loads without
     /// being serialised; nothing here resets them between playthroughs.
     /// </summary>
+    // columns of the second dimension of bag: the item id and its count
+    public const int ITEM_ID = 0;
+    public const int ITEM_AMOUNT = 1;
+    // characters Dialoger reveals each tick
+    public const int TEXT_SPEED = 1;
     public static bool android;
     public static bool flash;
     public static bool keyLock;

@@ -108,33 +108,33 @@ public class TrackGameHandler : MonoBehaviour
 		// create obstacles
     	if(hurdles == null)
     	{
-    		hurdles = new Transform[GameState.HURDLE_NUMBER];
-    		for(int i = 0; i < GameState.HURDLE_NUMBER; i++)
+    		hurdles = new Transform[Constant.MAX_HURDLES];
+    		for(int i = 0; i < Constant.MAX_HURDLES; i++)
     		{
-				hurdles[i] = Instantiate(prefabStore.prefabs[PrefabStore.P_TRACK_HURDLE], trackGameProps).transform;
+				hurdles[i] = Instantiate(prefabStore.prefabs[PrefabStore.GO_HURDLE], trackGameProps).transform;
     			hurdles[i].localPosition = OFFSCREEN_HURDLE;
     		}
     	}
     	if(scenery == null)
     	{
-    		scenery = new Transform[GameState.TREE_NUMBER];
-    		for(int i = 0; i < GameState.TREE_NUMBER; i++)
+    		scenery = new Transform[Constant.MAX_TREES];
+    		for(int i = 0; i < Constant.MAX_TREES; i++)
     		{
-				scenery[i] = Instantiate(prefabStore.prefabs[PrefabStore.P_TRACK_TREE], trackGameProps).transform;
+				scenery[i] = Instantiate(prefabStore.prefabs[PrefabStore.GO_TREE], trackGameProps).transform;
     			scenery[i].localPosition = OFFSCREEN_TREE;
     		}
     	}
     	if(line == null)
     	{
-    		line = Instantiate(prefabStore.prefabs[PrefabStore.P_TRACK_LINE], trackGameProps).transform;
+    		line = Instantiate(prefabStore.prefabs[PrefabStore.GO_LINE], trackGameProps).transform;
     	}
     	if(conch == null)
     	{
-    		conch = Instantiate(prefabStore.prefabs[PrefabStore.P_TRACK_CONCH], trackGameProps).transform;
+    		conch = Instantiate(prefabStore.prefabs[PrefabStore.GO_CONCH], trackGameProps).transform;
     	}
     	if(scallop == null)
     	{
-    		scallop = Instantiate(prefabStore.prefabs[PrefabStore.P_TRACK_SCALLOP], trackGameProps).transform;
+    		scallop = Instantiate(prefabStore.prefabs[PrefabStore.GO_SCALLOP], trackGameProps).transform;
     	}
     	// Every call parks the line and shells off screen so a fresh title screen shows none of
     	// them.
@@ -317,7 +317,7 @@ public class TrackGameHandler : MonoBehaviour
 	private void HandleScenery()
 	{
 		bool someOnScreen = false;
-		for(int i = 0; i < GameState.TREE_NUMBER; i++)
+		for(int i = 0; i < Constant.MAX_TREES; i++)
 		{
 			if(scenery[i].localPosition.y > -50.0)
 			{
@@ -357,12 +357,12 @@ public class TrackGameHandler : MonoBehaviour
 				countDownTime = 0.0f;
 				if(countDown <= 0)
 				{
-					PlaySound(GameHandler.S_TRACK_GO);
+					PlaySound(PrefabStore.SND_GO);
 					countDownLabel.gameObject.SetActive(false);
 				}
 				else
 				{
-					PlaySound(GameHandler.S_COUNT_DOWN);	
+					PlaySound(PrefabStore.SND_COUNTDOWN);	
 				}
 			}
 			else
@@ -380,7 +380,7 @@ public class TrackGameHandler : MonoBehaviour
 	{
 		hurdles[nextHurdle].localPosition = new Vector3(distance, hurdleY, hurdles[nextHurdle].localPosition.z);
 		nextHurdle++;
-		if(nextHurdle >= GameState.HURDLE_NUMBER)
+		if(nextHurdle >= Constant.MAX_HURDLES)
 		{
 			nextHurdle = 0;
 		}
@@ -390,7 +390,7 @@ public class TrackGameHandler : MonoBehaviour
 	{
 		scenery[nextScenery].localPosition = new Vector3(distance, treeY, scenery[nextScenery].localPosition.z);
 		nextScenery++;
-		if(nextScenery >= GameState.TREE_NUMBER)
+		if(nextScenery >= Constant.MAX_TREES)
 		{
 			nextScenery = 0;
 		}
@@ -424,11 +424,11 @@ public class TrackGameHandler : MonoBehaviour
 				playerAvatar.running = false;
 				player.localPosition = startingPlayer;
 				playerShadow.localPosition = new Vector3(playerX, playerShadow.localPosition.y, playerShadow.localPosition.z);
-				for(int i = 0; i < GameState.HURDLE_NUMBER; i++)
+				for(int i = 0; i < Constant.MAX_HURDLES; i++)
 				{
 					hurdles[i].localPosition = OFFSCREEN_HURDLE;
 				}
-				for(int i = 0; i < GameState.TREE_NUMBER; i++)
+				for(int i = 0; i < Constant.MAX_TREES; i++)
 				{
 					scenery[i].localPosition = OFFSCREEN_TREE;
 				}
@@ -512,30 +512,30 @@ public class TrackGameHandler : MonoBehaviour
  		}
 		if(distance < 15.0f)
 		{
-			appraisalLabel.text = "" + GameState.language.GetText("appraisal1") + gameHandler.GetSmiley(GameHandler.S_SAD);
+			appraisalLabel.text = "" + GameState.language.GetText("appraisal1") + gameHandler.GetSmiley(Constant.SAD);
 		}
 		else if(distance < 50.0f)
 		{
-			appraisalLabel.text = "" + GameState.language.GetText("appraisal2") + gameHandler.GetSmiley(GameHandler.S_NORM);
+			appraisalLabel.text = "" + GameState.language.GetText("appraisal2") + gameHandler.GetSmiley(Constant.SMILE);
 		}
 		else if(distance < 100.0f)
 		{
-			appraisalLabel.text = "" + GameState.language.GetText("appraisal3") + gameHandler.GetSmiley(GameHandler.S_HAPPY);
+			appraisalLabel.text = "" + GameState.language.GetText("appraisal3") + gameHandler.GetSmiley(Constant.GRIN);
 			gameHandler.IncreaseTokens(1);
 		}
 		else if(distance < 250.0f)
 		{
-			appraisalLabel.text = "" + GameState.language.GetText("appraisal4") + gameHandler.GetSmiley(GameHandler.S_HAPPY2);
+			appraisalLabel.text = "" + GameState.language.GetText("appraisal4") + gameHandler.GetSmiley(Constant.SURPRISE);
 			gameHandler.IncreaseTokens(2);
 		}
 		else if(distance < 1000.0f)
 		{
-			appraisalLabel.text = "" + GameState.language.GetText("appraisal5") + gameHandler.GetSmiley(GameHandler.S_HAPPY3);
+			appraisalLabel.text = "" + GameState.language.GetText("appraisal5") + gameHandler.GetSmiley(Constant.VERY_SURPRISE);
 			gameHandler.IncreaseTokens(3);
 		}
 		else
 		{
-			appraisalLabel.text = "" + GameState.language.GetText("appraisal6") + gameHandler.GetSmiley(GameHandler.S_COOL);
+			appraisalLabel.text = "" + GameState.language.GetText("appraisal6") + gameHandler.GetSmiley(Constant.QUESTION_SURPRISE);
 			gameHandler.IncreaseTokens(3);
 		}
 	}
@@ -570,7 +570,7 @@ public class TrackGameHandler : MonoBehaviour
 		if(playerOnFloor)
 		{
 			playerVelocityY = jumpPower;
-			PlaySound(GameHandler.S_MULTI);
+			PlaySound(PrefabStore.SND_HOP);
 			playerY = floorY;
 			playerOnFloor = false;
 		}
@@ -615,12 +615,12 @@ public class TrackGameHandler : MonoBehaviour
 	/// </summary>
 	private void Uninitialise()
 	{
-		for(int i = 0; i < GameState.HURDLE_NUMBER; i++)
+		for(int i = 0; i < Constant.MAX_HURDLES; i++)
     	{
     		Destroy(hurdles[i].gameObject);
     	}
     	hurdles = null;
-    	for(int i = 0; i < GameState.TREE_NUMBER; i++)
+    	for(int i = 0; i < Constant.MAX_TREES; i++)
     	{
     		Destroy(scenery[i].gameObject);
     	}

@@ -1,0 +1,77 @@
+using System;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// What a scene file would hold, made in code: objects, UI elements, blank art and inspector values.
+/// </summary>
+public static class Build
+{
+    public static GameObject Object(string name, Transform parent = null, bool ui = false)
+    {
+        var o = new GameObject(name, ui || parent is RectTransform);
+        o.transform.SetParent(parent);
+        return o;
+    }
+
+    /// <summary>A new object carrying a component of type T.</summary>
+    public static T Add<T>(string name, Transform parent = null) where T : Component =>
+        Object(name, parent, typeof(UnityEngine.EventSystems.UIBehaviour).IsAssignableFrom(typeof(T))).AddComponent<T>();
+
+    public static Text Label(string name, Transform parent, string text = "")
+    {
+        Text label = Add<Text>(name, parent);
+        label.text = text;
+        return label;
+    }
+
+    /// <summary>A button with its label as a child Text.</summary>
+    public static GameObject Button(string name, Transform parent, string label)
+    {
+        GameObject button = Add<Button>(name, parent).gameObject;
+        Label("Label", button.transform, label);
+        return button;
+    }
+
+    public static GameObject Inactive(GameObject o)
+    {
+        o.SetActive(false);
+        return o;
+    }
+
+    public static Material Material(string name) => new Material { name = name, mainTexture = new Texture { name = name } };
+
+    public static AudioClip Clip(string name, float length = 1) => new AudioClip { name = name, length = length };
+
+    /// <summary>A renderer with a blank material of its own.</summary>
+    public static MeshRenderer Renderer(GameObject o, string material = "blank")
+    {
+        MeshRenderer renderer = o.AddComponent<MeshRenderer>();
+        renderer.sharedMaterial = Material(material);
+        return renderer;
+    }
+
+    /// <summary>
+    /// Fills each empty public reference field of c with a child object named after the field,
+    /// carrying a component of the field's type.
+    /// </summary>
+    public static T Fill<T>(T c) where T : Component
+    {
+        foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
+        {
+            if (f.GetValue(c) is UnityEngine.Object value && value) continue;
+            if (f.FieldType == typeof(GameObject)) f.SetValue(c, Object(f.Name, c.transform));
+            else if (f.FieldType == typeof(Transform)) f.SetValue(c, Object(f.Name, c.transform).transform);
+            else if (typeof(Component).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract)
+                f.SetValue(c, Add(f.FieldType, f.Name, c.transform));
+        }
+        return c;
+    }
+
+    static Component Add(Type type, string name, Transform parent)
+    {
+        GameObject o = Object(name, parent, typeof(UnityEngine.EventSystems.UIBehaviour).IsAssignableFrom(type) || type == typeof(RectTransform));
+        return type == typeof(RectTransform) ? o.transform : o.AddComponent(type);
+    }
+}

@@ -1,0 +1,44 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Drives the program as a player would: the host's scenes, its commands, the engine stand-in's
+/// frames. Each test starts a fresh run with its own PlayerPrefs file.
+/// </summary>
+public abstract class Play : IDisposable
+{
+    readonly string folder = Directory.CreateTempSubdirectory("game-tests").FullName;
+    readonly string home = Directory.GetCurrentDirectory();
+
+    protected Play()
+    {
+        Directory.SetCurrentDirectory(folder);
+        PlayerPrefs.path = Path.Combine(folder, "PlayerPrefs.txt");
+        Scenes.Register();
+        Start("Title");
+    }
+
+    /// <summary>A new run of the program on the same save, as `dotnet run` again.</summary>
+    protected void Start(string scene)
+    {
+        EngineLoop.Reset();
+        UnityEngine.Random.InitState(1);
+        EngineLoop.LoadScene(scene);
+        Run("frames 1");
+    }
+
+    protected string Run(params string[] lines) => string.Join("\n", lines.Select(Commands.Run).Where(s => s.Length > 0));
+
+    protected string Show() => Run("show");
+
+    public void Dispose()
+    {
+        Directory.SetCurrentDirectory(home);
+        Directory.Delete(folder, true);
+    }
+}

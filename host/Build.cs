@@ -54,7 +54,7 @@ public static class Build
 
     /// <summary>
     /// Fills each empty public reference field of c with a child object named after the field,
-    /// carrying a component of the field's type.
+    /// carrying a component of the field's type (an engine type: the game's own scripts are set by hand).
     /// </summary>
     public static T Fill<T>(T c) where T : Component
     {
@@ -63,7 +63,7 @@ public static class Build
             if (f.GetValue(c) is UnityEngine.Object value && value) continue;
             if (f.FieldType == typeof(GameObject)) f.SetValue(c, Object(f.Name, c.transform));
             else if (f.FieldType == typeof(Transform)) f.SetValue(c, Object(f.Name, c.transform).transform);
-            else if (typeof(Component).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract)
+            else if (typeof(Component).IsAssignableFrom(f.FieldType) && f.FieldType.Assembly == typeof(Component).Assembly)
                 f.SetValue(c, Add(f.FieldType, f.Name, c.transform));
         }
         return c;

@@ -36,6 +36,20 @@ public abstract class Play : IDisposable
 
     protected string Show() => Run("show");
 
+    /// <summary>Begin on the title, the intro as Moon named Ada, until the player can walk at (120,120).</summary>
+    protected void NewGame()
+    {
+        Run("press TitleHandler.Play", "frames 2", "key Space", "frames 2", "press IntroHandler.ChooseMoon",
+            "type IntroHandler.nameField Ada", "press IntroHandler.Continue", "frames 30", "key Space", "frames 200");
+        Assert.False(GameObject.Find("IntroHandler"));
+    }
+
+    /// <summary>Arrow keys, one tile each: e.g. Walk("Right", 3) then Walk("Up").</summary>
+    protected void Walk(string direction, int steps = 1)
+    {
+        for (int i = 0; i < steps; i++) Run("key " + direction + "Arrow", "frames 16");
+    }
+
     public void Dispose()
     {
         Directory.SetCurrentDirectory(home);

@@ -47,7 +47,7 @@ public abstract class Play : IDisposable
     /// <summary>Arrow keys, one tile each: e.g. Walk("Right", 3) then Walk("Up").</summary>
     protected void Walk(string direction, int steps = 1)
     {
-        for (int i = 0; i < steps; i++) Run("key " + direction + "Arrow", "frames 16");
+        for (int i = 0; i < steps; i++) Run("key " + direction + "Arrow", "frames 24");
     }
 
     public void Dispose()

@@ -101,7 +101,6 @@ namespace UnityEngine
     public class GameObject : Object
     {
         [EngineState] internal readonly List<Component> components = new List<Component>();
-        [EngineState] internal bool awoken;
         public Transform transform { get; private set; }
         public bool activeSelf { get; internal set; } = true;
 

@@ -60,6 +60,4 @@ public static partial class Scenes
         title.musicPlayer.Play();
         title.messager = Messager(canvas);
     }
-
-    static void MapEditor() { }
 }

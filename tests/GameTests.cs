@@ -62,9 +62,16 @@ public class GameTests : Play
     public void SaveAndContinue()
     {
         NewGame();
-        Walk("Right", 3);
+        Walk("Right", 11);
+        Walk("Down");
+        MapHandler map = GameObject.Find("MapHandler").GetComponent<MapHandler>();
+        int tile = map.GetTile(131, 119);
+        Assert.NotEqual(63, tile);
+        Walk("Up");
+        Walk("Left", 8);
         Run("press GameHandler.Save");
         Assert.Contains("Messager/Text: Saved :)", Run("frames 1", "show"));
+        string companion = GameState.otherPlayerHandler3.Serialise();
 
         Start("Title");
         Assert.Contains("Canvas/Continue/SubText: Ada", Show());
@@ -72,6 +79,9 @@ public class GameTests : Play
         Assert.False(GameObject.Find("IntroHandler"));
         Assert.Equal((123, 120, 16, "Ada"), (GameState.playerX, GameState.playerZ, GameState.characterFrame, GameState.playerName));
         Assert.Equal(new Vector3(123, 0, 120), GameObject.Find("PlayerHandler").transform.position);
+        Assert.Equal((1, 1), (GameState.bag[0, GameState.ITEM_ID], GameState.bag[0, GameState.ITEM_AMOUNT]));
+        Assert.Equal(tile, GameObject.Find("MapHandler").GetComponent<MapHandler>().GetTile(131, 119));
+        Assert.Equal(companion, GameState.otherPlayerHandler3.Serialise());
 
         Walk("Right");
         Application.Quit();

@@ -114,11 +114,11 @@ public static partial class Scenes
         Build.Button("Exit", menu.transform, "Exit");
         CharacterHandler character = Build.Fill(Build.Add<CharacterHandler>("CharacterCard", canvas));
         character.gameObject.SetActive(false);
-        ScrollRect bagScroller = Build.Add<ScrollRect>("Bag", canvas);
-        BagHandler bag = Build.Add<BagHandler>("BagHandler", bagScroller.transform);
+        BagHandler bag = Build.Add<BagHandler>("Bag", canvas);
+        ScrollRect bagScroller = Build.Add<ScrollRect>("Scroller", bag.transform);
         bag.scrollView = Build.Object("Content", bagScroller.transform).transform;
-        Build.Button("Back", bagScroller.transform, "Back");
-        bagScroller.gameObject.SetActive(false);
+        Build.Button("Back", bag.transform, "Back");
+        bag.gameObject.SetActive(false);
         MapScreenHandler mapScreen = Build.Add<MapScreenHandler>("MapScreen", canvas);
         Build.Button("Back", mapScreen.transform, "Back");
         mapScreen.playerNode = Build.Add<PlayerNode>("PlayerNode", mapScreen.transform);

@@ -1274,6 +1274,10 @@ public class PlayerHandler : MonoBehaviour
 
         GameState.bag[15, 0] = 0;
         GameState.bag[15, 1] = 0;
+        if ( GameState.bag[i, 1] > 0 )
+        {
+          i--;
+        }
       }
     }
 

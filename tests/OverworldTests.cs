@@ -195,4 +195,35 @@ public class OverworldTests : Play
         Run("key Escape", "frames 1");
         Assert.False(GameObject.Find("MapScreen"));
     }
+
+    /// <summary>
+    /// The bag: bucket, balloon, tokens (a pearl's, then dug up), treasure. The balloon bought with
+    /// the last tokens joins its stack, so the token slot before the treasure is left empty.
+    /// </summary>
+    [Fact]
+    public void TreasureLeavesTheBagAfterEveryTokenIsSpent()
+    {
+        NewGame();
+        Walk("Right", 19);
+        Walk("Down");
+        Walk("Up");
+        Walk("Right", 3);
+        Walk("Down");
+        Walk("Up");
+        Walk("Right");
+        Walk("Down");
+        Walk("Up");
+        Walk("Left", 13);
+        Use(3);
+        Walk("Right", 11);
+        Walk("Down");
+        for (int i = 0; i < 300 && Count(7) < 5; i++) Use(1);
+        Walk("Up");
+        Walk("Left", 11);
+        Walk("Down");
+        Run("press PrizeOptionDialoger.ConfirmOffer");
+        Assert.Equal((0, 2, 1), (Count(7), Count(5), Count(4)));
+        Use(3);
+        Assert.Equal((0, 10), (Count(4), Count(7)));
+    }
 }

@@ -22,6 +22,16 @@ public class OverworldTests : Play
         Use(1);
     }
 
+    /// <summary>Space (or the action button) shows the whole text, then closes the dialog.</summary>
+    string CloseDialog(string key = "key Space")
+    {
+        Run(key, "frames 2");
+        string text = Show();
+        Run(key, "frames 2");
+        Assert.False(GameObject.Find("Background"));
+        return text;
+    }
+
     [Fact]
     public void EntranceLeadsIndoorsAndTheExitBackOut()
     {
@@ -35,16 +45,6 @@ public class OverworldTests : Play
         Walk("Left");
         Assert.Equal((131, 121, false), (GameState.playerX, GameState.playerZ, GameState.indoors));
         Assert.Equal(2, GameState.teleportCount);
-    }
-
-    /// <summary>Space (or the action button) shows the whole text, then closes the dialog.</summary>
-    string CloseDialog(string key = "key Space")
-    {
-        Run(key, "frames 2");
-        string text = Show();
-        Run(key, "frames 2");
-        Assert.False(GameObject.Find("Background"));
-        return text;
     }
 
     [Fact]

@@ -81,7 +81,9 @@ public class OverworldTests : Play
         Walk("Up");
         Assert.Contains("Messager/Text: Welcome to the island", Show());
         Walk("Down");
-        Assert.Contains("Background/Text: A comfy bed", CloseDialog());
+        Assert.Contains("Background/Text: A comfy bed", Show());
+        Run("key Space", "frames 2");
+        Assert.False(GameObject.Find("Background"));
         Walk("Right");
         Walk("Down", 3);
         Assert.False(GameObject.Find("Background"));

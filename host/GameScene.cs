@@ -257,7 +257,4 @@ public static partial class Scenes
         node.icon = Build.Object("Icon", node.transform);
         node.icon.AddComponent<RawImage>().uvRect = new Rect(0.625f, 0.125f, 0.125f, 0.125f);
     }
-
-    /// <summary>The decorative scripts.</summary>
-    static void Decor(GameParts parts) { }
 }

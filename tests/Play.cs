@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -26,6 +27,10 @@ public abstract class Play : IDisposable
     /// <summary>A new run of the program on the same save, as `dotnet run` again.</summary>
     protected void Start(string scene)
     {
+        // A new process: GameState's statics start afresh.
+        foreach (FieldInfo f in typeof(GameState).GetFields(BindingFlags.Public | BindingFlags.Static).Where(f => !f.IsLiteral))
+            f.SetValue(null, f.FieldType.IsValueType ? System.Activator.CreateInstance(f.FieldType) : null);
+        typeof(GameState).TypeInitializer.Invoke(null, null);
         EngineLoop.Reset();
         UnityEngine.Random.InitState(1);
         EngineLoop.LoadScene(scene);

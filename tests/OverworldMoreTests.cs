@@ -158,8 +158,8 @@ public class OverworldMoreTests : Play
         Type[] decor = { typeof(Rotate), typeof(SinPos), typeof(ScrollTexture), typeof(CycleUv), typeof(CycleMaterial), typeof(Mover), typeof(Rock), typeof(WindsurferHandler), typeof(TextureShower) };
         Func<Component, string> look = c =>
         {
-            Material m = c is ScrollTexture s ? s.mat : c.GetComponent<Renderer>().sharedMaterial;
-            return $"{c.transform.position} {c.transform.localEulerAngles} {m.name} {m.GetTextureOffset("_MainTex")}";
+            Material m = c is ScrollTexture s ? s.mat : c.GetComponent<Renderer>()?.sharedMaterial;
+            return $"{c.transform.position} {c.transform.localEulerAngles} {m?.name} {m?.GetTextureOffset("_MainTex")}";
         };
         var parts = EngineLoop.Objects.Where(o => o.activeInHierarchy).SelectMany(o => o.GetComponents<Component>()).Where(c => decor.Contains(c.GetType())).ToList();
         var before = parts.Select(look).ToList();

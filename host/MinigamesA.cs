@@ -13,9 +13,9 @@ public static partial class Scenes
     }
 
     /// <summary>
-    /// A minigame's handler panel under the canvas with its title, help box and the buttons it has
-    /// (Begin, Help, Back, Return (calls Back), Menu (GoToMain), Play (Run), Next, and Close (GoToMain) in the help box), and
-    /// its props in front of the main camera: x right, y up on screen, at the given distance.
+    /// A minigame's handler panel under the canvas: its title, its help box (with Close: GoToMain) and
+    /// the buttons it has: Begin, Help, Back, Return (Back), Menu (GoToMain), Play (Run), Next. Its
+    /// props hang in front of the main camera (x right, y up on screen) at the given distance.
     /// </summary>
     static T Screens<T>(GameParts parts, string name, string title, string help, float distance, out GameObject props) where T : MonoBehaviour
     {
@@ -250,7 +250,7 @@ public static partial class Scenes
         t.sceneryVelocityModifier = 1;
         t.runSpeed = 0.15f;
         t.playerX = -2;
-        t.hurdleY = -1.5f;
+        t.hurdleY = -1.9f;
         t.treeY = 1;
         t.lineY = -2.2f;
         t.shellY = -2.6f;

@@ -243,7 +243,7 @@ public static partial class Scenes
         Transform p = t.trackGameProps = props.transform;
         t.jumpPower = 7;
         t.gravity = -25;
-        t.initialVelocityX = 4;
+        t.initialVelocityX = 5;
         t.velocityIncrease = 0.2f;
         t.maxVelocity = 10;
         t.distanceModifier = 1;

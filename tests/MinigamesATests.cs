@@ -62,7 +62,8 @@ public class MinigamesATests : Play
         Run("press CoconutGameHandler.Help");
         Assert.Contains("Catch the falling coconuts", Show());
         Run("press CoconutGameHandler.GoToMain", "press CoconutGameHandler.Begin");
-        // Under the lowest coconut, off the snake's patch (hopping it where it lies), to 10 catches.
+        // Under the lowest coconut, clear of a falling snake, hopping one that lies in the way or
+        // slithers this way; to 10 catches, then a coconut is let fall.
         for (int i = 0; i < 20000 && c.scoreBox.activeSelf && int.Parse(c.scoreLabel.text.Split(' ')[1]) < 10; i++)
         {
             float px = c.player.localPosition.x;
@@ -70,10 +71,18 @@ public class MinigamesATests : Play
             float target = low ? low.localPosition.x : px;
             Vector3 snake = c.snake.localPosition;
             bool jump = false;
-            if (snake.y > -50 && snake.y < 1)
+            if (snake.y > -50 && snake.y < -0.3f)
             {
+                // Hopped from just out of reach: a hop is high enough 0.1 s after the key.
                 float side = px < snake.x ? -1 : 1, d = Math.Abs(px - snake.x);
-                if (snake.y < -1.9f && (target - snake.x) * side < -1.1f) jump = d > 1.1f && d < 1.6f;
+                byte state = Field<byte>(c, "snakeState");
+                bool coming = state == 2 && snake.x * side > 0;
+                float closing = 6 + (coming ? 1.5f : state == 2 ? -1.5f : 0);
+                if (snake.y < -1.9f && ((target - snake.x) * side < -1.1f || coming && d < 2.5f))
+                {
+                    if (d < 0.8f + closing * 0.1f && c.player.localPosition.y <= -2) target = snake.x + side * 3;
+                    else { target = snake.x - side * 3; jump = d < 1 + closing * 0.1f; }
+                }
                 else if ((target - snake.x) * side < 1.1f) target = snake.x + side * 1.1f;
             }
             Hold(Arrow(target, px, 0.2f));
@@ -98,16 +107,27 @@ public class MinigamesATests : Play
         BoatGameHandler b = Enter<BoatGameHandler>(133, "Boat Race", 4);
         Run("press BoatGameHandler.Begin", "frames 30");
         Assert.Equal("3", b.countDownLabel.text);
-        // Steers for the lane with the fewest hazards and boats close ahead, and for ramps.
         for (int i = 0; i < 3000 && !b.finalBox.activeSelf; i++)
         {
             float[] x = Field<float[]>(b, "boatX"), y = Field<float[]>(b, "boatY");
+            float vy = Field<float[]>(b, "boatVelocityY")[0], air = Field<float[]>(b, "airTime")[0];
             var near = Field<Array>(b, "obstacles").Cast<object>().Where(o => o != null)
-                .Select(o => (ramp: Field<byte>(o, "type") == 1, x: Field<float>(o, "x"), y: Field<float>(o, "y")))
-                .Concat(new[] { (ramp: false, x: x[1], y: y[1]), (ramp: false, x: x[2], y: y[2]) })
-                .Where(o => o.y > y[0] - 1 && o.y < y[0] + 8).ToList();
-            Func<float, float> cost = lane => Math.Abs(lane - x[0]) * 0.1f
-                + near.Where(o => Math.Abs(o.x - lane) < 0.8f).Sum(o => (o.ramp ? -0.5f : 1) / (1 + Math.Max(0, o.y - y[0])));
+                .Select(o => (type: Field<byte>(o, "type"), x: Field<float>(o, "x"), y: Field<float>(o, "y") - y[0]))
+                .Where(o => o.y > -1 && o.y < 12).ToList();
+            // Steers for the lane that, sailed for 2 s (sideways at 2 a second), meets a ramp first, or
+            // a hazard (in the air, only an island) or a boat last.
+            Func<float, float> cost = lane =>
+            {
+                for (float s = 0; s < 2; s += 0.05f)
+                {
+                    float at = x[0] + Math.Sign(lane - x[0]) * Math.Min(2 * s, Math.Abs(lane - x[0])), ahead = vy * s;
+                    foreach (var o in near.Where(o => Math.Abs(o.x - at) < 0.55f && Math.Abs(o.y - ahead) < 0.8f))
+                        if (o.type == 1) return -1 + s;
+                        else if (o.type == 2 || air < s) return 10 - s;
+                    if (Enumerable.Range(1, 2).Any(k => Math.Abs(x[k] - at) < 0.55f && Math.Abs(y[k] - y[0]) < 0.8f)) return 10 - s;
+                }
+                return Math.Abs(lane - x[0]) * 0.1f;
+            };
             float best = Enumerable.Range(0, 29).Select(k => -3.5f + k * 0.25f).OrderBy(cost).First();
             Hold(Arrow(best, x[0], 0.1f));
             Run("frames 5");

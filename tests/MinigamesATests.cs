@@ -7,8 +7,8 @@ using Xunit;
 
 /// <summary>
 /// The coconut, boat, pyramid, ball and track minigames: each reached on the island, played with the
-/// keys and the mouse to its end, paid for, and left again. The players below watch the game's
-/// objects (where the ball, the coconuts, the hurdles are) as a player watches the screen.
+/// keys and the mouse to its end, paid for, and left again. The players below read where things are
+/// and how they move (coconuts, snake, rocks, tiles, ball, hurdles) as a player watches the screen.
 /// </summary>
 public class MinigamesATests : Play
 {

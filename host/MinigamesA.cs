@@ -64,10 +64,11 @@ public static partial class Scenes
         return avatar;
     }
 
-    static GameObject Box(string name, Transform parent, out Text label, string text = "")
+    /// <summary>A box of the panel with its label.</summary>
+    static GameObject Box(string name, Transform parent, out Text label)
     {
         GameObject box = Build.Object(name, parent);
-        label = Build.Label("Label", box.transform, text);
+        label = Build.Label("Label", box.transform);
         return box;
     }
 
@@ -243,6 +244,8 @@ public static partial class Scenes
         Transform p = t.trackGameProps = props.transform;
         t.jumpPower = 7;
         t.gravity = -25;
+        // From 5 a second one jump clears two hurdles 2 apart (the runner's y is a hurdle's + 0.4,
+        // so a jump clears one while 0.1 up).
         t.initialVelocityX = 5;
         t.velocityIncrease = 0.2f;
         t.maxVelocity = 10;

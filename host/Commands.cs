@@ -62,7 +62,7 @@ public static class Commands
         int n = 1;
         int hash = spec.IndexOf('#');
         if (hash >= 0) { n = int.Parse(spec.Substring(hash + 1)); spec = spec.Substring(0, hash); }
-        var found = EngineLoop.Objects.Where(o => o.activeInHierarchy)
+        var found = EngineLoop.Objects.Where(Shown)
             .SelectMany(o => o.GetComponents<Component>()).Where(c => c.GetType().Name == spec).ToList();
         if (found.Count < n) throw new ArgumentException("no active " + spec + (n > 1 ? " #" + n : ""));
         return found[n - 1];
@@ -102,12 +102,21 @@ public static class Commands
         return "";
     }
 
+    /// <summary>Active, and, for UI, not parked off the screen (as the coin game's panel is while unused).</summary>
+    static bool Shown(GameObject o)
+    {
+        if (!o.activeInHierarchy) return false;
+        if (!(o.transform is RectTransform)) return true;
+        Vector3 p = o.transform.position;
+        return Math.Abs(p.x) <= UnityEngine.Screen.width && Math.Abs(p.y) <= UnityEngine.Screen.height;
+    }
+
     static string Path(Transform t) => t.parent == null ? t.name : Path(t.parent) + "/" + t.name;
 
     static string Show()
     {
         var sb = new StringBuilder(EngineLoop.sceneName);
-        foreach (GameObject o in EngineLoop.Objects.Where(o => o.activeInHierarchy))
+        foreach (GameObject o in EngineLoop.Objects.Where(Shown))
         {
             Text text = o.GetComponent<Text>();
             if (text != null && text.text.Length > 0) sb.Append('\n').Append(Path(o.transform)).Append(": ").Append(text.text.Replace("\n", " / "));

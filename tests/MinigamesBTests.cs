@@ -19,6 +19,7 @@ public class MinigamesBTests : Play
         const string moves = "1333 2123 0222 0402 2321 2022 2404 2624 3212 0222 3032 3212 3414 0424 3634 3414 5232 4042 4222 1232 3234 4424 1434 4644 4345 6444 3454 6264 6444 4543 4363";
         foreach (string m in moves.Split(' '))
             Run(Hole(m[0] - '0', m[1] - '0'), "down", Hole(m[2] - '0', m[3] - '0'), "up");
+        Run("frames 2");
     }
 
     [Fact]

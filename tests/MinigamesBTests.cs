@@ -42,5 +42,39 @@ public class MinigamesBTests : Play
         Assert.Equal(123, GameState.playerX);
     }
 
+    /// <summary>Where the named object shows on screen.</summary>
+    static string Aim(string name)
+    {
+        Vector3 s = Camera.main.WorldToScreenPoint(GameObject.Find(name).transform.position);
+        return $"mouse {s.x:0} {s.y:0}";
+    }
+
+    [Fact]
+    public void CoinPusherTakesTokensAndPaysSomeBack()
+    {
+        NewGame();
+        Walk("Left", 6);
+        Walk("Down");
+        Assert.Contains("Out of order", Show());
+        Walk("Right", 6);
+        PlaySolitaire();
+        Run("press SolitaireGameHandler.Back", "frames 120");
+        Walk("Left", 10);
+        Walk("Down");
+        Assert.Contains("CoinGameHandler/Tokens: Tokens: 5", Show());
+        foreach (string slot in new[] { "LeftSlot", "MiddleSlot", "RightSlot", "LeftSlot", "MiddleSlot" })
+            Run(Aim(slot), "click", "frames 10");
+        Assert.Equal(5, GameState.tokensSpent);
+        Run(Aim("RightSlot"), "frames 40", "click", "frames 2");
+        Assert.Contains("I'm out of tokens", Show());
+        Run("frames 3600");
+        Assert.True(Tokens() > 0);
+        Assert.Contains("Tokens: " + Tokens(), Show());
+        Run("press CoinGameHandler.Back");
+        Assert.DoesNotContain("CoinGameHandler", Show());
+        Walk("Right");
+        Assert.Equal(115, GameState.playerX);
+    }
+
     static int Tokens() => GameObject.Find("PlayerHandler").GetComponent<PlayerHandler>().CountItem(Constant.ITEM_TOKEN);
 }

@@ -876,6 +876,7 @@ public class FishingGameHandler : MonoBehaviour {
 
 			case 1: {	// Play
 
+				highScoreUpdated = false;
 				timerLabel.text = "" + (int)timeLeft;
 
 				titleBox.SetActive(false);

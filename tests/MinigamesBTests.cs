@@ -1,9 +1,20 @@
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 public class MinigamesBTests : Play
 {
+    /// <summary>Each test a new program: GameState's statics (high scores, trophies...) as a new process has them.</summary>
+    public MinigamesBTests()
+    {
+        foreach (FieldInfo f in typeof(GameState).GetFields(BindingFlags.Public | BindingFlags.Static))
+            if (!f.IsLiteral) f.SetValue(null, f.FieldType.IsValueType ? System.Activator.CreateInstance(f.FieldType) : null);
+        typeof(GameState).TypeInitializer?.Invoke(null, null);
+        Start("Title");
+    }
+
     /// <summary>Where a solitaire hole (x, y: 0..6) shows on screen.</summary>
     static string Hole(int x, int y)
     {
@@ -74,6 +85,73 @@ public class MinigamesBTests : Play
         Assert.DoesNotContain("CoinGameHandler", Show());
         Walk("Right");
         Assert.Equal(115, GameState.playerX);
+    }
+
+    /// <summary>
+    /// A fishing round to its end, as a player watching the sea: the hook goes to the next fish coming
+    /// its way until `catches` are caught, a fish on the hook goes up, anything else is kicked off.
+    /// </summary>
+    void Fish(int catches)
+    {
+        Transform props = GameObject.Find("FishingGameProps").transform, hook = GameObject.Find("Hook").transform;
+        Text score = GameObject.Find("ScoreBox").GetComponentInChildren<Text>();
+        while (!GameObject.Find("FinalScore"))
+        {
+            float hookY = hook.localPosition.y, target = 3;
+            if (GameObject.Find("HookJelly") || GameObject.Find("HookKelp")) { Run("key Space", "frames 1"); continue; }
+            if (!GameObject.Find("HookFish") && !GameObject.Find("HookBigFish") && int.Parse(score.text.Split(' ')[0]) < catches)
+            {
+                float soonest = float.MaxValue;
+                for (int i = 0; i < props.childCount; i++)
+                {
+                    Transform f = props.GetChild(i);
+                    Vector3 p = f.localPosition;
+                    bool coming = p.x * f.localScale.x > -0.5f;
+                    if (f.name.Contains("Fish(") && p.y > -50 && coming && Mathf.Abs(p.x) / 2 < soonest && Mathf.Abs(p.y - hookY) / 4 < Mathf.Abs(p.x) / 2 + 0.2f)
+                    {
+                        soonest = Mathf.Abs(p.x) / 2;
+                        target = p.y;
+                    }
+                }
+            }
+            Run(hookY < target - 0.2f ? "hold UpArrow" : "release UpArrow", hookY > target + 0.2f ? "hold DownArrow" : "release DownArrow", "frames 2");
+        }
+        Run("release UpArrow", "release DownArrow");
+    }
+
+    [Fact]
+    public void FishingRoundScoresPaysAndKeepsTheHighScore()
+    {
+        NewGame();
+        Walk("Right", 14);
+        Walk("Up");
+        Assert.Contains("[Canvas/FishingGameHandler/Begin]", Show());
+        Run("press FishingGameHandler.Begin");
+        Fish(99);
+        string shown = Show();
+        Assert.Contains("FinalScore: High score! 22 fish!", shown);
+        Assert.Contains("Appraisal: Amazing!", shown);
+        Assert.Contains("High score: 22", shown);
+        Assert.Equal(22, GameState.highScoreFish);
+        Assert.Equal(2, Tokens());
+        Run("press FishingGameHandler.GoToMain", "press FishingGameHandler.Back");
+        Assert.Equal(2, Tokens());
+        Walk("Right");
+        Assert.Equal(135, GameState.playerX);
+    }
+
+    [Fact]
+    public void FishingRoundThatOnlyTiesTheHighScoreIsNoNewRecord()
+    {
+        NewGame();
+        Walk("Right", 14);
+        Walk("Up");
+        Run("press FishingGameHandler.Begin");
+        Fish(2);
+        Assert.Contains("FinalScore: High score! 2 fish!", Show());
+        Run("press FishingGameHandler.GoToMain", "press FishingGameHandler.Begin");
+        Fish(2);
+        Assert.Contains("FinalScore: You caught 2 fish!", Show());
     }
 
     static int Tokens() => GameObject.Find("PlayerHandler").GetComponent<PlayerHandler>().CountItem(Constant.ITEM_TOKEN);

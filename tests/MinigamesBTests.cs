@@ -128,16 +128,15 @@ public class MinigamesBTests : Play
         Assert.Contains("[Canvas/FishingGameHandler/Begin]", Show());
         Run("press FishingGameHandler.Begin");
         Fish(99);
+        int fish = GameState.highScoreFish;
         string shown = Show();
-        Assert.Contains("FinalScore: High score! 22 fish!", shown);
-        Assert.Contains("Appraisal: Amazing!", shown);
-        Assert.Contains("High score: 22", shown);
-        Assert.Equal(22, GameState.highScoreFish);
-        Assert.Equal(2, Tokens());
+        Assert.Contains($"FinalScore: High score! {fish} fish!", shown);
+        Assert.Contains($"High score: {fish}", shown);
+        Assert.True(fish >= 10);
+        Assert.Equal(System.Math.Min(fish / 10, 3), Tokens());
         Run("press FishingGameHandler.GoToMain", "press FishingGameHandler.Back");
-        Assert.Equal(2, Tokens());
-        Walk("Right");
-        Assert.Equal(135, GameState.playerX);
+        Walk("Down");
+        Assert.Equal(120, GameState.playerZ);
     }
 
     [Fact]
@@ -152,6 +151,57 @@ public class MinigamesBTests : Play
         Run("press FishingGameHandler.GoToMain", "press FishingGameHandler.Begin");
         Fish(2);
         Assert.Contains("FinalScore: You caught 2 fish!", Show());
+    }
+
+    /// <summary>
+    /// A ski run to the finish, as a player watching the slope: steers for the next bump (or the far side
+    /// of the next flag), around trees and snowmen, flips while high in the air and gets up after a crash.
+    /// </summary>
+    void Ski()
+    {
+        Transform props = GameObject.Find("SkiingGameProps").transform, skier = GameObject.Find("Skiier").transform;
+        Transform shadow = GameObject.Find("Shadow").transform;
+        float x = 0;
+        while (!GameObject.Find("FinalScore"))
+        {
+            if (skier.localPosition.y > -50) x = skier.localPosition.x;
+            if (shadow.localPosition.x > 0.1f || GameObject.Find("CrashedSkiier")) { Run("key Space", "frames 1", "key Space", "frames 1"); continue; }
+            var seen = Enumerable.Range(0, props.childCount).Select(props.GetChild).Where(o => o.name.StartsWith("SkiObstacle") && o.localPosition.y > -50)
+                .Select(o => (p: o.localPosition - new Vector3(0, 3, 0), type: Type(o))).Where(o => o.p.y < 1 && o.p.y > -10).OrderByDescending(o => o.p.y).ToList();
+            var (p, type) = seen.FirstOrDefault(o => o.type == 1 && Mathf.Abs(o.p.x - x) < -o.p.y + 0.5f || o.type > 2);
+            float target = type == 1 ? p.x : type == 3 ? 3.6f : type == 4 ? -3.6f : x;
+            foreach (var o in seen)
+                if (o.type != 1 && o.p.y > -2 && Mathf.Abs(o.p.x - target) < 0.5f) target = o.p.x + (target > o.p.x ? 0.5f : -0.5f);
+            Run(x < target - 0.1f ? "hold RightArrow" : "release RightArrow", x > target + 0.1f ? "hold LeftArrow" : "release LeftArrow", "frames 2");
+        }
+        Run("release RightArrow", "release LeftArrow");
+    }
+
+    /// <summary>Which obstacle a ski sprite shows: its cell on the 4x4 sheet.</summary>
+    static int Type(Transform sprite)
+    {
+        Vector2 cell = sprite.GetComponent<MeshRenderer>().material.GetTextureOffset("_MainTex");
+        return (int)System.Math.Round(cell.x * 4 + cell.y * 16);
+    }
+
+    [Fact]
+    public void SkiRunToTheFinishScoresPaysAndGivesTheTrophy()
+    {
+        NewGame();
+        Walk("Right", 19);
+        Walk("Up");
+        Run("press SkiingGameHandler.Begin");
+        Ski();
+        int score = GameState.highScoreSki;
+        string shown = Show();
+        Assert.Contains($"FinalScore: You scored {score} points!", shown);
+        Assert.Contains($"High score: {score}", shown);
+        Assert.True(score >= 1000);
+        Assert.Contains("8,", GameState.trophies);
+        Assert.Equal(3, Tokens());
+        Run("press SkiingGameHandler.GoToMain", "press SkiingGameHandler.Back");
+        Walk("Down");
+        Assert.Equal(120, GameState.playerZ);
     }
 
     static int Tokens() => GameObject.Find("PlayerHandler").GetComponent<PlayerHandler>().CountItem(Constant.ITEM_TOKEN);

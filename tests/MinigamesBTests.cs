@@ -204,5 +204,79 @@ public class MinigamesBTests : Play
         Assert.Equal(120, GameState.playerZ);
     }
 
+    /// <summary>
+    /// A dive to its end, as a player watching the shaft: down to the pearl and up with it, taking
+    /// bubbles when short of air, choosing each moment (dive or float, steer) what stays clear of
+    /// sharks and clams the longest.
+    /// </summary>
+    void Dive()
+    {
+        Transform props = GameObject.Find("DivingGameProps").transform, diver = GameObject.Find("Player").transform;
+        Transform floor = GameObject.Find("Bottom").transform;
+        Text airLabel = GameObject.Find("AirBox").GetComponentInChildren<Text>();
+        float x = 0, y = 5, vy = 0;
+        while (!GameObject.Find("FinalScore"))
+        {
+            if (diver.localPosition.y > -50) x = diver.localPosition.x;
+            float depth = -198 - floor.localPosition.y;
+            vy = (depth - y) * 20;
+            y = depth;
+            int air = int.Parse(airLabel.text.Split(' ')[1].TrimEnd('s'));
+            var seen = Enumerable.Range(0, props.childCount).Select(props.GetChild).Where(c => c.name.Contains("(Clone)"))
+                .Select(c => (name: c.name, p: new Vector2(c.localPosition.x, c.localPosition.y - 2))).ToList();
+            Vector2 pearl = seen.First(t => t.name.StartsWith("Pearl")).p;
+            bool down = !(System.Math.Abs(pearl.y) < 0.01f && System.Math.Abs(pearl.x - x) < 0.6f);
+            float target = down && pearl.y > -15 ? pearl.x : 0;
+            foreach (var (name, p) in seen.Where(t => t.name.StartsWith("Bubble")).OrderBy(t => -System.Math.Abs(t.p.y)))
+                if (down ? p.y < 1 && p.y > -15 && air < 30 : p.y > -1 && p.y < 15 && air < 50) target = p.x;
+            int toward = target > x + 0.2f ? 1 : target < x - 0.2f ? -1 : 0;
+            var options = from dive in new[] { down, !down } from h in new[] { toward, 0, -1, 1 }
+                          select (dive, h, score: Clear(seen, x, vy, dive, h) * 10 + (dive == down ? 2 : 0) + (h == toward ? 1 : 0));
+            var (d, steer, _) = options.OrderByDescending(o => o.score).First();
+            Run(d ? "hold Space" : "release Space", steer > 0 ? "hold RightArrow" : "release RightArrow",
+                steer < 0 ? "hold LeftArrow" : "release LeftArrow", "frames 3");
+        }
+        Run("release Space", "release RightArrow", "release LeftArrow");
+    }
+
+    /// <summary>How long (seconds, up to 2) the diver keeps clear of sharks and clams, diving or floating and steering h.</summary>
+    static float Clear(System.Collections.Generic.List<(string name, Vector2 p)> seen, float x, float vy, bool dive, int h)
+    {
+        float y = 0, slow = 1;
+        for (float t = 0; t < 2; t += 0.05f)
+        {
+            if (dive) { if (vy > 0) vy = 0; if (vy > -1.5f) vy -= 0.1f; }
+            else { if (vy < 0) vy = 0; if (vy < 2) vy += 0.1f; }
+            y += vy * 0.05f * slow;
+            x = System.Math.Clamp(x + h * 0.2f * slow, -5, 5);
+            slow = 1;
+            foreach (var (name, p) in seen)
+            {
+                float sx = p.x + (name.StartsWith("LeftShark") ? -2 * t : name.StartsWith("RightShark") ? 2 * t : 0);
+                bool near = System.Math.Abs(sx - x) < 1.8f && System.Math.Abs(p.y - y) < 1.8f;
+                if (near && name.StartsWith("Kelp")) slow = 0.5f;
+                else if (near && (name.Contains("Shark") || name.Contains("Clam"))) return t;
+            }
+        }
+        return 2;
+    }
+
+    [Fact]
+    public void DiveBringsUpThePearl()
+    {
+        NewGame();
+        Walk("Right", 20);
+        Walk("Up");
+        Run("press DivingGameHandler.Begin");
+        Dive();
+        Assert.Contains("FinalScore: You sure collected that pearl!", Show());
+        Assert.Equal(5, Tokens());
+        Assert.Equal(1, GameObject.Find("PlayerHandler").GetComponent<PlayerHandler>().CountItem(17));
+        Assert.Contains("9,", GameState.trophies);
+        Run("press DivingGameHandler.GoToMain", "press DivingGameHandler.Back");
+        Walk("Down");
+        Assert.Equal(120, GameState.playerZ);
+    }
+
     static int Tokens() => GameObject.Find("PlayerHandler").GetComponent<PlayerHandler>().CountItem(Constant.ITEM_TOKEN);
 }

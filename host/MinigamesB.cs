@@ -72,9 +72,6 @@ public static partial class Scenes
 
     static void Set(object o, string field, object value) => o.GetType().GetField(field).SetValue(o, value);
 
-    static Text Label(MonoBehaviour handler, string field, string box) =>
-        Build.Label(field, ((GameObject)handler.GetType().GetField(box).GetValue(handler)).transform);
-
     static FishingGameHandler FishingGame(GameParts parts, out GameObject props)
     {
         FishingGameHandler fishing = Handler<FishingGameHandler>(parts, "FishingGame", new Vector3(0, 0, 9), out props);
@@ -112,8 +109,8 @@ public static partial class Scenes
         fishing.timerLabel = Build.Label("Timer", fishing.stopwatch.transform);
         fishing.highScoreBox = Build.Inactive(Build.Object("HighScoreBox", t));
         fishing.highScoreLabel = Build.Label("HighScore", fishing.highScoreBox.transform);
-        fishing.finalScoreLabel = Label(fishing, "FinalScore", "finalBox");
-        fishing.appraisalLabel = Label(fishing, "Appraisal", "finalBox");
+        fishing.finalScoreLabel = Build.Label("FinalScore", fishing.finalBox.transform);
+        fishing.appraisalLabel = Build.Label("Appraisal", fishing.finalBox.transform);
         return fishing;
     }
 
@@ -152,7 +149,7 @@ public static partial class Scenes
         diving.airLabel = Build.Label("Air", diving.airBox.transform);
         diving.depthBox = Build.Object("DepthBox", t);
         diving.depthLabel = Build.Label("Depth", diving.depthBox.transform);
-        diving.finalScoreLabel = Label(diving, "FinalScore", "finalBox");
+        diving.finalScoreLabel = Build.Label("FinalScore", diving.finalBox.transform);
         return diving;
     }
 
@@ -197,8 +194,8 @@ public static partial class Scenes
         skiing.highScoreLabel = Build.Label("HighScore", skiing.highScoreBox.transform);
         skiing.gainedPointsLabel = Build.Label("GainedPoints", t);
         skiing.lostPointsLabel = Build.Label("LostPoints", t);
-        skiing.finalScoreLabel = Label(skiing, "FinalScore", "finalBox");
-        skiing.appraisalLabel = Label(skiing, "Appraisal", "finalBox");
+        skiing.finalScoreLabel = Build.Label("FinalScore", skiing.finalBox.transform);
+        skiing.appraisalLabel = Build.Label("Appraisal", skiing.finalBox.transform);
         return skiing;
     }
 

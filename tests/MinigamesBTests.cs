@@ -126,7 +126,10 @@ public class MinigamesBTests : Play
         Walk("Right", 14);
         Walk("Up");
         Assert.Contains("[Canvas/FishingGameHandler/Begin]", Show());
-        Run("press FishingGameHandler.Begin");
+        Assert.DoesNotContain("[Canvas/MenuButton]", Show());
+        Run("press FishingGameHandler.Help");
+        Assert.Contains("FishingGameHandler/HelpBox: Up and Down move the hook", Show());
+        Run("press FishingGameHandler.GoToMain", "press FishingGameHandler.Begin");
         Fish(99);
         int fish = GameState.highScoreFish;
         string shown = Show();

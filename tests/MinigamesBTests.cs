@@ -15,12 +15,15 @@ public class MinigamesBTests : Play
         Start("Title");
     }
 
-    /// <summary>Where a solitaire hole (x, y: 0..6) shows on screen.</summary>
-    static string Hole(int x, int y)
+    /// <summary>The pointer to where a world point shows on screen.</summary>
+    static string Mouse(Vector3 world)
     {
-        Vector3 s = Camera.main.WorldToScreenPoint(GameObject.Find("SolitaireGameProps").transform.TransformPoint(new Vector3(x - 3, y - 3, 0)));
+        Vector3 s = Camera.main.WorldToScreenPoint(world);
         return $"mouse {s.x:0} {s.y:0}";
     }
+
+    /// <summary>The pointer to a solitaire hole (x, y: 0..6).</summary>
+    static string Hole(int x, int y) => Mouse(GameObject.Find("SolitaireGameProps").transform.TransformPoint(new Vector3(x - 3, y - 3, 0)));
 
     /// <summary>Solitaire played out to one marble: each move drags a marble (xy) over its neighbour to a hole (xy).</summary>
     void PlaySolitaire()
@@ -53,13 +56,6 @@ public class MinigamesBTests : Play
         Assert.Equal(123, GameState.playerX);
     }
 
-    /// <summary>Where the named object shows on screen.</summary>
-    static string Aim(string name)
-    {
-        Vector3 s = Camera.main.WorldToScreenPoint(GameObject.Find(name).transform.position);
-        return $"mouse {s.x:0} {s.y:0}";
-    }
-
     [Fact]
     public void CoinPusherTakesTokensAndPaysSomeBack()
     {
@@ -74,9 +70,9 @@ public class MinigamesBTests : Play
         Walk("Down");
         Assert.Contains("CoinGameHandler/Tokens: Tokens: 5", Show());
         foreach (string slot in new[] { "LeftSlot", "MiddleSlot", "RightSlot", "LeftSlot", "MiddleSlot" })
-            Run(Aim(slot), "click", "frames 10");
+            Run(Mouse(GameObject.Find(slot).transform.position), "click", "frames 10");
         Assert.Equal(5, GameState.tokensSpent);
-        Run(Aim("RightSlot"), "frames 40", "click", "frames 2");
+        Run(Mouse(GameObject.Find("RightSlot").transform.position), "frames 40", "click", "frames 2");
         Assert.Contains("I'm out of tokens", Show());
         Run("frames 3600");
         Assert.True(Tokens() > 0);

@@ -4,14 +4,6 @@ using UnityEngine.UI;
 
 public static partial class Scenes
 {
-    static T Minigame<T>(GameParts parts, string name, out GameObject props) where T : MonoBehaviour
-    {
-        props = Build.Inactive(Build.Object(name + "Props"));
-        T handler = Build.Fill(Build.Add<T>(name + "Handler", parts.canvas));
-        handler.gameObject.SetActive(false);
-        return handler;
-    }
-
     /// <summary>
     /// A minigame's handler panel under the canvas: its title, its help box (with Close: GoToMain) and
     /// the buttons it has: Begin, Help, Back, Return (Back), Menu (GoToMain), Play (Run), Next. Its
@@ -19,18 +11,13 @@ public static partial class Scenes
     /// </summary>
     static T Screens<T>(GameParts parts, string name, string title, string help, float distance, out GameObject props) where T : MonoBehaviour
     {
-        props = Build.Inactive(Build.Object(name + "Props", Camera.main.transform));
-        props.transform.localPosition = new Vector3(0, 0, distance);
-        T handler = Build.Add<T>(name + "Handler", parts.canvas);
+        T handler = Handler<T>(parts, name, new Vector3(0, 0, distance), out props);
         Transform t = handler.transform;
         Type type = typeof(T);
         type.GetField("titleBox").SetValue(handler, Build.Label("TitleBox", t, title).gameObject);
         foreach (string button in new[] { "Begin", "Help", "Back", "Return", "Menu", "Play", "Next" })
             type.GetField(char.ToLower(button[0]) + button.Substring(1) + "Button")?.SetValue(handler, Build.Button(button, t, button));
-        GameObject helpBox = Build.Object("HelpBox", t);
-        Build.Label("Text", helpBox.transform, help);
-        Build.Button("Close", helpBox.transform, "Close");
-        type.GetField("helpBox").SetValue(handler, helpBox);
+        type.GetField("helpBox").SetValue(handler, HelpBox(t, help));
         return handler;
     }
 

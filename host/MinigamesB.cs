@@ -17,64 +17,20 @@ public static partial class Scenes
         return handler;
     }
 
-    /// <summary>A visible prop: an object with a blank material.</summary>
-    static Transform Prop(string name, Transform parent, Vector3 position)
-    {
-        GameObject o = Build.Object(name, parent);
-        Build.Renderer(o, name.ToLower());
-        o.transform.localPosition = position;
-        return o.transform;
-    }
-
-    /// <summary>A character sprite that shows the player's look (PlayerAvatar).</summary>
-    static PlayerAvatar Avatar(string name, Transform parent)
-    {
-        GameObject o = Build.Object(name, parent);
-        Build.Renderer(o, "characters");
-        o.AddComponent<TextureShower>().showerSegments = 8;
-        PlayerAvatar avatar = o.AddComponent<PlayerAvatar>();
-        avatar.runFrameTime = 0.15f;
-        avatar.mush = Build.Material("mush");
-        avatar.moon = Build.Material("moon");
-        avatar.dan = Build.Material("dan");
-        avatar.rob = Build.Material("rob");
-        return avatar;
-    }
-
-    /// <summary>A panel with a text.</summary>
-    static GameObject Box(string name, Transform parent, string text) => Build.Label(name, parent, text).gameObject;
-
     /// <summary>A help box: its text and a Close button (GoToMain).</summary>
     static GameObject HelpBox(Transform parent, string text)
     {
-        GameObject box = Box("HelpBox", parent, text);
+        GameObject box = Build.Label("HelpBox", parent, text).gameObject;
         Build.Button("Close", box.transform, "Close");
         return box;
     }
 
-    /// <summary>
-    /// The screens fishing, diving and skiing share: the title with Begin, Back and Help, the Return
-    /// button during play, the final box with its Menu button, and the help box.
-    /// </summary>
-    static void Screens(MonoBehaviour handler, string title, string help)
-    {
-        Transform t = handler.transform;
-        Set(handler, "titleBox", Box("TitleBox", t, title));
-        Set(handler, "beginButton", Build.Button("Begin", t, "Begin"));
-        Set(handler, "backButton", Build.Button("Back", t, "Back"));
-        Set(handler, "helpButton", Build.Button("Help", t, "Help"));
-        Set(handler, "returnButton", Build.Button("Return", t, "Return"));
-        Set(handler, "menuButton", Build.Button("Menu", t, "Menu"));
-        Set(handler, "helpBox", HelpBox(t, help));
-        Set(handler, "finalBox", Build.Object("FinalBox", t));
-        Set(handler, "sounder", handler.GetComponent<AudioSource>());
-    }
-
-    static void Set(object o, string field, object value) => o.GetType().GetField(field).SetValue(o, value);
-
     static FishingGameHandler FishingGame(GameParts parts, out GameObject props)
     {
-        FishingGameHandler fishing = Handler<FishingGameHandler>(parts, "FishingGame", new Vector3(0, 0, 9), out props);
+        FishingGameHandler fishing = Screens<FishingGameHandler>(parts, "FishingGame", "Fishing",
+            "Up and Down move the hook. Bring fish up to the boat; Space or a click kicks off what is on the hook. Jellies and eels zap.", 9, out props);
+        fishing.finalBox = Build.Object("FinalBox", fishing.transform);
+        fishing.sounder = fishing.GetComponent<AudioSource>();
         Transform p = fishing.fishingGameProps = props.transform;
         fishing.inputAcceleration = 1;
         fishing.moveSpeed = 4;
@@ -90,18 +46,17 @@ public static partial class Scenes
         fishing.minFishY = -4;
         fishing.maxFishY = 1.5f;
         fishing.fishZ = fishing.jellyZ = fishing.eelZ = fishing.bigFishZ = fishing.kelpZ = -0.4f;
-        Prop("Sea", p, new Vector3(0, 0, 0));
-        fishing.hook = Prop("Hook", p, new Vector3(0, 3, -0.5f));
-        fishing.hookFish = Prop("HookFish", fishing.hook, Vector3.zero).gameObject;
-        fishing.hookJelly = Prop("HookJelly", fishing.hook, Vector3.zero).gameObject;
-        fishing.hookBigFish = Prop("HookBigFish", fishing.hook, Vector3.zero).gameObject;
-        fishing.hookKelp = Prop("HookKelp", fishing.hook, Vector3.zero).gameObject;
-        fishing.zappy = Prop("Zappy", fishing.hook, Vector3.zero).gameObject;
-        fishing.zappyLine = Prop("ZappyLine", fishing.hook, new Vector3(0, 3, 0)).gameObject;
+        Prop("Sea", p, 0, 0, 0, "sea");
+        fishing.hook = Prop("Hook", p, 0, 3, -0.5f, "hook");
+        fishing.hookFish = Prop("HookFish", fishing.hook, 0, 0, 0, "hookfish").gameObject;
+        fishing.hookJelly = Prop("HookJelly", fishing.hook, 0, 0, 0, "hookjelly").gameObject;
+        fishing.hookBigFish = Prop("HookBigFish", fishing.hook, 0, 0, 0, "hookbigfish").gameObject;
+        fishing.hookKelp = Prop("HookKelp", fishing.hook, 0, 0, 0, "hookkelp").gameObject;
+        fishing.zappy = Prop("Zappy", fishing.hook, 0, 0, 0, "zappy").gameObject;
+        fishing.zappyLine = Prop("ZappyLine", fishing.hook, 0, 3, 0, "zappyline").gameObject;
         foreach (var (index, name) in new[] { (28, "Fish"), (29, "Jelly"), (30, "Eel"), (31, "BigFish"), (32, "Kelp") })
             Build.Renderer(parts.Prefab(index, name), name.ToLower());
 
-        Screens(fishing, "Fishing", "Up and Down move the hook. Bring fish up to the boat; Space or a click kicks off what is on the hook. Jellies and eels zap.");
         Transform t = fishing.transform;
         fishing.scoreBox = Build.Object("ScoreBox", t);
         fishing.scoreLabel = Build.Label("Score", fishing.scoreBox.transform);
@@ -116,7 +71,10 @@ public static partial class Scenes
 
     static DivingGameHandler DivingGame(GameParts parts, out GameObject props)
     {
-        DivingGameHandler diving = Handler<DivingGameHandler>(parts, "DivingGame", new Vector3(0, 0, 10), out props);
+        DivingGameHandler diving = Screens<DivingGameHandler>(parts, "DivingGame", "Diving",
+            "Left and Right steer; hold Space to dive, let go to float up. Bubbles refill your air; sharks and clams knock the pearl loose. Bring the pearl up from the bottom.", 10, out props);
+        diving.finalBox = Build.Object("FinalBox", diving.transform);
+        diving.sounder = diving.GetComponent<AudioSource>();
         Transform p = diving.divingGameProps = props.transform;
         diving.cameraOffsetY = 2;
         diving.minX = -5;
@@ -128,21 +86,21 @@ public static partial class Scenes
         diving.inputAcceleration = 1;
         diving.playerAccelerationY = 2;
         diving.steerMagnitude = 20;
-        Prop("Sea", p, Vector3.zero);
-        diving.leftRocks = Prop("LeftRocks", p, new Vector3(-6.5f, 0, -0.3f));
-        diving.rightRocks = Prop("RightRocks", p, new Vector3(6.5f, 0, -0.3f));
-        diving.top = Prop("Top", p, Vector3.zero);
-        diving.bottom = Prop("Bottom", p, Vector3.zero);
-        diving.slappy = Prop("Slappy", p, DivingGameHandler.OFFSCREEN_SLAPPY);
+        Prop("Sea", p, 0, 0, 0, "sea");
+        diving.leftRocks = Prop("LeftRocks", p, -6.5f, 0, -0.3f, "leftrocks");
+        diving.rightRocks = Prop("RightRocks", p, 6.5f, 0, -0.3f, "rightrocks");
+        diving.top = Prop("Top", p, 0, 0, 0, "top");
+        diving.bottom = Prop("Bottom", p, 0, 0, 0, "bottom");
+        diving.slappy = Prop("Slappy", p, 0, 0, 0, "slappy");
+        diving.slappy.localPosition = DivingGameHandler.OFFSCREEN_SLAPPY;
         diving.player = Build.Object("Player", p).transform;
         diving.player.localPosition = new Vector3(0, 2, -0.7f);
-        diving.leftPlayer = Avatar("LeftPlayer", diving.player).gameObject;
-        diving.rightPlayer = Avatar("RightPlayer", diving.player).gameObject;
+        diving.leftPlayer = Avatar("LeftPlayer", diving.player, 0, 0).gameObject;
+        diving.rightPlayer = Avatar("RightPlayer", diving.player, 0, 0).gameObject;
         diving.leftPlayer.GetComponent<PlayerAvatar>().running = diving.rightPlayer.GetComponent<PlayerAvatar>().running = true;
         foreach (var (index, name) in new[] { (35, "Kelp"), (36, "LeftClam"), (37, "RightClam"), (38, "LeftShark"), (39, "RightShark"), (40, "Bubble"), (41, "Pearl") })
             Build.Renderer(parts.Prefab(index, name), name.ToLower());
 
-        Screens(diving, "Diving", "Left and Right steer; hold Space to dive, let go to float up. Bubbles refill your air; sharks and clams knock the pearl loose. Bring the pearl up from the bottom.");
         Transform t = diving.transform;
         diving.vignette = Build.Add<RawImage>("Vignette", t);
         diving.airBox = Build.Object("AirBox", t);
@@ -155,7 +113,10 @@ public static partial class Scenes
 
     static SkiingGameHandler SkiingGame(GameParts parts, out GameObject props)
     {
-        SkiingGameHandler skiing = Handler<SkiingGameHandler>(parts, "SkiingGame", new Vector3(0, 0, 12), out props);
+        SkiingGameHandler skiing = Screens<SkiingGameHandler>(parts, "SkiingGame", "Skiing",
+            "Left and Right steer. Jump off the bumps and press Space in the air to flip; land upright. Jumps over trees, flips and passing the flags on the right side score.", 12, out props);
+        skiing.finalBox = Build.Object("FinalBox", skiing.transform);
+        skiing.sounder = skiing.GetComponent<AudioSource>();
         Transform p = skiing.skiGameProps = props.transform;
         skiing.inputAcceleration = 1;
         skiing.moveSpeed = 4;
@@ -169,24 +130,24 @@ public static partial class Scenes
         skiing.minScreenX = -9;
         skiing.maxScreenX = 9;
         skiing.pointsMove = new Vector3(0, 50, 0);
-        Prop("Snow", p, Vector3.zero);
-        skiing.leftBarrier = Prop("LeftBarrier", p, new Vector3(-4.5f, 0, -0.3f));
-        skiing.rightBarrier = Prop("RightBarrier", p, new Vector3(4.5f, 0, -0.3f));
-        skiing.startLine = Prop("StartLine", p, new Vector3(0, 0, -0.3f));
-        skiing.finishLine = Prop("FinishLine", p, new Vector3(0, 0, -0.3f));
+        Prop("Snow", p, 0, 0, 0, "snow");
+        skiing.leftBarrier = Prop("LeftBarrier", p, -4.5f, 0, -0.3f, "leftbarrier");
+        skiing.rightBarrier = Prop("RightBarrier", p, 4.5f, 0, -0.3f, "rightbarrier");
+        skiing.startLine = Prop("StartLine", p, 0, 0, -0.3f, "startline");
+        skiing.finishLine = Prop("FinishLine", p, 0, 0, -0.3f, "finishline");
         skiing.skiier = Build.Object("Skiier", p).transform;
         skiing.skiier.localPosition = new Vector3(0, 3, -0.6f);
-        skiing.skiierSplash = Prop("Splash", skiing.skiier, Vector3.zero);
-        skiing.skiierShadow = Prop("Shadow", skiing.skiier, SkiingGameHandler.SHADOW_START);
-        skiing.normalSkiier = Avatar("NormalSkiier", skiing.skiier).gameObject;
-        skiing.invertedSkiier = Avatar("InvertedSkiier", skiing.skiier).gameObject;
-        skiing.crashedAvatar = Avatar("CrashedSkiier", skiing.skiier);
+        skiing.skiierSplash = Prop("Splash", skiing.skiier, 0, 0, 0, "splash");
+        skiing.skiierShadow = Prop("Shadow", skiing.skiier, 0, 0, 0, "shadow");
+        skiing.skiierShadow.localPosition = SkiingGameHandler.SHADOW_START;
+        skiing.normalSkiier = Avatar("NormalSkiier", skiing.skiier, 0, 0).gameObject;
+        skiing.invertedSkiier = Avatar("InvertedSkiier", skiing.skiier, 0, 0).gameObject;
+        skiing.crashedAvatar = Avatar("CrashedSkiier", skiing.skiier, 0, 0);
         skiing.crashedSkiier = skiing.crashedAvatar.gameObject;
         GameObject obstacle = parts.Prefab(PrefabStore.GO_SKI_OBSTACLE, "SkiObstacle");
         Build.Renderer(obstacle, "obstacles");
         obstacle.AddComponent<TextureShower>().showerSegments = 4;
 
-        Screens(skiing, "Skiing", "Left and Right steer. Jump off the bumps and press Space in the air to flip; land upright. Jumps over trees, flips and passing the flags on the right side score.");
         Transform t = skiing.transform;
         skiing.scoreBox = Build.Object("ScoreBox", t);
         skiing.scoreLabel = Build.Label("Score", skiing.scoreBox.transform);
@@ -209,11 +170,12 @@ public static partial class Scenes
         board.size = new Vector3(1, 1, 0.01f);
         board.transform.localScale = new Vector3(10, 10, 1);
         solitaire.board = board.transform;
-        solitaire.highlight = Prop("Highlight", p, SolitaireGameHandler.OFFSCREEN);
-        solitaire.moveHighlight1 = Prop("MoveHighlight1", p, SolitaireGameHandler.OFFSCREEN);
-        solitaire.moveHighlight2 = Prop("MoveHighlight2", p, SolitaireGameHandler.OFFSCREEN);
-        solitaire.moveHighlight3 = Prop("MoveHighlight3", p, SolitaireGameHandler.OFFSCREEN);
-        solitaire.moveHighlight4 = Prop("MoveHighlight4", p, SolitaireGameHandler.OFFSCREEN);
+        Vector3 off = SolitaireGameHandler.OFFSCREEN;
+        solitaire.highlight = Prop("Highlight", p, off.x, off.y, off.z, "highlight");
+        solitaire.moveHighlight1 = Prop("MoveHighlight1", p, off.x, off.y, off.z, "movehighlight1");
+        solitaire.moveHighlight2 = Prop("MoveHighlight2", p, off.x, off.y, off.z, "movehighlight2");
+        solitaire.moveHighlight3 = Prop("MoveHighlight3", p, off.x, off.y, off.z, "movehighlight3");
+        solitaire.moveHighlight4 = Prop("MoveHighlight4", p, off.x, off.y, off.z, "movehighlight4");
         Build.Renderer(parts.Prefab(PrefabStore.GO_MARBLE, "Marble"), "marble");
 
         Transform t = solitaire.transform;
@@ -241,8 +203,8 @@ public static partial class Scenes
         coin.bottomMaxX = 4;
         coin.minY = -2;
         coin.maxY = 5.5f;
-        Prop("Cabinet", p, Vector3.zero);
-        coin.pusher = Prop("Pusher", p, new Vector3(0, 4.5f, -0.7f));
+        Prop("Cabinet", p, 0, 0, 0, "cabinet");
+        coin.pusher = Prop("Pusher", p, 0, 4.5f, -0.7f, "pusher");
         SinPos sin = coin.pusher.gameObject.AddComponent<SinPos>();
         sin.axes = new Vector3(0, 1, 0);
         sin.extent = 1.5f;

@@ -64,8 +64,7 @@ public class GameTests : Play
         NewGame();
         Walk("Right", 11);
         Walk("Down");
-        MapHandler map = GameObject.Find("MapHandler").GetComponent<MapHandler>();
-        int tile = map.GetTile(131, 119);
+        int tile = Map.GetTile(131, 119);
         Assert.NotEqual(63, tile);
         Walk("Up");
         Walk("Left", 8);
@@ -80,7 +79,7 @@ public class GameTests : Play
         Assert.Equal((123, 120, 16, "Ada"), (GameState.playerX, GameState.playerZ, GameState.characterFrame, GameState.playerName));
         Assert.Equal(new Vector3(123, 0, 120), GameObject.Find("PlayerHandler").transform.position);
         Assert.Equal((1, 1), (GameState.bag[0, GameState.ITEM_ID], GameState.bag[0, GameState.ITEM_AMOUNT]));
-        Assert.Equal(tile, GameObject.Find("MapHandler").GetComponent<MapHandler>().GetTile(131, 119));
+        Assert.Equal(tile, Map.GetTile(131, 119));
         Assert.Equal(companion, GameState.otherPlayerHandler3.Serialise());
 
         Walk("Right");

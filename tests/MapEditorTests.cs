@@ -6,7 +6,6 @@ public class MapEditorTests : Play
 {
     public MapEditorTests() => Start("MapEditor");
 
-    static MapHandler Map => GameObject.Find("MapHandler").GetComponent<MapHandler>();
     static string Console => GameObject.Find("Console").GetComponent<UnityEngine.UI.Text>().text;
 
     /// <summary>The pointer onto the middle of tile (x,z), where the camera shows it.</summary>

@@ -12,12 +12,7 @@ using Xunit;
 /// </summary>
 public class MinigamesATests : Play
 {
-    // GameState's statics outlive a test (all run in one process); a run of the program starts without.
-    public MinigamesATests() => GameState.highScoreCoconuts = GameState.highScoreTrack = 0;
-
     static T Field<T>(object o, string name) => (T)o.GetType().GetField(name, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
-
-    static int Tokens() => Enumerable.Range(0, 16).Where(i => GameState.bag[i, 0] == 7).Sum(i => GameState.bag[i, 1]);
 
     static IEnumerable<Transform> Children(Transform t) => Enumerable.Range(0, t.childCount).Select(t.GetChild);
 

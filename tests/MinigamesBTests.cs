@@ -6,15 +6,6 @@ using Xunit;
 
 public class MinigamesBTests : Play
 {
-    /// <summary>Each test a new program: GameState's statics (high scores, trophies...) as a new process has them.</summary>
-    public MinigamesBTests()
-    {
-        foreach (FieldInfo f in typeof(GameState).GetFields(BindingFlags.Public | BindingFlags.Static))
-            if (!f.IsLiteral) f.SetValue(null, f.FieldType.IsValueType ? System.Activator.CreateInstance(f.FieldType) : null);
-        typeof(GameState).TypeInitializer?.Invoke(null, null);
-        Start("Title");
-    }
-
     /// <summary>The pointer to where a world point shows on screen.</summary>
     static string Mouse(Vector3 world)
     {
@@ -277,5 +268,4 @@ public class MinigamesBTests : Play
         Assert.Equal(120, GameState.playerZ);
     }
 
-    static int Tokens() => GameObject.Find("PlayerHandler").GetComponent<PlayerHandler>().CountItem(Constant.ITEM_TOKEN);
 }

@@ -7,8 +7,6 @@ using Xunit;
 /// <summary>Issue 6: the menu and character card, options, trophies and the statue, companions, ambience.</summary>
 public class OverworldMoreTests : Play
 {
-    static T Get<T>(string name) where T : Component => GameObject.Find(name).GetComponent<T>();
-    static MapHandler Map => Get<MapHandler>("MapHandler");
     static AudioSource Music => Get<AudioSource>("GameHandler");
     static AudioClip[] Musics => Get<PrefabStore>("PrefabStore").musics;
     static OtherPlayerHandler[] Companions => new[] { GameState.otherPlayerHandler1, GameState.otherPlayerHandler2, GameState.otherPlayerHandler3 };

@@ -5,7 +5,6 @@ using Xunit;
 public class OverworldTests : Play
 {
     static PlayerHandler Player => GameObject.Find("PlayerHandler").GetComponent<PlayerHandler>();
-    static MapHandler Map => GameObject.Find("MapHandler").GetComponent<MapHandler>();
     static short Count(short item) => Player.CountItem(item);
 
     /// <summary>Opens the bag and uses its n-th stack.</summary>

@@ -41,6 +41,10 @@ public abstract class Play : IDisposable
 
     protected string Show() => Run("show");
 
+    protected static T Get<T>(string name) where T : Component => GameObject.Find(name).GetComponent<T>();
+    protected static MapHandler Map => Get<MapHandler>("MapHandler");
+    protected static int Tokens() => Get<PlayerHandler>("PlayerHandler").CountItem(Constant.ITEM_TOKEN);
+
     /// <summary>Begin on the title, the intro as Moon named Ada, until the player can walk at (120,120).</summary>
     protected void NewGame()
     {

@@ -21,9 +21,12 @@ public static partial class Scenes
         return Build.Object("Canvas", null, true).transform;
     }
 
+    /// <summary>The message banner, at the top of the screen; it hides by sliding up past the edge.</summary>
     static Messager Messager(Transform canvas)
     {
-        Messager messager = Build.Add<Messager>("Messager", canvas);
+        Transform top = Build.Object("Top", canvas).transform;
+        top.localPosition = new Vector3(0, Screen.height - 120, 0);
+        Messager messager = Build.Add<Messager>("Messager", top);
         messager.offset = 150;
         Build.Label("Text", messager.transform);
         messager.icon = Build.Add<RawImage>("Icon", messager.transform);

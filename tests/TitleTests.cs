@@ -43,12 +43,12 @@ public class TitleTests : Play
         Run("press TitleHandler.OpenErase");
         Assert.Contains("Canvas/SureBox/EraseTitle: Ada", Show());
         Run("press TitleHandler.CancelErase");
-        Assert.Contains("Canvas/Messager/Text: Phew that was close", Show());
+        Assert.Contains("Messager/Text: Phew that was close", Show());
         Assert.Equal(10, PlayerPrefs.GetInt("seconds"));
 
         Run("press TitleHandler.OpenErase", "press TitleHandler.Erase");
         string title = Show();
-        Assert.Contains("Canvas/Messager/Text: Ada erased", title);
+        Assert.Contains("Messager/Text: Ada erased", title);
         Assert.Contains("[Canvas/Begin]", title);
         Assert.DoesNotContain("SureBox", title);
         Assert.Equal(-1, PlayerPrefs.GetInt("seconds", -1));
@@ -75,6 +75,7 @@ public class TitleTests : Play
         Assert.True(Banner().y < 1);
         Run("frames 200");
         Assert.True(Banner().y > 149);
+        Assert.DoesNotContain("Messager/Text", Show());
         Run("press TitleHandler.CancelCredits");
         Assert.DoesNotContain("CreditsBox", Show());
         Assert.Contains("[Canvas/Begin]", Show());

@@ -34,12 +34,8 @@ public static partial class Scenes
         PrefabStore store = parts.store = Build.Add<PrefabStore>("PrefabStore");
         Stock(parts);
 
-        MapHandler map = Build.Add<MapHandler>("MapHandler");
-        map.size = 240;
-        map.chunkSize = 16;
-        map.cull = true;
+        MapHandler map = Map(true);
         map.cullMinX = map.cullMaxX = map.cullMinZ = map.cullMaxZ = 2;
-        map.coverMaterials = new[] { Build.Material("cover") };
 
         // The on-screen controls, shared by PlayerHandler and GameHandler.
         RectTransform dpad = (RectTransform)Build.Object("Dpad", canvas).transform;
@@ -194,6 +190,17 @@ public static partial class Scenes
         game.solitaireGameHandler = solitaire;
         intro.gameHandler = game;
         prize.gameHandler = game;
+    }
+
+    /// <summary>The island's MapHandler: 240 tiles across in chunks of 16; cull is on in the game.</summary>
+    static MapHandler Map(bool cull)
+    {
+        MapHandler map = Build.Add<MapHandler>("MapHandler");
+        map.size = 240;
+        map.chunkSize = 16;
+        map.cull = cull;
+        map.coverMaterials = new[] { Build.Material("cover") };
+        return map;
     }
 
     /// <summary>A character sprite: a quad showing one cell of an 8x8 sheet.</summary>

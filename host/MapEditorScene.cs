@@ -11,12 +11,8 @@ public static partial class Scenes
         parts.store = Build.Add<PrefabStore>("PrefabStore");
         Stock(parts);
 
-        MapHandler map = Build.Add<MapHandler>("MapHandler");
-        map.size = 240;
-        map.chunkSize = 16;
-        map.cull = false;
+        MapHandler map = Map(false);
         map.mapName = "map";
-        map.coverMaterials = new[] { Build.Material("cover") };
         Build.Object("Marker", map.transform);
         // The ground the mouse ray meets: the map's tiles span (0..size) on x and z, their top at y=0.
         BoxCollider ground = Build.Add<BoxCollider>("Ground", map.transform);

@@ -5,15 +5,15 @@ using UnityEngine;
   * from scene to scene.
   */
  public class GameState {
-    /// <summary>
-    /// All fields are static and live for the whole process, so they survive scene loads without
-    /// being serialised; nothing here resets them between playthroughs.
-    /// </summary>
     // columns of the second dimension of bag: the item id and its count
     public const int ITEM_ID = 0;
     public const int ITEM_AMOUNT = 1;
     // characters Dialoger reveals each tick
     public const int TEXT_SPEED = 1;
+    /// <summary>
+    /// All fields are static and live for the whole process, so they survive scene loads without
+    /// being serialised; nothing here resets them between playthroughs.
+    /// </summary>
     public static bool android;
     public static bool flash;
     public static bool keyLock;

@@ -60,9 +60,9 @@ namespace UnityEngine
             foreach (GameObject o in EngineLoop.objects)
             {
                 if (o.destroyed || !o.activeInHierarchy) continue;
-                foreach (BoxCollider box in o.GetComponentsInChildren<BoxCollider>())
+                foreach (BoxCollider box in o.GetComponents<BoxCollider>())
                 {
-                    if (box.gameObject != o || !box.enabled) continue;
+                    if (!box.enabled) continue;
                     float t = box.Intersect(ray);
                     if (t >= 0 && t <= maxDistance && t < best)
                     {

@@ -1,6 +1,7 @@
 using System;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
 
 /// <summary>
@@ -26,13 +27,20 @@ public static class Build
         return label;
     }
 
-    /// <summary>A button with its label as a child Text.</summary>
-    public static GameObject Button(string name, Transform parent, string label)
+    /// <summary>A button with its label as a child Text, joined to the method it calls when clicked.</summary>
+    public static GameObject Button(string name, Transform parent, string label, UnityAction click = null)
     {
         GameObject button = Add<Button>(name, parent).gameObject;
         Label("Label", button.transform, label);
+        if (click != null) Click(button, click);
         return button;
     }
+
+    /// <summary>A method of target by name, for a button to call.</summary>
+    public static UnityAction Call(object target, string method) => (UnityAction)Delegate.CreateDelegate(typeof(UnityAction), target, method);
+
+    /// <summary>Joins a button's On Click to a method, as a scene file does.</summary>
+    public static void Click(GameObject button, UnityAction click) => button.GetComponent<Button>().onClick.AddListener(click);
 
     public static GameObject Inactive(GameObject o)
     {

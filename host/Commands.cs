@@ -68,25 +68,27 @@ public static class Commands
         return found[n - 1];
     }
 
-    /// <summary>A UI button: the pointer is over the UI while the method runs and for one frame.</summary>
+    /// <summary>
+    /// A click on the shown button that calls the method on that component; the pointer is over the
+    /// UI while the button runs and for one frame.
+    /// </summary>
     static string Press(string rest)
     {
-        string[] parts = rest.Split(' ', 2);
-        int dot = parts[0].LastIndexOf('.');
-        Component target = Find(parts[0].Substring(0, dot));
-        string name = parts[0].Substring(dot + 1);
-        MethodInfo method = target.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
-            .FirstOrDefault(m => m.Name == name && m.GetParameters().Length == (parts.Length > 1 ? 1 : 0));
-        if (method == null) throw new ArgumentException("no " + parts[0]);
-        object[] args = parts.Length > 1
-            ? new[] { Convert.ChangeType(parts[1], method.GetParameters()[0].ParameterType) }
-            : new object[0];
+        string spec = rest.Split(' ')[0];
+        int dot = spec.LastIndexOf('.');
+        Component target = Find(spec.Substring(0, dot));
+        string name = spec.Substring(dot + 1);
+        Button button = EngineLoop.Objects.Where(Shown).Select(o => o.GetComponent<Button>())
+            .FirstOrDefault(b => b != null && b.onClick.listeners.Any(call => call.Target == (object)target && call.Method.Name == name));
+        if (button == null) return "no button calls " + spec;
+        if (!button.interactable) return button.name + " is not interactable";
         EventSystem.pointerOverUI = true;
         try
         {
-            method.Invoke(target, args);
+            button.onClick.Invoke();
             Frames(1);
         }
+        catch (Exception e) { throw new TargetInvocationException(e); }
         finally { EventSystem.pointerOverUI = false; }
         return "";
     }
@@ -118,9 +120,10 @@ public static class Commands
         var sb = new StringBuilder(EngineLoop.sceneName);
         foreach (GameObject o in EngineLoop.Objects.Where(Shown))
         {
-            Text text = o.GetComponent<Text>();
-            if (text != null && text.text.Length > 0) sb.Append('\n').Append(Path(o.transform)).Append(": ").Append(text.text.Replace("\n", " / "));
-            if (o.GetComponent<UnityEngine.UI.Button>() != null) sb.Append("\n[").Append(Path(o.transform)).Append(']');
+            string text = o.GetComponent<Text>()?.text ?? o.GetComponent<InputField>()?.text;
+            if (text != null && text.Length > 0) sb.Append('\n').Append(Path(o.transform)).Append(": ").Append(text.Replace("\n", " / "));
+            Button button = o.GetComponent<Button>();
+            if (button != null) sb.Append("\n[").Append(Path(o.transform)).Append(']').Append(button.interactable ? "" : " (disabled)");
         }
         return sb.ToString();
     }

@@ -22,8 +22,12 @@ public static partial class Scenes
         }
     }
 
-    /// <summary>The island map that ships with the game.</summary>
-    public static string MapText() => File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "map.txt"));
+    /// <summary>The island map: the one the map editor saved in the working folder, else the one that ships with the game.</summary>
+    public static string MapText()
+    {
+        string saved = Path.Combine("StreamingAssets", "map.txt");
+        return File.ReadAllText(File.Exists(saved) ? saved : Path.Combine(AppContext.BaseDirectory, "map.txt"));
+    }
 
     const int StartX = 120, StartZ = 120;
 
@@ -93,9 +97,9 @@ public static partial class Scenes
         intro.incomingYacht = Build.Object("IncomingYacht");
         intro.outgoingYacht = Build.Object("OutgoingYacht");
         intro.chooseDialog = Build.Inactive(Build.Object("ChooseDialog", intro.transform));
-        foreach (string name in new[] { "Mush", "Moon", "Dan", "Rob" }) Build.Button("Choose" + name, intro.chooseDialog.transform, name);
+        foreach (string name in new[] { "Mush", "Moon", "Dan", "Rob" }) Build.Button("Choose" + name, intro.chooseDialog.transform, name, Build.Call(intro, "Choose" + name));
         intro.nameField = Build.Add<InputField>("NameField", intro.chooseDialog.transform);
-        intro.continueButton = Build.Button("Continue", intro.chooseDialog.transform, "Continue").GetComponent<Button>();
+        intro.continueButton = Build.Button("Continue", intro.chooseDialog.transform, "Continue", intro.Continue).GetComponent<Button>();
         intro.dialoger = dialoger;
         intro.dpad = dpad.gameObject;
         intro.button = actionButton.gameObject;
@@ -104,29 +108,29 @@ public static partial class Scenes
         Build.Fill(intro);
 
         GameObject menu = Build.Inactive(Build.Object("Menu", canvas));
-        Build.Button("Bag", menu.transform, "Bag");
-        Build.Button("Options", menu.transform, "Options");
-        Build.Button("Save", menu.transform, "Save");
-        Build.Button("Exit", menu.transform, "Exit");
+        GameObject[] menuButtons = { Build.Button("Bag", menu.transform, "Bag"), Build.Button("Options", menu.transform, "Options"),
+            Build.Button("Save", menu.transform, "Save"), Build.Button("Exit", menu.transform, "Exit") };
         CharacterHandler character = Build.Fill(Build.Add<CharacterHandler>("CharacterCard", canvas));
+        character.gameObject.AddComponent<Button>();
         character.gameObject.SetActive(false);
         BagHandler bag = Build.Add<BagHandler>("Bag", canvas);
         ScrollRect bagScroller = Build.Add<ScrollRect>("Scroller", bag.transform);
         bag.scrollView = Build.Object("Content", bagScroller.transform).transform;
-        Build.Button("Back", bag.transform, "Back");
+        Build.Button("Back", bag.transform, "Back", bag.Back);
         bag.gameObject.SetActive(false);
         MapScreenHandler mapScreen = Build.Add<MapScreenHandler>("MapScreen", canvas);
-        Build.Button("Back", mapScreen.transform, "Back");
+        Build.Button("Back", mapScreen.transform, "Back", mapScreen.Back);
         mapScreen.playerNode = Build.Add<PlayerNode>("PlayerNode", mapScreen.transform);
         MapZones(mapScreen.playerNode);
         mapScreen.gameObject.SetActive(false);
         OptionsHandler options = Build.Fill(Build.Add<OptionsHandler>("Options", canvas));
-        foreach (string name in new[] { "Sound", "Music", "Smilies", "UiScale", "Back" }) Build.Button(name, options.transform, name);
+        foreach (var (name, method) in new[] { ("Sound", "CycleSoundLevel"), ("Music", "CycleMusicLevel"), ("Smilies", "CycleSmileyLevel"), ("UiScale", "CycleUiScale"), ("Back", "Back") })
+            Build.Button(name, options.transform, name, Build.Call(options, method));
         options.gameObject.SetActive(false);
         PrizeOptionDialoger prize = Build.Fill(Build.Add<PrizeOptionDialoger>("PrizeOption", canvas));
         prize.playerHandler = player;
-        Build.Button("Yes", prize.transform, "Yes");
-        Build.Button("No", prize.transform, "No");
+        Build.Button("Yes", prize.transform, "Yes", prize.ConfirmOffer);
+        GameObject prizeNo = Build.Button("No", prize.transform, "No");
         prize.gameObject.SetActive(false);
 
         GameObject coconutProps, boatProps, pyramidProps, ballProps, trackProps, fishingProps, divingProps, skiingProps, coinProps, solitaireProps;
@@ -156,7 +160,7 @@ public static partial class Scenes
         game.menuButton = menuButton;
         game.bagButton = bagButton;
         game.titleBox = Build.Inactive(Build.Label("TitleBox", canvas, "Island Resort").gameObject);
-        game.menuCloseButton = Build.Inactive(Build.Button("MenuClose", canvas, "Close"));
+        game.menuCloseButton = Build.Inactive(Build.Button("MenuClose", canvas, "Close", game.ToggleMenu));
         game.glowy = glowy;
         game.coconutGameProps = coconutProps;
         game.boatGameProps = boatProps;
@@ -190,6 +194,13 @@ public static partial class Scenes
         game.solitaireGameHandler = solitaire;
         intro.gameHandler = game;
         prize.gameHandler = game;
+        Build.Click(actionButton.gameObject, game.Interact);
+        Build.Click(menuButton, game.ToggleMenu);
+        Build.Click(bagButton, game.ToggleBag);
+        UnityEngine.Events.UnityAction[] menuCalls = { game.ToggleBag, game.ToggleOptions, game.Save, game.Exit };
+        for (int i = 0; i < menuButtons.Length; i++) Build.Click(menuButtons[i], menuCalls[i]);
+        Build.Click(character.gameObject, game.TickleCard);
+        Build.Click(prizeNo, game.ClearDialog);
     }
 
     /// <summary>The island's MapHandler: 240 tiles across in chunks of 16; cull is on in the game.</summary>
@@ -230,7 +241,7 @@ public static partial class Scenes
 
         GameObject slot = parts.Prefab(PrefabStore.GO_BAG_SLOT, "BagSlot", true);
         BagSlotHandler slotHandler = slot.AddComponent<BagSlotHandler>();
-        slot.AddComponent<Button>();
+        slot.AddComponent<Button>().onClick.AddListener(slotHandler.Use);
         slotHandler.icon = Build.Add<RawImage>("Icon", slot.transform);
         slotHandler.label = Build.Label("Label", slot.transform);
         parts.Prefab(PrefabStore.GO_EMPTY_BAG_SLOT, "EmptyBagSlot", true);

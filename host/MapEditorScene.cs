@@ -45,9 +45,9 @@ public static partial class Scenes
         editor.console = Build.Label("Console", canvas);
         editor.textBox = Build.Add<InputField>("TextBox", canvas);
         editor.map = new TextAsset(MapText());
-        Build.Button("Save", canvas, "Save");
-        Build.Button("Clear", canvas, "Clear");
-        Build.Button("Mode", canvas, "Tiles/Objects");
-        Build.Button("Music", canvas, "Music");
+        Build.Button("Save", canvas, "Save", editor.Save);
+        Build.Button("Clear", canvas, "Clear", editor.ClearMap);
+        Build.Button("Mode", canvas, "Tiles/Objects", editor.SwitchMode);
+        Build.Button("Music", canvas, "Music", rig.ToggleMusic);
     }
 }

@@ -6,8 +6,9 @@ public static partial class Scenes
 {
     /// <summary>
     /// A minigame's handler panel under the canvas: its title, its help box (with Close: GoToMain) and
-    /// the buttons it has: Begin, Help, Back, Return (Back), Menu (GoToMain), Play (Run), Next. Its
-    /// props hang in front of the main camera (x right, y up on screen) at the given distance.
+    /// the buttons it has, each with the method it calls: Begin, Help, Back, Return (Back), Menu
+    /// (GoToMain), Play (Run), Next. Its props hang in front of the main camera (x right, y up on
+    /// screen) at the given distance.
     /// </summary>
     static T Screens<T>(GameParts parts, string name, string title, string help, float distance, out GameObject props) where T : MonoBehaviour
     {
@@ -15,9 +16,9 @@ public static partial class Scenes
         Transform t = handler.transform;
         Type type = typeof(T);
         type.GetField("titleBox").SetValue(handler, Build.Label("TitleBox", t, title).gameObject);
-        foreach (string button in new[] { "Begin", "Help", "Back", "Return", "Menu", "Play", "Next" })
-            type.GetField(char.ToLower(button[0]) + button.Substring(1) + "Button")?.SetValue(handler, Build.Button(button, t, button));
-        type.GetField("helpBox").SetValue(handler, HelpBox(t, help));
+        foreach (var (button, method) in new[] { ("Begin", "Begin"), ("Help", "Help"), ("Back", "Back"), ("Return", "Back"), ("Menu", "GoToMain"), ("Play", "Run"), ("Next", "Next") })
+            type.GetField(char.ToLower(button[0]) + button.Substring(1) + "Button")?.SetValue(handler, Build.Button(button, t, button, Build.Call(handler, method)));
+        type.GetField("helpBox").SetValue(handler, HelpBox(t, help, Build.Call(handler, "GoToMain")));
         return handler;
     }
 

@@ -18,10 +18,10 @@ public static partial class Scenes
     }
 
     /// <summary>A help box: its text and a Close button (GoToMain).</summary>
-    static GameObject HelpBox(Transform parent, string text)
+    static GameObject HelpBox(Transform parent, string text, UnityEngine.Events.UnityAction close)
     {
         GameObject box = Build.Label("HelpBox", parent, text).gameObject;
-        Build.Button("Close", box.transform, "Close");
+        Build.Button("Close", box.transform, "Close", close);
         return box;
     }
 
@@ -182,10 +182,10 @@ public static partial class Scenes
         solitaire.sounder = solitaire.GetComponent<AudioSource>();
         solitaire.scoreLabel = Build.Label("Score", t);
         solitaire.lowScoreLabel = Build.Label("LowScore", t);
-        Build.Button("Reset", t, "Reset");
-        Build.Button("Back", t, "Back");
-        solitaire.helpButton = Build.Button("Help", t, "Help");
-        solitaire.helpBox = HelpBox(t, "Drag a marble over its neighbour into an empty hole to take the neighbour. Leave as few marbles as you can.");
+        Build.Button("Reset", t, "Reset", solitaire.ResetMarbles);
+        Build.Button("Back", t, "Back", solitaire.Back);
+        solitaire.helpButton = Build.Button("Help", t, "Help", solitaire.Help);
+        solitaire.helpBox = HelpBox(t, "Drag a marble over its neighbour into an empty hole to take the neighbour. Leave as few marbles as you can.", solitaire.GoToMain);
         return solitaire;
     }
 
@@ -221,9 +221,9 @@ public static partial class Scenes
         Transform t = coin.transform;
         coin.sounder = coin.GetComponent<AudioSource>();
         coin.tokenLabel = Build.Label("Tokens", t);
-        Build.Button("Back", t, "Back");
-        coin.helpButton = Build.Button("Help", t, "Help");
-        coin.helpBox = HelpBox(t, "Click a slot to drop a token in. Coins pushed off the front are yours.");
+        Build.Button("Back", t, "Back", coin.Back);
+        coin.helpButton = Build.Button("Help", t, "Help", coin.Help);
+        coin.helpBox = HelpBox(t, "Click a slot to drop a token in. Coins pushed off the front are yours.", coin.GoToMain);
         return coin;
     }
 }

@@ -15,16 +15,16 @@ public class GameTests : Play
         Run("key UpArrow", "frames 24");
         Assert.Equal(120, GameState.playerZ);
         Run("key Space", "frames 2");
-        Assert.Contains("[Canvas/IntroHandler/ChooseDialog/Continue]", Show());
+        Assert.Contains("[Canvas/IntroHandler/ChooseDialog/Continue] (disabled)", Show());
+        Assert.Equal("Continue is not interactable", Run("type IntroHandler.nameField Ada", "press IntroHandler.Continue"));
         Run("press IntroHandler.ChooseMoon");
         Assert.Equal(16, GameState.characterFrame);
         Assert.True(ContinueEnabled());
-        Run("type IntroHandler.nameField  ");
-        Assert.False(ContinueEnabled());
+        Assert.Equal("Continue is not interactable", Run("type IntroHandler.nameField", "press IntroHandler.Continue"));
         Run("type IntroHandler.nameField Shitake");
         Assert.False(ContinueEnabled());
         Run("type IntroHandler.nameField Ada");
-        Assert.True(ContinueEnabled());
+        Assert.Contains("ChooseDialog/NameField: Ada\n[Canvas/IntroHandler/ChooseDialog/Continue]\n", Show());
         Run("press IntroHandler.Continue", "frames 120");
         Assert.Contains("Background/Text: Here we are / Enjoy your stay!", Show());
         Run("frames 200");
@@ -68,7 +68,7 @@ public class GameTests : Play
         Assert.NotEqual(63, tile);
         Walk("Up");
         Walk("Left", 8);
-        Run("press GameHandler.Save");
+        Save();
         Assert.Contains("Messager/Text: Saved :)", Run("frames 1", "show"));
         string companion = GameState.otherPlayerHandler3.Serialise();
 

@@ -1,4 +1,3 @@
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -79,22 +78,20 @@ public class MapEditorTests : Play
     }
 
     [Fact]
-    public void SaveWritesTheMapThatLoadsBack()
+    public void SaveWritesTheMapTheEditorAndTheGameOpenNext()
     {
         Point(124, 125);
         Run("scroll -1", "scroll -1", "click", "press MapEditorHandler.SwitchMode", "type MapEditorHandler.textBox Hi");
         Point(126, 125);
         Run("click", "press MapEditorHandler.Save");
 
-        // The saved file as the editor's map, as the game's map asset would be replaced by it.
-        string saved = File.ReadAllText(Path.Combine(Application.streamingAssetsPath, "map.txt"));
-        EngineLoop.Reset();
-        EngineLoop.LoadScene("MapEditor");
-        GameObject.Find("MapEditorHandler").GetComponent<MapEditorHandler>().map = new TextAsset(saved);
-        Run("frames 1");
+        // The next run of the editor, and then the game, open the saved map.
+        Start("MapEditor");
         Assert.Equal(2, Map.GetTile(124, 125));
         Assert.Equal(3, Map.GetTile(120, 120));
         Assert.Equal("object:1;126;125;Hi", Map.GetObject(126, 125).Serialise());
         Assert.Equal("Welcome to the island", Map.GetObject(118, 121).GetMessage());
+        Start("Game");
+        Assert.Equal("Hi", Map.GetObject(126, 125).GetMessage());
     }
 }

@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 6: the menu and character card, options, trophies and the statue, companions, ambience.</summary>
+/// <summary>The menu and character card, options, trophies and the statue, companions, ambience.</summary>
 public class OverworldMoreTests : Play
 {
     static AudioSource Music => Get<AudioSource>("GameHandler");
@@ -40,7 +40,7 @@ public class OverworldMoreTests : Play
     public void OptionsStepTheSettingsAndAreSavedWithTheGame()
     {
         NewGame();
-        Run("press GameHandler.ToggleOptions");
+        Run("press GameHandler.ToggleMenu", "press GameHandler.ToggleOptions");
         Assert.Contains("soundLevel: High\nCanvas/Options/musicLevel: High\nCanvas/Options/smiliesLevel: On\nCanvas/Options/uiScale: Normal", Show());
         Run("press OptionsHandler.CycleSoundLevel", "press OptionsHandler.CycleMusicLevel", "press OptionsHandler.CycleMusicLevel",
             "press OptionsHandler.CycleSmileyLevel", "press OptionsHandler.CycleUiScale", "press OptionsHandler.CycleUiScale");
@@ -49,10 +49,11 @@ public class OverworldMoreTests : Play
         Assert.Equal(0.25f, Get<AudioSource>("PlayerHandler").volume);
         Assert.Equal(Constant.SMALL_UI, Get<PlayerHandler>("PlayerHandler").dpad.localScale);
 
-        Run("press OptionsHandler.Back", "press GameHandler.Save");
+        Run("press OptionsHandler.Back");
+        Save();
         Assert.Contains("Messager/Text: Saved\n", Show() + "\n");
         Start("Title");
-        Run("press TitleHandler.Play", "frames 2", "press GameHandler.ToggleOptions");
+        Run("press TitleHandler.Play", "frames 2", "press GameHandler.ToggleMenu", "press GameHandler.ToggleOptions");
         Assert.Contains("soundLevel: Low\nCanvas/Options/musicLevel: Off\nCanvas/Options/smiliesLevel: Off\nCanvas/Options/uiScale: Tiny", Show());
         Assert.Equal(0, Music.volume);
         Assert.Equal(625, GameState.dpadDistance);
@@ -61,18 +62,23 @@ public class OverworldMoreTests : Play
     [Fact]
     public void TrophiesStandTheStatueRisesAndTimedPrizesAppearAllKeptInTheSave()
     {
+        // An earlier run's save holds every trophy but the treasure's; the last is won by play.
         NewGame();
-        Run("press GameHandler.GiveTrophy 4");
-        Assert.Contains("Messager/Text: I won a trophy!", Show());
+        Save();
+        PlayerPrefs.SetString("trophies", "0,2,3,4,5,6,7,8,9,10,");
+        Start("Title");
+        Run("press TitleHandler.Play", "frames 2");
         Func<string, GameObject> stand = id => Map.GetComponentsInChildren<ObjectHandler>()
             .Single(o => o.GetObjectType() == 15 && o.GetMessage() == id).geometry;
         Assert.True(stand("4").activeSelf);
-        Assert.False(stand("5").activeSelf);
-        for (int id = 0; id <= 9; id++) Run("press GameHandler.GiveTrophy " + id);
+        Assert.False(stand("1").activeSelf);
         Assert.NotEqual(135, Map.GetTile(136, 125));
-        Run("press GameHandler.GiveTrophy 10");
+        DigTreasure();
+        Assert.Contains("Messager/Text: I won a trophy!", Show());
+        Assert.True(stand("1").activeSelf);
         Assert.Equal((135, 183), (Map.GetTile(136, 125), Map.GetTile(136, 126)));
-        Walk("Right", 16);
+        Walk("Up");
+        Walk("Left", 5);
         Walk("Up", 5);
         Assert.Contains("Dedicated to Ada", Show());
         Run("key Space", "frames 1", "key Space", "frames 1");
@@ -87,7 +93,7 @@ public class OverworldMoreTests : Play
             Assert.Equal(prizes[i, 3], Map.GetTile(prizes[i, 1], prizes[i, 2]));
         }
 
-        Run("press GameHandler.Save");
+        Save();
         Start("Title");
         Run("press TitleHandler.Play", "frames 2");
         Assert.True(stand("0").activeSelf && stand("10").activeSelf);
@@ -129,7 +135,7 @@ public class OverworldMoreTests : Play
         }
         Assert.All(wandered, Assert.True);
 
-        Run("press GameHandler.Save");
+        Save();
         var saved = Companions.Select(Place).ToArray();
         Start("Title");
         Run("press TitleHandler.Play", "frames 2");

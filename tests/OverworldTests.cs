@@ -7,26 +7,12 @@ public class OverworldTests : Play
     static PlayerHandler Player => GameObject.Find("PlayerHandler").GetComponent<PlayerHandler>();
     static short Count(short item) => Player.CountItem(item);
 
-    /// <summary>Opens the bag and uses its n-th stack.</summary>
-    void Use(int n) => Run("press GameHandler.ToggleBag", "press BagSlotHandler#" + n + ".Use", "frames 2");
-
-    /// <summary>From the start: the bucket (139,119), then digs up the treasure at (141,119).</summary>
-    void DigTreasure()
+    /// <summary>Space shows the whole text, then closes the dialog.</summary>
+    string CloseDialog()
     {
-        Walk("Right", 19);
-        Walk("Down");
-        Walk("Up");
-        Walk("Right", 2);
-        Walk("Down");
-        Use(1);
-    }
-
-    /// <summary>Space (or the action button) shows the whole text, then closes the dialog.</summary>
-    string CloseDialog(string key = "key Space")
-    {
-        Run(key, "frames 2");
+        Run("key Space", "frames 2");
         string text = Show();
-        Run(key, "frames 2");
+        Run("key Space", "frames 2");
         Assert.False(GameObject.Find("Background"));
         return text;
     }
@@ -71,9 +57,7 @@ public class OverworldTests : Play
         Assert.True(GameObject.Find("Portrait1"));
         Assert.Contains("Background/Text: Hello there / Enjoy your stay", CloseDialog());
         Assert.Equal(new Vector3(-1, 1, 1), Map.GetObject(122, 121).geometry.transform.localScale);
-        Run("press GameHandler.Interact");
-        Assert.Contains("Hello there / Enjoy your stay", CloseDialog("press GameHandler.Interact"));
-        Assert.Equal(2, GameState.npcChats);
+        Assert.Equal(1, GameState.npcChats);
 
         Walk("Down");
         Walk("Left", 3);

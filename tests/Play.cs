@@ -53,6 +53,23 @@ public abstract class Play : IDisposable
         Assert.False(GameObject.Find("IntroHandler"));
     }
 
+    /// <summary>Saves from the menu.</summary>
+    protected void Save() => Run("press GameHandler.ToggleMenu", "press GameHandler.Save");
+
+    /// <summary>Opens the bag and uses its n-th stack.</summary>
+    protected void Use(int n) => Run("press GameHandler.ToggleBag", "press BagSlotHandler#" + n + ".Use", "frames 2");
+
+    /// <summary>From the start: the bucket (139,119), then digs up the treasure at (141,119).</summary>
+    protected void DigTreasure()
+    {
+        Walk("Right", 19);
+        Walk("Down");
+        Walk("Up");
+        Walk("Right", 2);
+        Walk("Down");
+        Use(1);
+    }
+
     /// <summary>Arrow keys, one tile each: e.g. Walk("Right", 3) then Walk("Up").</summary>
     protected void Walk(string direction, int steps = 1)
     {

@@ -52,6 +52,7 @@ public class TitleTests : Play
         Assert.Contains("[Canvas/Begin]", title);
         Assert.DoesNotContain("SureBox", title);
         Assert.Equal(-1, PlayerPrefs.GetInt("seconds", -1));
+        Assert.Equal("no button calls TitleHandler.OpenErase", Run("press TitleHandler.OpenErase"));
         Assert.Equal(1f, GameObject.Find("TitleHandler").GetComponent<AudioSource>().volume);
     }
 

@@ -75,6 +75,14 @@ namespace UnityEngine
                 if (a.Rank == 1) for (int i = 0; i < a.Length; i++) copy.SetValue(Remap(a.GetValue(i), map), i);
                 return copy;
             }
+            if (value is Events.UnityEvent e)
+            {
+                // A button's listeners are called on the clone's own components, as a prefab's are.
+                var copy = (Events.UnityEvent)System.Activator.CreateInstance(e.GetType());
+                foreach (Events.UnityAction call in e.listeners)
+                    copy.AddListener((Events.UnityAction)Delegate.CreateDelegate(typeof(Events.UnityAction), Remap(call.Target, map), call.Method));
+                return copy;
+            }
             if (value is IList list && value.GetType().IsGenericType)
             {
                 var copy = (IList)System.Activator.CreateInstance(value.GetType());

@@ -22,6 +22,29 @@ namespace UnityEngine.EventSystems
     }
 }
 
+namespace UnityEngine.Events
+{
+    using System.Collections.Generic;
+
+    public delegate void UnityAction();
+
+    /// <summary>The methods a button calls, in the order they were joined.</summary>
+    public class UnityEvent
+    {
+        readonly List<UnityAction> calls = new List<UnityAction>();
+
+        /// <summary>What the host reads: each joined method and the object it is called on.</summary>
+        public IReadOnlyList<UnityAction> listeners => calls;
+
+        public void AddListener(UnityAction call) => calls.Add(call);
+
+        public void Invoke()
+        {
+            foreach (UnityAction call in calls.ToArray()) call();
+        }
+    }
+}
+
 namespace UnityEngine.UI
 {
     using UnityEngine.EventSystems;
@@ -51,7 +74,12 @@ namespace UnityEngine.UI
         public bool interactable = true;
     }
 
-    public class Button : Selectable { }
+    public class Button : Selectable
+    {
+        public class ButtonClickedEvent : UnityEngine.Events.UnityEvent { }
+
+        public ButtonClickedEvent onClick = new ButtonClickedEvent();
+    }
 
     public class InputField : Selectable
     {

@@ -64,6 +64,7 @@ public class OverworldMoreTests : Play
     {
         // An earlier run's save holds every trophy but the treasure's; the last is won by play.
         NewGame();
+        Assert.DoesNotContain(135, from x in Enumerable.Range(0, 240) from z in Enumerable.Range(0, 240) select Map.GetTile(x, z));
         Save();
         PlayerPrefs.SetString("trophies", "0,2,3,4,5,6,7,8,9,10,");
         Start("Title");

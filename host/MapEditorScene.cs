@@ -22,8 +22,8 @@ public static partial class Scenes
         // The rig over the island's middle; the camera looks down on it from 10 units away.
         CameraHandler rig = Build.Add<CameraHandler>("CameraRig");
         rig.transform.position = new Vector3(StartX, 0, StartZ);
-        rig.mouseSpeed = 1200;
-        rig.keySpeed = 0.2f;
+        rig.mouseSpeed = 20;
+        rig.keySpeed = 12;
         rig.cameraOffset = new Vector3(0, 8, -6);
         rig.cameraAngles = new Vector3(55, 0, 0);
         AudioSource music = rig.gameObject.AddComponent<AudioSource>();

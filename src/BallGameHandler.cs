@@ -145,8 +145,9 @@ public class BallGameHandler : MonoBehaviour {
 			playerVelocityY = 0.0f;
 			playerY = floorY;
 			playerOnFloor = true;
-			// Landing clears serveTime, which lets the player's serve throw on the next jump.
-			serveTime = 0.0f;
+			// Landing from a jump during the player's serve clears serveTime, which lets the serve
+			// throw on the next jump.
+			if (playerJumping && serveState == 2) serveTime = 0.0f;
 			playerJumping = false;
 		}
 
@@ -184,13 +185,12 @@ public class BallGameHandler : MonoBehaviour {
 		case 0:
 			/*Iterate otherPlayer movement*/
 			if (ballX > 0.0f) {
-				if (ballX < initialOtherPlayerX - margin) {
-					otherPlayerVelocityX = -otherPlayerInputAcceleration;
-				}
-				if (ballX > initialOtherPlayerX + margin) {
+				if (otherPlayerX < initialOtherPlayerX - margin) {
 					otherPlayerVelocityX = otherPlayerInputAcceleration;
 				}
-				otherPlayerVelocityX = -otherPlayerInputAcceleration;
+				if (otherPlayerX > initialOtherPlayerX + margin) {
+					otherPlayerVelocityX = -otherPlayerInputAcceleration;
+				}
 			} else {
 				if (ballX < otherPlayerX - margin) {
 					otherPlayerVelocityX = -otherPlayerInputAcceleration;

@@ -296,18 +296,18 @@ public class BoatGameHandler : MonoBehaviour
 				if (obstacle != null)
 				{
 					// Types 0, 2 and 3 are hazards, so the right-hand boat steers away from any
-					// within 5 units ahead and 1 sideways. An obstacle exactly at x = 0 leaves its
-					// velocity at zero.
+					// within 5 units ahead and 1 sideways. An obstacle exactly at the boat's x leaves
+					// its velocity at zero.
 					if (obstacle.type == 0 || obstacle.type == 2 || obstacle.type == 3)
 					{
 						if (obstacle.y > boatY[2] && obstacle.y < boatY[2] + 5f
 							&& obstacle.x > boatX[2] - 1f && obstacle.x < boatX[2] + 1f)
 						{
-							if (obstacle.x > 0f)
+							if (obstacle.x > boatX[2])
 							{
 								boatVelocityX[2] = -otherPlayerInputAcceleration;
 							}
-							else if (obstacle.x < 0f)
+							else if (obstacle.x < boatX[2])
 							{
 								boatVelocityX[2] = otherPlayerInputAcceleration;
 							}
@@ -727,7 +727,9 @@ public class BoatGameHandler : MonoBehaviour
 					boatY[index] = 0f;
 					// Boats start slow and speed up towards about 4 through boatAcceleration.
 					boatVelocityY[index] = 0.5f;
+					boatVelocityX[index] = 0f;
 					flashingTime[index] = 0f;
+					airTime[index] = 0f;
 				}
 
 				GenerateMap();
@@ -843,6 +845,13 @@ public class BoatGameHandler : MonoBehaviour
 			{
 				obstacles[index] = null;
 			}
+		}
+
+		// The pooled sprites let go of the cleared obstacles and leave the screen.
+		for (int index = 0; index < 48; index++)
+		{
+			onScreenObstacleRefs[index] = null;
+			onScreenObstacleTransforms[index].localPosition = OFFSCREEN_OBSTACLE;
 		}
 	}
 

@@ -62,8 +62,8 @@ public class CameraHandler : MonoBehaviour {
             oldDragPosition = currentDragPosition;
 
             // Negated so the view follows the pointer like dragging the ground.
-            float dragX = diff.x * -mouseSpeed * Time.deltaTime;
-            float dragZ = diff.y * -mouseSpeed * Time.deltaTime;
+            float dragX = diff.x * -mouseSpeed;
+            float dragZ = diff.y * -mouseSpeed;
             Vector3 deltaPosition = transform.position - movementVector;
 
             transform.Translate(dragX, 0, dragZ);
@@ -71,9 +71,9 @@ public class CameraHandler : MonoBehaviour {
             isDragging = false;
 
             // Freemove the camera for altering the offset
-            float x = Input.GetAxis("Horizontal") * keySpeed;
+            float x = Input.GetAxis("Horizontal") * keySpeed * Time.deltaTime;
             // Vertical movement is doubled against horizontal.
-            float z = (Input.GetAxis("Vertical") * keySpeed * 2);
+            float z = (Input.GetAxis("Vertical") * keySpeed * 2 * Time.deltaTime);
             transform.Translate(x, 0, z);
         }
     }

@@ -156,7 +156,10 @@ public class CoconutGameHandler : MonoBehaviour
 			HandleInput();
 			HandlePhysics();
 			HandleDrops();
-			HandleTimers();
+			if (state == STATE_INITIAL)
+			{
+				HandleTimers();
+			}
 		}
 	}
 

@@ -229,9 +229,9 @@ public class CoinGameHandler : MonoBehaviour
 						UpdateUi();
 						ignoreMove = true;
 					}
-					// Bottom coins further up than just below the pusher's face are pushed down
-					// (toward the player) and skip the spreading step.
-					if (y > pusher.localPosition.y + (PUSHER_MIN - 1.53f))
+					// Bottom coins still in play further up than just below the pusher's face are
+					// pushed down (toward the player) and skip the spreading step.
+					if (coins[i].active && y > pusher.localPosition.y + (PUSHER_MIN - 1.53f))
 					{
 						move += COIN_MOVE_DOWN;
 						ignoreMove = true;
@@ -249,9 +249,8 @@ public class CoinGameHandler : MonoBehaviour
 						move += COIN_MOVE_LEFT;
 						ignoreMove = true;
 					}
-					// This assignment replaces the sideways corrections above, so top coins move
-					// with the pusher's speed. ignoreMove can still be set by those checks.
-					move = pusherMove;
+					// Top coins move with the pusher's speed, on top of the sideways corrections above.
+					move += pusherMove;
 					// A top coin that the pusher has passed drops onto the bottom shelf and is
 					// nudged down by 0.5.
 					if (y < pusher.localPosition.y + (PUSHER_MIN - 0.03f))

@@ -54,7 +54,7 @@ public class CycleUv : MonoBehaviour
 			if(playing)
 			{
 				// Runs along the row first and then steps to the next row. It is destroyed after
-				// the whole sheet when there are two or more rows, or on a single-column strip.
+				// the whole sheet.
 				if(xSegments > 1)
 				{
 					u++;
@@ -72,6 +72,10 @@ public class CycleUv : MonoBehaviour
 									Destroy(gameObject);
 								}
 							}
+						}
+						else if(destroyAfter)
+						{
+							Destroy(gameObject);
 						}
 					}
 				}

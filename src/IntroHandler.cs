@@ -177,7 +177,7 @@ public class IntroHandler : MonoBehaviour
         // that leaves the text the same keeps the old result.
         if (nameField.text != lastNameFieldText)
         {
-            continueButton.interactable = IsNameValid(nameField.text) && GameState.characterFrame != 1;
+            continueButton.interactable = IsNameValid(SanitizeName(nameField.text)) && GameState.characterFrame != 1;
         }
 
         lastNameFieldText = nameField.text;
@@ -227,8 +227,7 @@ public class IntroHandler : MonoBehaviour
             sanitizedName = sanitizedName.Replace(i.ToString(), "");
         }
 
-        // An input of only digits and spaces becomes empty here, and Continue stores that empty
-        // string as the player name.
+        // An input of only digits and spaces becomes empty here, which IsNameValid rejects.
         if (sanitizedName.Length > 0)
         {
             var splitName = sanitizedName.Split(new[] {' '});

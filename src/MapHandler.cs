@@ -155,7 +155,7 @@ public class MapHandler : MonoBehaviour {
         // Blank lines are skipped, so a trailing newline does not produce an error.
         for (int i = size; i < lines.Length; i++) {
             if (lines[i].Trim().Length > 0) {
-                string[] tokens = lines[i].Split(':');
+                string[] tokens = lines[i].Split(new[] {':'}, 2);
                 switch (tokens[0]) {
                     case "object": {
                         AddObject(tokens[1]);
@@ -276,9 +276,8 @@ public class MapHandler : MonoBehaviour {
     public void UpdateTile(int x, int z, int tile) {
         if (x >= 0 && x < size && z >= 0 && z < size) {
             mapData[x, z] = tile;
-            // Marks only the chunk that owns the tile; tiles beyond the last whole chunk fail here
-            // with an index error.
-            dirtyChunks[x / chunkSize, z / chunkSize] = true;
+            // Marks only the chunk that owns the tile; tiles beyond the last whole chunk have none.
+            if (x / chunkSize < chunksX && z / chunkSize < chunksZ) dirtyChunks[x / chunkSize, z / chunkSize] = true;
         }
     }
 

@@ -37,7 +37,9 @@ public class Messager : MonoBehaviour
     			textRenderer.text = text;
     			if(icon != null)
     			{
-    				// The icon is an 8 by 8 atlas cell chosen by type, like the bag icons.
+    				// The icon is an 8 by 8 atlas cell chosen by type, like the bag icons; type -1
+    				// shows none.
+    				icon.gameObject.SetActive(type >= 0);
     				icon.uvRect = new Rect((type % 8) * 0.125f, (type / 8) * 0.125f, 0.125f, 0.125f);
     			}
     		}

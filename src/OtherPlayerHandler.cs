@@ -88,6 +88,7 @@ public class OtherPlayerHandler : MonoBehaviour
         wanderAmount = timeToWander = 5f;
         thinkAmount = timeToThink = 2f;
         tryingToMove = CONTROL_NULL;
+        queuedDestinationX = queuedDestinationZ = -1;
 
         // The destination is only queued here; the route is worked out later when HandleMovement
         // calls UpdateDestination.
@@ -523,7 +524,7 @@ public class OtherPlayerHandler : MonoBehaviour
     private AiNode CreateChildNode(AiNode parent, int x, int z, int cost)
     {
         var node = new AiNode(parent.x + x, parent.z + z, 0, 0, 0, parent);
-        node.totalDistance = parent.totalDistance + cost;
+        node.totalDistance = parent.totalDistance + 1 + cost;
         node.crowDistance = GetCrowDistance(node);
         node.expectedDistance = node.totalDistance + node.crowDistance;
         node.parent = parent;

@@ -57,9 +57,13 @@ public class PlayerAvatar : MonoBehaviour
                         SwitchCharacterFrame(GameState.otherPlayerHandler3.GetCharacterFrame());
                     }
                 }
-                else
+                else if (dist1 < dist2)
                 {
                     SwitchCharacterFrame(GameState.otherPlayerHandler2.GetCharacterFrame());
+                }
+                else
+                {
+                    SwitchCharacterFrame(GameState.otherPlayerHandler3.GetCharacterFrame());
                 }
             }
             else if (invert2)

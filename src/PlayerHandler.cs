@@ -18,8 +18,8 @@ public class PlayerHandler : MonoBehaviour
   private byte steps;
   private byte tryingToMove;
 
-  private int triggerResetX;
-  private int triggerResetZ;
+  private int triggerResetX = -1;
+  private int triggerResetZ = -1;
   private int triggerResetType;
 
   private float stepTick;
@@ -877,9 +877,7 @@ public class PlayerHandler : MonoBehaviour
         case 30:
           gameHandler.ToggleSolitaireGame();
           GameState.minigameCount++;
-          // The solitaire and coin machine cases exit the switch with break, so this method
-          // returns false for them even though a game is started.
-          break;
+          return true;
 
         // COIN MACHINE
         case 44:
@@ -888,7 +886,7 @@ public class PlayerHandler : MonoBehaviour
           // transientId is even or odd.
           GameState.coinGameBias = objectHandler.transientId % 2;
           GameState.minigameCount++;
-          break;
+          return true;
 
         case 31:
           HandleNpc( objectHandler, 12 );
@@ -1170,7 +1168,7 @@ public class PlayerHandler : MonoBehaviour
   private void HandleTimers()
   {
     // When the countdown reaches 0, the recorded tile is restored once. The coordinates are then
-    // set to -1, and at -1 the tile check presumably stops it repeating.
+    // set to -1, off the map, where UpdateTile changes nothing; they start there too.
     if ( triggerResetTime > 0f )
     {
       triggerResetTime -= Time.deltaTime;

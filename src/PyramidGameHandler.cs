@@ -71,7 +71,7 @@ public class PyramidGameHandler : MonoBehaviour
                 {
                     touches.Add(touch);
                 }
-                if (Input.GetMouseButtonDown(0))
+                if (!GameState.android && Input.GetMouseButtonDown(0))
                 {
                     mouseTouch.phase = TouchPhase.Began;
                     mouseTouch.position = Input.mousePosition;
@@ -82,9 +82,7 @@ public class PyramidGameHandler : MonoBehaviour
                     if (touch.phase == TouchPhase.Began)
                     {
                         Vector3 hit = Vector3.zero;
-                        // The ray is cast from the mouse position, not from touch.position, so
-                        // every began touch in the list casts the same ray.
-                        if (Physics.Raycast(mainCamera.ScreenPointToRay(Input.mousePosition), out RaycastHit hitInfo, 50))
+                        if (Physics.Raycast(mainCamera.ScreenPointToRay(touch.position), out RaycastHit hitInfo, 50))
                         {
                             hit = hitInfo.point;
                             if (hitInfo.collider != null)

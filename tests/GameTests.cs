@@ -23,6 +23,8 @@ public class GameTests : Play
         Assert.Equal("Continue is not interactable", Run("type IntroHandler.nameField", "press IntroHandler.Continue"));
         Run("type IntroHandler.nameField Shitake");
         Assert.False(ContinueEnabled());
+        Run("type IntroHandler.nameField 42");
+        Assert.False(ContinueEnabled());
         Run("type IntroHandler.nameField Ada");
         Assert.Contains("ChooseDialog/NameField: Ada\n[Canvas/IntroHandler/ChooseDialog/Continue]\n", Show());
         Run("press IntroHandler.Continue", "frames 120");
@@ -35,6 +37,8 @@ public class GameTests : Play
         Assert.Equal("Ada", GameState.playerName);
         Run("key UpArrow", "frames 16");
         Assert.Equal(121, GameState.playerZ);
+        // No trigger has fired: the map's corner is still water.
+        Assert.Equal(1, Map.GetTile(0, 0));
     }
 
     [Fact]

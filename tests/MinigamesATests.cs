@@ -109,11 +109,11 @@ public class MinigamesATests : Play
             var near = Field<Array>(b, "obstacles").Cast<object>().Where(o => o != null)
                 .Select(o => (type: Field<byte>(o, "type"), x: Field<float>(o, "x"), y: Field<float>(o, "y") - y[0]))
                 .Where(o => o.y > -1 && o.y < 12).ToList();
-            // Steers for the lane that, sailed for 2 s (sideways at 2 a second), meets a ramp first, or
+            // Steers for the lane that, sailed for 1.5 s (sideways at 2 a second), meets a ramp first, or
             // a hazard (in the air, only an island) or a boat last.
             Func<float, float> cost = lane =>
             {
-                for (float s = 0; s < 2; s += 0.05f)
+                for (float s = 0; s < 1.5f; s += 0.05f)
                 {
                     float at = x[0] + Math.Sign(lane - x[0]) * Math.Min(2 * s, Math.Abs(lane - x[0])), ahead = vy * s;
                     foreach (var o in near.Where(o => Math.Abs(o.x - at) < 0.55f && Math.Abs(o.y - ahead) < 0.8f))
@@ -132,6 +132,8 @@ public class MinigamesATests : Play
         Assert.Equal(3, Tokens());
         Assert.Contains("5,", GameState.trophies);
         Run("press BoatGameHandler.GoToMain");
+        // No obstacle of the race is left on the title.
+        Assert.All(Children(b.boatGameProps).Where(t => t.name == "Obstacle(Clone)"), t => Assert.Equal(-100, t.localPosition.y));
         Leave("BoatGameHandler");
     }
 
@@ -176,18 +178,34 @@ public class MinigamesATests : Play
         Run("press BallGameHandler.Begin");
         Assert.Equal("0 - 0", b.scoreLabel.text);
         // Serves by jumping and moving left; runs to where the ball comes down and moves left as it hits.
+        // The opponent holds each serve from the floor for the serve delay, and while the ball is on
+        // the player's side it goes back to its start spot (x -2), never further from it.
+        int serveFrom = -1, serves = 0;
         for (int i = 0; i < 20000 && !b.finalBox.activeSelf; i++)
         {
             Vector3 ball = b.ball.localPosition, me = b.player.localPosition;
             float vx = Field<float>(b, "ballVelocityX") * b.moveSpeed, vy = Field<float>(b, "ballVelocityY");
             float land = ball.x + vx * (vy + (float)Math.Sqrt(Math.Max(0, vy * vy - 2 * b.gravity * (ball.y - me.y)))) / -b.gravity;
             byte serve = Field<byte>(b, "serveState");
+            float away = Math.Abs(b.otherPlayer.localPosition.x + 2);
+            bool up = b.otherPlayer.localPosition.y > -2;
+            if (serve != 1) serveFrom = -1;
+            else if (serveFrom == -1 && !up) serveFrom = i;
+            else if (serveFrom >= 0 && up)
+            {
+                Assert.True(i - serveFrom > 0.2f * 60, "the opponent served after " + (i - serveFrom) + " frames");
+                serveFrom = -2;
+                serves++;
+            }
             if (serve == 2) Hold(me.y > -1.5f ? "LeftArrow" : "");
             else if (serve == 0 && ball.x > 0) Hold(vy < 0 && Math.Abs(ball.x - me.x) < 0.6f && ball.y < me.y + 1.2f && me.x > 1.5f ? "LeftArrow" : Arrow(land, me.x, 0.1f));
             else Hold(me.x < 2.5f ? "RightArrow" : "");
             Run(serve == 2 && me.y <= -2 ? "key Space" : "frames 1");
+            if (serve == 0 && ball.x > 0 && Field<byte>(b, "serveState") == 0)
+                Assert.True(Math.Abs(b.otherPlayer.localPosition.x + 2) <= Math.Max(away, b.margin + 0.05f), "the opponent ran away from its spot");
         }
         Hold("");
+        Assert.True(serves > 0);
         string[] score = b.finalScoreLabel.text.Split(" - ");
         Assert.Equal("10", score[1]);
         Assert.Equal(score[0] == "0" ? "Flawless victory :D!" : "You won :D", b.appraisalLabel.text);

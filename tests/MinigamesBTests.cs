@@ -66,6 +66,10 @@ public class MinigamesBTests : Play
         Run(Mouse(GameObject.Find("RightSlot").transform.position), "frames 40", "click", "frames 2");
         Assert.Contains("I'm out of tokens", Show());
         Run("frames 3600");
+        // The coins on the top shelf (above the pusher's face) are kept between its sides.
+        CoinGameHandler coins = GameObject.Find("CoinGameHandler").GetComponent<CoinGameHandler>();
+        Assert.All(coins.coinGameProps.GetComponentsInChildren<Transform>().Where(t => t.name == "Coin(Clone)" && t.localPosition.x < 50 && t.localPosition.y > coins.pusher.localPosition.y - 1.5f),
+            t => Assert.InRange(t.localPosition.x, coins.topMinX, coins.topMaxX));
         Assert.True(Tokens() > 0);
         Assert.Contains("Tokens: " + Tokens(), Show());
         Run("press CoinGameHandler.Back");

@@ -22,7 +22,7 @@ public class BagHandler : MonoBehaviour
 		// create slots
 		if(bagSlots == null)
 		{
-			bagSlots = new GameObject[(int)GameState.bag.GetLength(0)];
+			bagSlots = new GameObject[GameState.bag.GetLength(0)];
 		}
 		else // clear previous
 		{

@@ -64,7 +64,6 @@ public class CameraHandler : MonoBehaviour {
             // Negated so the view follows the pointer like dragging the ground.
             float dragX = diff.x * -mouseSpeed;
             float dragZ = diff.y * -mouseSpeed;
-            Vector3 deltaPosition = transform.position - movementVector;
 
             transform.Translate(dragX, 0, dragZ);
         } else {

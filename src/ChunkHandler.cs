@@ -75,10 +75,10 @@ public class ChunkHandler : MonoBehaviour {
         // The 0.0005 inset keeps each quad's UVs just inside its atlas cell, so sampling does not
         // pick up the neighbouring texture at the edges. For example, with tilesAcrossMap 4 the
         // cell is 0.25 wide, so textureId 6 gives u 0.5005 to 0.7495 and v 0.2505 to 0.4995.
-        newUv.Add(new Vector2(0.0005f + textureUnit * uvOffset.x,                textureUnit * uvOffset.y + textureUnit - 0.0005f));
-        newUv.Add(new Vector2(textureUnit * uvOffset.x + textureUnit - 0.0005f,  textureUnit * uvOffset.y + textureUnit - 0.0005f));
-        newUv.Add(new Vector2(textureUnit * uvOffset.x + textureUnit - 0.0005f,  0.0005f + textureUnit * uvOffset.y));
-        newUv.Add(new Vector2(0.0005f + textureUnit * uvOffset.x,                0.0005f + textureUnit * uvOffset.y));
+        newUv.Add(new Vector2(Constant.TEXTURE_BLEED + textureUnit * uvOffset.x,                textureUnit * uvOffset.y + textureUnit - Constant.TEXTURE_BLEED));
+        newUv.Add(new Vector2(textureUnit * uvOffset.x + textureUnit - Constant.TEXTURE_BLEED,  textureUnit * uvOffset.y + textureUnit - Constant.TEXTURE_BLEED));
+        newUv.Add(new Vector2(textureUnit * uvOffset.x + textureUnit - Constant.TEXTURE_BLEED,  Constant.TEXTURE_BLEED + textureUnit * uvOffset.y));
+        newUv.Add(new Vector2(Constant.TEXTURE_BLEED + textureUnit * uvOffset.x,                Constant.TEXTURE_BLEED + textureUnit * uvOffset.y));
         faceCount++; // Add a new face
     }
 

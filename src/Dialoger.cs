@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Shows dialogue with a portrait, revealing TEXT_SPEED characters every UNFURL_TIME seconds.
+/// Shows dialogue with a portrait, revealing TEXT_SPEED characters every UNFURL_TICK seconds.
 /// </summary>
 public class Dialoger : MonoBehaviour
 {

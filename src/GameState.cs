@@ -61,5 +61,5 @@ using UnityEngine;
     public static float dpadDistance = 625f;
 
     // Used for handling the 16 slots of items in the player's bag
-    public static short[,] bag = new short[16,2];
+    public static short[,] bag = new short[Constant.BAG_SIZE,2];
 }

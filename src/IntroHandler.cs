@@ -159,16 +159,16 @@ public class IntroHandler : MonoBehaviour
 
         switch (GameState.characterFrame)
         {
-            case 0:
+            case Constant.CHARACTER_FRAME_MUSH:
                 mushIcon.uvRect = new Rect(GameState.flash ? 0 : 0.5f, 0.5f, 0.5f, 0.5f);
                 break;
-            case 16:
+            case Constant.CHARACTER_FRAME_MOON:
                 moonIcon.uvRect = new Rect(GameState.flash ? 0 : 0.5f, 0.5f, 0.5f, 0.5f);
                 break;
-            case 32:
+            case Constant.CHARACTER_FRAME_DAN:
                 danIcon.uvRect = new Rect(GameState.flash ? 0 : 0.5f, 0.5f, 0.5f, 0.5f);
                 break;
-            case 48:
+            case Constant.CHARACTER_FRAME_ROB:
                 robIcon.uvRect = new Rect(GameState.flash ? 0 : 0.5f, 0.5f, 0.5f, 0.5f);
                 break;
         }
@@ -177,7 +177,7 @@ public class IntroHandler : MonoBehaviour
         // that leaves the text the same keeps the old result.
         if (nameField.text != lastNameFieldText)
         {
-            continueButton.interactable = IsNameValid(SanitizeName(nameField.text)) && GameState.characterFrame != 1;
+            continueButton.interactable = IsNameValid(SanitizeName(nameField.text)) && GameState.characterFrame != Constant.CHARACTER_FRAME_NOBODY;
         }
 
         lastNameFieldText = nameField.text;
@@ -240,19 +240,19 @@ public class IntroHandler : MonoBehaviour
                 }
             }
 
-            var ii = 0;
+            var wordIndex = 0;
             sanitizedName = "";
 
             foreach (var word in splitName)
             {
                 sanitizedName += word;
 
-                if (ii < splitName.Length - 1)
+                if (wordIndex < splitName.Length - 1)
                 {
                     sanitizedName += " ";
                 }
 
-                ii++;
+                wordIndex++;
             }
         }
         
@@ -277,7 +277,7 @@ public class IntroHandler : MonoBehaviour
                     player.SetActive(false);
                 }
 
-                Dialog(0, GameState.language.GetText("intro1"));
+                Dialog(Constant.DIALOG_PORTRAIT_CAPTAIN, GameState.language.GetText("intro1"));
                 scrollyWater.SetActive(true);
                 incomingYacht.SetActive(true);
                 outgoingYacht.SetActive(false);
@@ -298,7 +298,7 @@ public class IntroHandler : MonoBehaviour
                 break;
 
             case STATE_INTRO3:
-                Dialog(0, GameState.language.GetText("intro2"));
+                Dialog(Constant.DIALOG_PORTRAIT_CAPTAIN, GameState.language.GetText("intro2"));
                 scrollyWater.SetActive(false);
                 incomingYacht.SetActive(true);
                 outgoingYacht.SetActive(false);
@@ -357,28 +357,28 @@ public class IntroHandler : MonoBehaviour
     /// </summary>
     public void ChooseMush()
     {
-        GameState.characterFrame = 0;
+        GameState.characterFrame = Constant.CHARACTER_FRAME_MUSH;
         GameState.playerName = "Mushroom Boy";
         nameField.text = GameState.playerName;
     }
 
     public void ChooseMoon()
     {
-        GameState.characterFrame = 16;
+        GameState.characterFrame = Constant.CHARACTER_FRAME_MOON;
         GameState.playerName = "Moon Girl";
         nameField.text = GameState.playerName;
     }
 
     public void ChooseDan()
     {
-        GameState.characterFrame = 32;
+        GameState.characterFrame = Constant.CHARACTER_FRAME_DAN;
         GameState.playerName = "Dan Bro";
         nameField.text = GameState.playerName;
     }
 
     public void ChooseRob()
     {
-        GameState.characterFrame = 48;
+        GameState.characterFrame = Constant.CHARACTER_FRAME_ROB;
         GameState.playerName = "Rob Friend";
         nameField.text = GameState.playerName;
     }

@@ -126,7 +126,7 @@ public class MapEditorHandler : MonoBehaviour {
 		// Preview cell is placing laid out row by row in a grid showerSegments wide: with 8
 		// segments, tile 11 is column 3, row 1.
 		if (!mode)
-			textureShower.SetUv(placing % showerSegments, (int)(placing / showerSegments));
+			textureShower.SetUv(placing % showerSegments, placing / showerSegments);
 	}
 
 	void UpdatePlacing(int newPlacing) {
@@ -146,7 +146,7 @@ public class MapEditorHandler : MonoBehaviour {
 	}
 
 	public void ClearMap() {
-		mapHandler.ClearMap(1);
+		mapHandler.ClearMap(Constant.TILE_WATER);
 	}
 
 	public void SwitchMode() {

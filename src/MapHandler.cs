@@ -101,14 +101,14 @@ public class MapHandler : MonoBehaviour {
             for (int j = 0; j < chunksZ; j++) {
                 // One chunk object per grid cell; outside a season the prefab's own texture is
                 // kept, while cover materials always get a texture set.
-                GameObject go = Instantiate(prefabStore.prefabs[0], transform);
+                GameObject go = Instantiate(prefabStore.prefabs[PrefabStore.GO_CHUNK], transform);
 
                 if (valentines) {
-                    go.GetComponent<Renderer>().material.mainTexture = prefabStore.textures[1];
+                    go.GetComponent<Renderer>().material.mainTexture = prefabStore.textures[PrefabStore.TEX_TILES_VALENTINES];
                 } else if (halloween) {
-                    go.GetComponent<Renderer>().material.mainTexture = prefabStore.textures[2];
+                    go.GetComponent<Renderer>().material.mainTexture = prefabStore.textures[PrefabStore.TEX_TILES_HALLOWEEN];
                 } else if (xmas) {
-                    go.GetComponent<Renderer>().material.mainTexture = prefabStore.textures[3];
+                    go.GetComponent<Renderer>().material.mainTexture = prefabStore.textures[PrefabStore.TEX_TILES_XMAS];
                 }
 
                 ChunkHandler handler = go.GetComponent<ChunkHandler>();
@@ -123,13 +123,13 @@ public class MapHandler : MonoBehaviour {
         // These are shared material assets, so the change shows on every renderer using them.
         foreach (Material mat in coverMaterials) {
             if (valentines) {
-                mat.mainTexture = prefabStore.textures[5];
+                mat.mainTexture = prefabStore.textures[PrefabStore.TEX_COVERS_VALENTINES];
             } else if (halloween) {
-                mat.mainTexture = prefabStore.textures[6];
+                mat.mainTexture = prefabStore.textures[PrefabStore.TEX_COVERS_HALLOWEEN];
             } else if (xmas) {
-                mat.mainTexture = prefabStore.textures[7];
+                mat.mainTexture = prefabStore.textures[PrefabStore.TEX_COVERS_XMAS];
             } else {
-                mat.mainTexture = prefabStore.textures[4];
+                mat.mainTexture = prefabStore.textures[PrefabStore.TEX_COVERS_NORMAL];
             }
         }
     }
@@ -270,7 +270,7 @@ public class MapHandler : MonoBehaviour {
             return mapData[x, z];
         }
 
-        return 0;
+        return Constant.NOTHING;
     }
 
     public void UpdateTile(int x, int z, int tile) {
@@ -298,20 +298,20 @@ public class MapHandler : MonoBehaviour {
                 // coordinates are ignored silently.
                 GameObject gameObject = Instantiate(prefabStore.objects[type], transform);
 
-                gameObject.transform.position = new Vector3(x, 0.1f, z);
+                gameObject.transform.position = new Vector3(x, Constant.OBJECT_HEIGHT, z);
                 ObjectHandler objectHandler = gameObject.GetComponent<ObjectHandler>();
                 objectHandler.Initialise(type, x, z, message);
 
                 // Shark
-                if (type == 14) {
+                if (type == Constant.OBJ_SHARK) {
                     shark = gameObject.transform;
                     sharkAnimation = gameObject.GetComponentInChildren<CycleUv>();
                 }
                 // Bird
-                if (type == 13) {
+                if (type == Constant.OBJ_BIRD) {
                     bird = gameObject.transform;
                 }
-                if (type == 15) {
+                if (type == Constant.OBJ_TROPHY) {
                     // Every trophy is disabled by default (every playthrough)
                     objectHandler.Disable();
                 }
@@ -617,12 +617,12 @@ public class MapHandler : MonoBehaviour {
         if (x >= 0 && x < size && z >= 0 && z < size) {
             int type = mapData[x, z];
             switch (type) {
-                case 13:
-                case 14:
-                case 15:
-                case 195:
-                case 196:
-                case 197:
+                case Constant.TILE_SAND_CLIFF_LEFT:
+                case Constant.TILE_SAND_CLIFF_MIDDLE:
+                case Constant.TILE_SAND_CLIFF_RIGHT:
+                case Constant.TILE_GRAVEL_CLIFF_LEFT:
+                case Constant.TILE_GRAVEL_CLIFF_MIDDLE:
+                case Constant.TILE_GRAVEL_CLIFF_RIGHT:
                     return true;
                 default:
                     return false;
@@ -653,19 +653,19 @@ public class MapHandler : MonoBehaviour {
         foreach (ObjectHandler obj in objectHandlers) {
             if (obj.GetIsEnabled() && obj.GetX() == x && obj.GetZ() == z) {
                 switch(obj.GetObjectType()) {
-                    case 0:
-                    case 1:
-                    case 7:
-                    case 8:
-                    case 9:
-                    case 10:
-                    case 11:
-                    case 12:
-                    case 17:
-                    case 18:
-                    case 21:
-                    case 30:
-                    case 44:
+                    case Constant.OBJ_TELEPORTER_IN:
+                    case Constant.OBJ_TELEPORTER_OUT:
+                    case Constant.OBJ_GAME_COCONUT:
+                    case Constant.OBJ_GAME_BOAT:
+                    case Constant.OBJ_GAME_FISH:
+                    case Constant.OBJ_GAME_PYRAMID:
+                    case Constant.OBJ_GAME_TRACK:
+                    case Constant.OBJ_GAME_BALL:
+                    case Constant.OBJ_GAME_SKI:
+                    case Constant.OBJ_GAME_DIVING:
+                    case Constant.OBJ_TELEPORTER_OUTSIDE:
+                    case Constant.OBJ_GAME_SOLITAIRE:
+                    case Constant.OBJ_GAME_COIN:
                         return obj;
                 }
 
@@ -697,7 +697,7 @@ public class MapHandler : MonoBehaviour {
     /// </summary>
     public void EnableTrophy(int trophyId) {
         foreach (ObjectHandler obj in objectHandlers) {
-            if (obj.GetObjectType() == 15 && int.Parse(obj.GetMessage()) == trophyId) {
+            if (obj.GetObjectType() == Constant.OBJ_TROPHY && int.Parse(obj.GetMessage()) == trophyId) {
                 obj.Enable();
 
                 return;
@@ -709,13 +709,13 @@ public class MapHandler : MonoBehaviour {
         for (int i = 0; i < size; i++) {
             for (int j = 0; j < size; j++) {
                 switch(mapData[i, j]) {
-                    case 63:
-                    case 64:
-                    case 65:
-                    case 125:
-                    case 127:
-                    case 143:
-                    case 222:
+                    case Constant.TILE_BOARDS_TRASH:
+                    case Constant.TILE_SAND_TRASH:
+                    case Constant.TILE_GRASS_TRASH:
+                    case Constant.TILE_TILES_TRASH:
+                    case Constant.TILE_CONCRETE_TRASH:
+                    case Constant.TILE_GRAVEL_TRASH:
+                    case Constant.TILE_CARPET_TRASH:
                         return true;
                 }
             }
@@ -728,7 +728,7 @@ public class MapHandler : MonoBehaviour {
         for (int i = 0; i < size; i++) {
             for (int j = 0; j < size; j++) {
                 int tile = mapData[i, j];
-                if (tile == 154) {
+                if (tile == Constant.TILE_TREASURE_SAND) {
                     return true;
                 }
             }

@@ -26,7 +26,7 @@ public class OptionsHandler : MonoBehaviour
 		musicLevel.text = StringifyLevel(GameState.musicLevel);
 		// The emoticon setting is a bool, so it reuses the level labels: 3 shows "on" and 0 falls
 		// through to "off".
-		smiliesLevel.text = StringifyLevel(GameState.smilies ? 3 : 0);
+		smiliesLevel.text = StringifyLevel(GameState.smilies ? Constant.LEVEL_ON : Constant.LEVEL_OFF);
 		uiScale.text = StringifyScale(GameState.uiScale);
 		gameHandler.UpdateVolumes();
 	}
@@ -37,7 +37,7 @@ public class OptionsHandler : MonoBehaviour
 		GameState.soundLevel--;
 		if(GameState.soundLevel < 0)
 		{
-			GameState.soundLevel = 2;
+			GameState.soundLevel = Constant.LEVEL_HIGH;
 		}
 		UpdateLevels();
 	}
@@ -47,7 +47,7 @@ public class OptionsHandler : MonoBehaviour
 		GameState.musicLevel--;
 		if(GameState.musicLevel < 0)
 		{
-			GameState.musicLevel = 2;
+			GameState.musicLevel = Constant.LEVEL_HIGH;
 		}
 		UpdateLevels();
 	}
@@ -62,9 +62,9 @@ public class OptionsHandler : MonoBehaviour
 	{
 		// Interface size cycles upward and wraps: 0, 1, 2, then back to 0.
 		GameState.uiScale++;
-		if(GameState.uiScale > 2)
+		if(GameState.uiScale > Constant.UI_SCALE_SMALL)
 		{
-			GameState.uiScale = 0;
+			GameState.uiScale = Constant.UI_SCALE_LARGE;
 		}
 		UpdateLevels();
 		// Runs after the labels are refreshed so the new scale is already stored in GameState.
@@ -81,11 +81,11 @@ public class OptionsHandler : MonoBehaviour
 		// Any value other than 1, 2 or 3, including 0, reads as "off".
 		switch(level)
 		{
-		case 1:
+		case Constant.LEVEL_LOW:
 			return GameState.language.GetText("levelLow");
-		case 2:
+		case Constant.LEVEL_HIGH:
 			return GameState.language.GetText("levelHigh");
-		case 3:
+		case Constant.LEVEL_ON:
 			return GameState.language.GetText("levelOn");
 		}
 		return GameState.language.GetText("levelOff");
@@ -95,9 +95,9 @@ public class OptionsHandler : MonoBehaviour
 	{
 		switch(scale)
 		{
-		case 1:
+		case Constant.UI_SCALE_MEDIUM:
 			return GameState.language.GetText("scaleMedium");
-		case 2:
+		case Constant.UI_SCALE_SMALL:
 			return GameState.language.GetText("scaleSmall");
 		}
 		// Scale 0 and any out-of-range value read as "large".

@@ -128,19 +128,19 @@ public class PlayerAvatar : MonoBehaviour
     {
         switch (characterFrame)
         {
-            case 0:
+            case Constant.CHARACTER_FRAME_MUSH:
                 thisRenderer.material = mush;
                 break;
 
-            case 16:
+            case Constant.CHARACTER_FRAME_MOON:
                 thisRenderer.material = moon;
                 break;
 
-            case 32:
+            case Constant.CHARACTER_FRAME_DAN:
                 thisRenderer.material = dan;
                 break;
 
-            case 48:
+            case Constant.CHARACTER_FRAME_ROB:
                 thisRenderer.material = rob;
                 break;
 

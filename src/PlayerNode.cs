@@ -70,13 +70,13 @@ public class PlayerNode : MonoBehaviour
 			// 48 use the first row.
 			switch(GameState.characterFrame)
 			{
-			case 16:
+			case Constant.CHARACTER_FRAME_MOON:
 				iconImage.uvRect = new Rect(0.625f, 0.375f, 0.125f, 0.125f);
 				break;
-			case 32:
+			case Constant.CHARACTER_FRAME_DAN:
 				iconImage.uvRect = new Rect(0.625f, 0.625f, 0.125f, 0.125f);
 				break;
-			case 48:
+			case Constant.CHARACTER_FRAME_ROB:
 				iconImage.uvRect = new Rect(0.625f, 0.875f, 0.125f, 0.125f);
 				break;
 			default:

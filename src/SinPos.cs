@@ -19,11 +19,11 @@ public class SinPos : MonoBehaviour
 
 	private void Update()
 	{
-		float r = Mathf.Sin(angle);
+		float sine = Mathf.Sin(angle);
 		// Overwrites the public speed each frame with the current velocity term, cos·extent; it is
 		// not an input.
 		speed = Mathf.Cos(angle) * extent;
-		float value = r * extent;
+		float value = sine * extent;
 		transform.localPosition = startPosition + new Vector3(axes.x * value, axes.y * value, axes.z * value);
 		angle += rate * Time.deltaTime;
 	}

@@ -191,14 +191,14 @@ public class TitleHandler : MonoBehaviour
 	{
 		switch(GameState.musicLevel)
 		{
-			case 0:
+			case Constant.LEVEL_OFF:
 			default:
 			musicPlayer.volume = 0.0f;
 			break;
-			case 1:
+			case Constant.LEVEL_LOW:
 			musicPlayer.volume = 0.25f;
 			break;
-			case 2:
+			case Constant.LEVEL_HIGH:
 			musicPlayer.volume = 1.0f;
 			break;
 		}

@@ -70,7 +70,7 @@ public class PlayerHandler : MonoBehaviour
     mapHandler = GameObject.Find( "MapHandler" ).GetComponent<MapHandler>();
     prefabStore = GameObject.Find( "PrefabStore" ).GetComponent<PrefabStore>();
 
-    direction = 2;
+    direction = Constant.SOUTH;
     startActionButtonPosition = actionButton.position;
     SetEnabled( true );
   }
@@ -180,7 +180,7 @@ public class PlayerHandler : MonoBehaviour
             // Angle of the drag measured from the first touch point, in degrees 0..360 where 0/360
             // is up, 90 right, 180 down, 270 left. For example, a drag right (dx 50, dy 0) gives
             // Atan2(-50, 0) = -90, so 180 - 90 = 90.
-            float segment = ATanFull( initialDpadX - touch.position.x, initialDpadY - touch.position.y );
+            float dragAngle = ATanFull( initialDpadX - touch.position.x, initialDpadY - touch.position.y );
 
             // Compares squared pixel distance against GameState.dpadDistance, so that value is a
             // squared threshold. A drag shorter than it moves nothing and clears the arrow
@@ -189,7 +189,7 @@ public class PlayerHandler : MonoBehaviour
             {
               // Four 90-degree sectors centred on the axes. Up wraps around 0, so it needs an OR
               // rather than a range.
-              if ( segment >= 315f || segment < 45f )
+              if ( dragAngle >= 315f || dragAngle < 45f )
               {
                 inputY = 1f;
 
@@ -198,7 +198,7 @@ public class PlayerHandler : MonoBehaviour
                 leftButton.SetActive( false );
                 rightButton.SetActive( false );
               }
-              else if ( segment >= 45f && segment < 135f )
+              else if ( dragAngle >= 45f && dragAngle < 135f )
               {
                 inputX = 1f;
 
@@ -207,7 +207,7 @@ public class PlayerHandler : MonoBehaviour
                 leftButton.SetActive( false );
                 rightButton.SetActive( true );
               }
-              else if ( segment >= 135f && segment < 225f )
+              else if ( dragAngle >= 135f && dragAngle < 225f )
               {
                 inputY = -1f;
 
@@ -216,7 +216,7 @@ public class PlayerHandler : MonoBehaviour
                 leftButton.SetActive( false );
                 rightButton.SetActive( false );
               }
-              else if ( segment >= 225f && segment < 315f )
+              else if ( dragAngle >= 225f && dragAngle < 315f )
               {
                 inputX = -1f;
 
@@ -255,7 +255,7 @@ public class PlayerHandler : MonoBehaviour
       {
         dpadTimeout += Time.deltaTime;
 
-        if ( dpadTimeout > 10f )
+        if ( dpadTimeout > Constant.DPAD_TIMEOUT )
         {
           dpad.gameObject.SetActive( false );
 
@@ -292,23 +292,23 @@ public class PlayerHandler : MonoBehaviour
     // Direction codes are 0 north, 1 east, 2 south, 3 west, and 4 means no input.
     if ( vertical < -0.01f )
     {
-      tryingToMove = 2;
+      tryingToMove = Constant.SOUTH;
     }
     else if ( vertical > 0.01f )
     {
-      tryingToMove = 0;
+      tryingToMove = Constant.NORTH;
     }
     else if ( horizontal < -0.01f )
     {
-      tryingToMove = 3;
+      tryingToMove = Constant.WEST;
     }
     else if ( horizontal > 0.01f )
     {
-      tryingToMove = 1;
+      tryingToMove = Constant.EAST;
     }
     else
     {
-      tryingToMove = 4;
+      tryingToMove = Constant.NOWHERE;
     }
 
     // A new move is chosen only when the previous one has finished its steps. Until then, input is
@@ -318,14 +318,14 @@ public class PlayerHandler : MonoBehaviour
       switch ( tryingToMove )
       {
         case 0:
-          direction = 0;
+          direction = Constant.NORTH;
           arrow.SetActive( false );
 
           if ( mapHandler.TileIsWalkable( GameState.playerX, GameState.playerZ + 1 ) )
           {
             walking = true;
             nudgeLock = false;
-            steps = 10;
+            steps = Constant.STEPS;
           }
           else
           {
@@ -342,7 +342,7 @@ public class PlayerHandler : MonoBehaviour
           break;
 
         case 2:
-          direction = 2;
+          direction = Constant.SOUTH;
           arrow.SetActive( false );
 
           // Only southward moves can hop. A hop covers two tiles in 20 sub-steps, where a walk
@@ -351,14 +351,14 @@ public class PlayerHandler : MonoBehaviour
           {
             hopping = true;
             walking = false;
-            PlaySound( 0 );
-            steps = 20;
+            PlaySound( PrefabStore.SND_HOP );
+            steps = Constant.HOP_STEPS;
           }
           else if ( mapHandler.TileIsWalkable( GameState.playerX, GameState.playerZ - 1 ) )
           {
             walking = true;
             nudgeLock = false;
-            steps = 10;
+            steps = Constant.STEPS;
           }
           else
           {
@@ -372,14 +372,14 @@ public class PlayerHandler : MonoBehaviour
           break;
 
         case 1:
-          direction = 1;
+          direction = Constant.EAST;
           arrow.SetActive( false );
 
           if ( mapHandler.TileIsWalkable( GameState.playerX + 1, GameState.playerZ ) )
           {
             walking = true;
             nudgeLock = false;
-            steps = 10;
+            steps = Constant.STEPS;
           }
           else
           {
@@ -393,14 +393,14 @@ public class PlayerHandler : MonoBehaviour
           break;
 
         case 3:
-          direction = 3;
+          direction = Constant.WEST;
           arrow.SetActive( false );
 
           if ( mapHandler.TileIsWalkable( GameState.playerX - 1, GameState.playerZ ) )
           {
             walking = true;
             nudgeLock = false;
-            steps = 10;
+            steps = Constant.STEPS;
           }
           else
           {
@@ -438,11 +438,11 @@ public class PlayerHandler : MonoBehaviour
 
       if ( CheckForObjectInFront() )
       {
-        PlaySound( 15 );
+        PlaySound( PrefabStore.SND_POSITIVE );
       }
       else
       {
-        PlaySound( 16 );
+        PlaySound( PrefabStore.SND_NEGATIVE );
 
         switch ( direction )
         {
@@ -632,9 +632,9 @@ public class PlayerHandler : MonoBehaviour
 
       // Facing tile 135 also shows a line built from the player's name and the statue time. This
       // runs whether or not an object is in front.
-      if ( mapHandler.GetTile( x, z ) == 135 )
+      if ( mapHandler.GetTile( x, z ) == Constant.TILE_STATUE_BOTTOM )
       {
-        gameHandler.Dialog( 13, GameState.language.GetText( "statue1" ) + GameState.playerName + GameState.language.GetText( "statue2" ) + CharacterHandler.StringifyTimePlayed( GameState.statueSeconds ), false );
+        gameHandler.Dialog( Constant.DIALOG_PORTRAIT_STATUE, GameState.language.GetText( "statue1" ) + GameState.playerName + GameState.language.GetText( "statue2" ) + CharacterHandler.StringifyTimePlayed( GameState.statueSeconds ), false );
       }
     }
   }
@@ -676,23 +676,23 @@ public class PlayerHandler : MonoBehaviour
       switch ( objectHandler.GetObjectType() )
       {
         // INVALID
-        case -1:
+        case Constant.INVALID:
           gameHandler.Message( GameState.language.GetText( "invalidObject" ) );
           break;
 
         // ON Entrance
-        case 0:
+        case Constant.OBJ_TELEPORTER_IN:
           // Entrances and exits are paired objects. An entrance (type 0) teleports to the object
           // one index later, and an exit to the one index earlier. The destination's type decides
           // whether the player counts as indoors.
-          ObjectHandler tempOn = mapHandler.GetObjectWithOffsetIndex( objectHandler.GetX(), objectHandler.GetZ(), 1 );
-          GameState.playerX = tempOn.GetX();
-          GameState.playerZ = tempOn.GetZ();
-          if ( tempOn.GetObjectType() == 1 )
+          ObjectHandler entranceDestination = mapHandler.GetObjectWithOffsetIndex( objectHandler.GetX(), objectHandler.GetZ(), 1 );
+          GameState.playerX = entranceDestination.GetX();
+          GameState.playerZ = entranceDestination.GetZ();
+          if ( entranceDestination.GetObjectType() == Constant.OBJ_TELEPORTER_OUT )
           {
             GameState.indoors = true;
           }
-          PlaySound( 1 );
+          PlaySound( PrefabStore.SND_STEP );
           if ( objectHandler.GetMessage().Length > 0 )
           {
             gameHandler.Message( objectHandler.GetMessage() );
@@ -702,13 +702,13 @@ public class PlayerHandler : MonoBehaviour
           break;
 
         // ON Exit
-        case 1:
-        case 21:
-          ObjectHandler tempOut = mapHandler.GetObjectWithOffsetIndex( objectHandler.GetX(), objectHandler.GetZ(), -1 );
-          GameState.playerX = tempOut.GetX();
-          GameState.playerZ = tempOut.GetZ();
+        case Constant.OBJ_TELEPORTER_OUT:
+        case Constant.OBJ_TELEPORTER_OUTSIDE:
+          ObjectHandler exitDestination = mapHandler.GetObjectWithOffsetIndex( objectHandler.GetX(), objectHandler.GetZ(), -1 );
+          GameState.playerX = exitDestination.GetX();
+          GameState.playerZ = exitDestination.GetZ();
           GameState.indoors = false;
-          PlaySound( 1 );
+          PlaySound( PrefabStore.SND_STEP );
           if ( objectHandler.GetMessage().Length > 0 )
           {
             gameHandler.Message( objectHandler.GetMessage() );
@@ -718,49 +718,49 @@ public class PlayerHandler : MonoBehaviour
           break;
 
         // MINIGAMES
-        case 7:
+        case Constant.OBJ_GAME_COCONUT:
           gameHandler.ToggleCoconutGame();
           GameState.minigameCount++;
           break;
 
-        case 8:
+        case Constant.OBJ_GAME_BOAT:
           gameHandler.ToggleBoatGame();
           GameState.minigameCount++;
           break;
 
-        case 9:
+        case Constant.OBJ_GAME_FISH:
           gameHandler.ToggleFishingGame();
           GameState.minigameCount++;
           break;
 
-        case 10:
+        case Constant.OBJ_GAME_PYRAMID:
           gameHandler.TogglePyramidGame();
           GameState.minigameCount++;
           break;
 
-        case 11:
+        case Constant.OBJ_GAME_TRACK:
           gameHandler.ToggleTrackGame();
           GameState.minigameCount++;
           break;
 
-        case 12:
+        case Constant.OBJ_GAME_BALL:
           gameHandler.ToggleBallGame();
           GameState.minigameCount++;
           break;
 
-        case 17:
+        case Constant.OBJ_GAME_SKI:
           gameHandler.ToggleSkiingGame();
           GameState.minigameCount++;
           break;
 
-        case 18:
+        case Constant.OBJ_GAME_DIVING:
           gameHandler.ToggleDivingGame();
           GameState.minigameCount++;
           break;
 
         // SNAKE DIALOG
-        case 19:
-          gameHandler.Message( 11, Constant.SNAKE_MESSAGES[GameState.snakeMessage] );
+        case Constant.OBJ_SNAKE:
+          gameHandler.Message( Constant.ITEM_SNAKE, Constant.SNAKE_MESSAGES[GameState.snakeMessage] );
           GameState.snakeMessage++;
           GameState.snakeSteps++;
           // The message index wraps to 0 after the last message, so the messages cycle.
@@ -782,84 +782,84 @@ public class PlayerHandler : MonoBehaviour
       switch ( objectType )
       {
         // INVALID
-        case -1:
+        case Constant.INVALID:
           gameHandler.Message( GameState.language.GetText( "invalidObject" ) );
           return false;
 
-        case 2:
-          gameHandler.Message( 16, objectHandler.GetMessage() );
+        case Constant.OBJ_SIGN:
+          gameHandler.Message( Constant.ICON_SIGN, objectHandler.GetMessage() );
           return true;
 
         // NPCs
-        case 3:
-          HandleNpc( objectHandler, 1 );
+        case Constant.OBJ_NPC1:
+          HandleNpc( objectHandler, Constant.DIALOG_PORTRAIT_PROFESSOR );
           return true;
 
-        case 4:
-          HandleNpc( objectHandler, 2 );
+        case Constant.OBJ_NPC2:
+          HandleNpc( objectHandler, Constant.DIALOG_PORTRAIT_SURFER );
           return true;
 
-        case 5:
-          HandleNpc( objectHandler, 3 );
+        case Constant.OBJ_NPC3:
+          HandleNpc( objectHandler, Constant.DIALOG_PORTRAIT_MADAM );
           return true;
 
-        case 6:
-          HandleNpc( objectHandler, 4 );
+        case Constant.OBJ_NPC4:
+          HandleNpc( objectHandler, Constant.DIALOG_PORTRAIT_GRAMPS );
           return true;
 
-        case 16:
-          HandleNpc( objectHandler, 5 );
+        case Constant.OBJ_NPC5:
+          HandleNpc( objectHandler, Constant.DIALOG_PORTRAIT_GRU );
           return true;
 
-        case 20:
-          HandleNpc( objectHandler, 6 );
+        case Constant.OBJ_NPC6:
+          HandleNpc( objectHandler, Constant.DIALOG_PORTRAIT_CARL );
           return true;
 
         // TROPHY COLLECTOR
-        case 15:
+        case Constant.OBJ_TROPHY:
           // The object's message holds a numeric trophy id. Unknown ids produce the invalid-trophy
           // text.
-          gameHandler.Dialog( 7, GetTrophyMessage( int.Parse( objectHandler.GetMessage() ) ), false );
+          gameHandler.Dialog( Constant.DIALOG_PORTRAIT_TROPHY, GetTrophyMessage( int.Parse( objectHandler.GetMessage() ) ), false );
           return true;
 
-        case 22:
-          gameHandler.Dialog( 1, objectHandler.GetMessage() );
+        case Constant.OBJ_MACHINE:
+          gameHandler.Dialog( Constant.DIALOG_PORTRAIT_PROFESSOR, objectHandler.GetMessage() );
           return true;
 
-        case 23:
-          if ( CountItem( 6 ) <= 0 )
+        case Constant.OBJ_KIOSK:
+          if ( CountItem( Constant.ITEM_MAP ) <= 0 )
           {
-            gameHandler.Message( 6, GameState.language.GetText( "getMap" ) );
-            GiveItem( 6, 1 );
+            gameHandler.Message( Constant.ITEM_MAP, GameState.language.GetText( "getMap" ) );
+            GiveItem( Constant.ITEM_MAP, 1 );
           }
           return true;
 
-        case 24:
-          HandleNpc( objectHandler, 8 );
+        case Constant.OBJ_NPC7:
+          HandleNpc( objectHandler, Constant.DIALOG_PORTRAIT_NERD );
           return true;
 
-        case 25:
-          HandleNpc( objectHandler, 9 );
+        case Constant.OBJ_NPC8:
+          HandleNpc( objectHandler, Constant.DIALOG_PORTRAIT_ATHLETE );
           return true;
 
-        case 26:
-          HandleNpc( objectHandler, 10 );
+        case Constant.OBJ_NPC9:
+          HandleNpc( objectHandler, Constant.DIALOG_PORTRAIT_DIVER );
           return true;
 
-        case 27:
-          HandleNpc( objectHandler, 11 );
+        case Constant.OBJ_NPC10:
+          HandleNpc( objectHandler, Constant.DIALOG_PORTRAIT_SKIIER );
           return true;
 
-        case 28:
-          if ( direction == 2 )
+        case Constant.OBJ_BED:
+          if ( direction == Constant.SOUTH )
           {
-            HandleNpc( objectHandler, 1 );
+            HandleNpc( objectHandler, Constant.DIALOG_PORTRAIT_PROFESSOR );
             return true;
           }
           return false;
 
         // TRIGGER
-        case 29:
+        case Constant.OBJ_TRIGGER:
           // The trigger message is five comma-separated integers: x, z, the tile to set now, the
           // seconds until reset, and the tile to restore later.
           string[] triggerData = objectHandler.GetMessage().Split( new char[] { ',' } );
@@ -874,13 +874,13 @@ public class PlayerHandler : MonoBehaviour
           return true;
 
         // SOLITAIRE
-        case 30:
+        case Constant.OBJ_GAME_SOLITAIRE:
           gameHandler.ToggleSolitaireGame();
           GameState.minigameCount++;
           return true;
 
         // COIN MACHINE
-        case 44:
+        case Constant.OBJ_GAME_COIN:
           gameHandler.ToggleCoinGame();
           // The coin game bias alternates between 0 and 1 depending on whether the object's
           // transientId is even or odd.
@@ -888,25 +888,25 @@ public class PlayerHandler : MonoBehaviour
           GameState.minigameCount++;
           return true;
 
-        case 31:
-          HandleNpc( objectHandler, 12 );
+        case Constant.OBJ_NPC11:
+          HandleNpc( objectHandler, Constant.DIALOG_PORTRAIT_PRIZER );
           return true;
 
-        case 45:
-          HandleNpc( objectHandler, 12 );
+        case Constant.OBJ_INVISIBLE_NPC11:
+          HandleNpc( objectHandler, Constant.DIALOG_PORTRAIT_PRIZER );
           return true;
 
         // PRIZES
-        case 32:
-        case 33:
-        case 34:
-        case 35:
-        case 42:
-        case 47:
-        case 48:
-        case 49:
-        case 50:
-        case 51:
+        case Constant.OBJ_PRIZE_BALLOON:
+        case Constant.OBJ_PRIZE_LAVA_LAMP:
+        case Constant.OBJ_PRIZE_TEDDY:
+        case Constant.OBJ_PRIZE_SNAKE:
+        case Constant.OBJ_PRIZE_STOOL:
+        case Constant.OBJ_PRIZE_SCALLOP:
+        case Constant.OBJ_PRIZE_CONCH:
+        case Constant.OBJ_PRIZE_CUSHION:
+        case Constant.OBJ_PRIZE_SEASON_ORB:
+        case Constant.OBJ_PRIZE_SHRUB:
           gameHandler.OfferPrize( objectHandler.GetMessage() );
           return true;
       }
@@ -939,11 +939,11 @@ public class PlayerHandler : MonoBehaviour
 
   private string GetTrophyMessage( int trophyId )
   {
-    string m;
+    string trophyKey;
 
-    if ( Constant.TROPHY_CONVERSIONS.TryGetValue( trophyId, out m ) )
+    if ( Constant.TROPHY_CONVERSIONS.TryGetValue( trophyId, out trophyKey ) )
     {
-      return GameState.language.GetText( m ) + "<end/>" + GameState.language.GetText( "awardedTo" ) + GameState.playerName;
+      return GameState.language.GetText( trophyKey ) + "<end/>" + GameState.language.GetText( "awardedTo" ) + GameState.playerName;
     }
 
     return GameState.language.GetText( "invalidTrophy" );
@@ -953,115 +953,115 @@ public class PlayerHandler : MonoBehaviour
   {
     int tile = mapHandler.GetTile( x, z );
 
-    if ( tile == 63 || tile == 64 || tile == 65 || tile == 125 || tile == 127 || tile == 143 || tile == 222 )
+    if ( tile == Constant.TILE_BOARDS_TRASH || tile == Constant.TILE_SAND_TRASH || tile == Constant.TILE_GRASS_TRASH || tile == Constant.TILE_TILES_TRASH || tile == Constant.TILE_CONCRETE_TRASH || tile == Constant.TILE_GRAVEL_TRASH || tile == Constant.TILE_CARPET_TRASH )
     {
       CollectTrash( x, z );
     }
-    else if ( tile == 152 )
+    else if ( tile == Constant.TILE_BUCKET_AND_SPADE )
     {
-      PlaySound( 10 );
-      gameHandler.Message( 2, GameState.language.GetText( "getBucketAndSpade" ) );
-      GiveItem( 2, 1 );
-      gameHandler.Tweak( x, z, 116 );
+      PlaySound( PrefabStore.SND_PICKUP );
+      gameHandler.Message( Constant.ITEM_BUCKET_AND_SPADE, GameState.language.GetText( "getBucketAndSpade" ) );
+      GiveItem( Constant.ITEM_BUCKET_AND_SPADE, 1 );
+      gameHandler.Tweak( x, z, Constant.TILE_TILES );
     }
-    else if ( tile == 153 )
+    else if ( tile == Constant.TILE_DETECTOR )
     {
-      PlaySound( 10 );
-      gameHandler.Message( 3, GameState.language.GetText( "getMetalDetector" ) );
-      GiveItem( 3, 1 );
-      gameHandler.Tweak( x, z, 137 );
+      PlaySound( PrefabStore.SND_PICKUP );
+      gameHandler.Message( Constant.ITEM_DETECTOR, GameState.language.GetText( "getMetalDetector" ) );
+      GiveItem( Constant.ITEM_DETECTOR, 1 );
+      gameHandler.Tweak( x, z, Constant.TILE_GRAVEL );
     }
-    else if ( tile == 236 )
+    else if ( tile == Constant.TILE_LAVA_LAMP )
     {
-      PlaySound( 10 );
-      gameHandler.Message( 9, GameState.language.GetText( "getLavaLamp" ) );
-      GiveItem( 9, 1 );
-      gameHandler.Tweak( x, z, 248 );
+      PlaySound( PrefabStore.SND_PICKUP );
+      gameHandler.Message( Constant.ITEM_LAVA_LAMP, GameState.language.GetText( "getLavaLamp" ) );
+      GiveItem( Constant.ITEM_LAVA_LAMP, 1 );
+      gameHandler.Tweak( x, z, Constant.TILE_PRIZE_CARPET );
     }
-    else if ( tile == 237 )
+    else if ( tile == Constant.TILE_TEDDY )
     {
-      PlaySound( 10 );
-      gameHandler.Message( 10, GameState.language.GetText( "getTeddy" ) );
-      GiveItem( 10, 1 );
-      gameHandler.Tweak( x, z, 248 );
+      PlaySound( PrefabStore.SND_PICKUP );
+      gameHandler.Message( Constant.ITEM_TEDDY, GameState.language.GetText( "getTeddy" ) );
+      GiveItem( Constant.ITEM_TEDDY, 1 );
+      gameHandler.Tweak( x, z, Constant.TILE_PRIZE_CARPET );
     }
-    else if ( tile == 238 )
+    else if ( tile == Constant.TILE_SNAKE )
     {
-      PlaySound( 10 );
-      gameHandler.Message( 11, GameState.language.GetText( "getSnake" ) );
-      GiveItem( 11, 1 );
-      gameHandler.Tweak( x, z, 248 );
+      PlaySound( PrefabStore.SND_PICKUP );
+      gameHandler.Message( Constant.ITEM_SNAKE, GameState.language.GetText( "getSnake" ) );
+      GiveItem( Constant.ITEM_SNAKE, 1 );
+      gameHandler.Tweak( x, z, Constant.TILE_PRIZE_CARPET );
     }
-    else if ( tile == 247 )
+    else if ( tile == Constant.TILE_BALLOON )
     {
-      PlaySound( 10 );
-      gameHandler.Message( 5, GameState.language.GetText( "getBalloon" ) );
-      GiveItem( 5, 1 );
-      gameHandler.Tweak( x, z, 248 );
+      PlaySound( PrefabStore.SND_PICKUP );
+      gameHandler.Message( Constant.ITEM_BALLOON, GameState.language.GetText( "getBalloon" ) );
+      GiveItem( Constant.ITEM_BALLOON, 1 );
+      gameHandler.Tweak( x, z, Constant.TILE_PRIZE_CARPET );
     }
-    else if ( tile == 250 )
+    else if ( tile == Constant.TILE_TREASURE )
     {
-      PlaySound( 10 );
-      gameHandler.Message( 4, GameState.language.GetText( "getTreasure" ) );
-      GiveItem( 4, 1 );
-      gameHandler.Tweak( x, z, 248 );
+      PlaySound( PrefabStore.SND_PICKUP );
+      gameHandler.Message( Constant.ITEM_TREASURE, GameState.language.GetText( "getTreasure" ) );
+      GiveItem( Constant.ITEM_TREASURE, 1 );
+      gameHandler.Tweak( x, z, Constant.TILE_PRIZE_CARPET );
     }
-    else if ( tile == 253 )
+    else if ( tile == Constant.TILE_PEARL )
     {
-      PlaySound( 10 );
-      gameHandler.Message( 17, GameState.language.GetText( "getPearl" ) );
-      GiveItem( 17, 1 );
-      gameHandler.Tweak( x, z, 248 );
+      PlaySound( PrefabStore.SND_PICKUP );
+      gameHandler.Message( Constant.ITEM_PEARL, GameState.language.GetText( "getPearl" ) );
+      GiveItem( Constant.ITEM_PEARL, 1 );
+      gameHandler.Tweak( x, z, Constant.TILE_PRIZE_CARPET );
     }
-    else if ( tile == 256 )
+    else if ( tile == Constant.TILE_STOOL )
     {
-      PlaySound( 10 );
-      gameHandler.Message( 22, GameState.language.GetText( "getStool" ) );
-      GiveItem( 22, 1 );
-      gameHandler.Tweak( x, z, 248 );
+      PlaySound( PrefabStore.SND_PICKUP );
+      gameHandler.Message( Constant.ITEM_STOOL, GameState.language.GetText( "getStool" ) );
+      GiveItem( Constant.ITEM_STOOL, 1 );
+      gameHandler.Tweak( x, z, Constant.TILE_PRIZE_CARPET );
     }
-    else if ( tile == 257 )
+    else if ( tile == Constant.TILE_PRIZE_SCALLOP )
     {
-      PlaySound( 10 );
-      gameHandler.Message( 23, GameState.language.GetText( "getScallop" ) );
-      GiveItem( 23, 1 );
-      gameHandler.Tweak( x, z, 248 );
+      PlaySound( PrefabStore.SND_PICKUP );
+      gameHandler.Message( Constant.ITEM_SCALLOP, GameState.language.GetText( "getScallop" ) );
+      GiveItem( Constant.ITEM_SCALLOP, 1 );
+      gameHandler.Tweak( x, z, Constant.TILE_PRIZE_CARPET );
     }
-    else if ( tile == 258 )
+    else if ( tile == Constant.TILE_PRIZE_CONCH )
     {
-      PlaySound( 10 );
-      gameHandler.Message( 24, GameState.language.GetText( "getConch" ) );
-      GiveItem( 24, 1 );
-      gameHandler.Tweak( x, z, 248 );
+      PlaySound( PrefabStore.SND_PICKUP );
+      gameHandler.Message( Constant.ITEM_CONCH, GameState.language.GetText( "getConch" ) );
+      GiveItem( Constant.ITEM_CONCH, 1 );
+      gameHandler.Tweak( x, z, Constant.TILE_PRIZE_CARPET );
     }
-    else if ( tile == 259 )
+    else if ( tile == Constant.TILE_CUSHION )
     {
-      PlaySound( 10 );
-      gameHandler.Message( 25, GameState.language.GetText( "getCushion" ) );
-      GiveItem( 25, 1 );
-      gameHandler.Tweak( x, z, 248 );
+      PlaySound( PrefabStore.SND_PICKUP );
+      gameHandler.Message( Constant.ITEM_CUSHION, GameState.language.GetText( "getCushion" ) );
+      GiveItem( Constant.ITEM_CUSHION, 1 );
+      gameHandler.Tweak( x, z, Constant.TILE_PRIZE_CARPET );
     }
-    else if ( tile == 260 )
+    else if ( tile == Constant.TILE_SEASON_ORB )
     {
-      PlaySound( 10 );
-      gameHandler.Message( 26, GameState.language.GetText( "getSeasonOrb" ) );
-      GiveItem( 26, 1 );
-      gameHandler.Tweak( x, z, 248 );
+      PlaySound( PrefabStore.SND_PICKUP );
+      gameHandler.Message( Constant.ITEM_SEASON_ORB, GameState.language.GetText( "getSeasonOrb" ) );
+      GiveItem( Constant.ITEM_SEASON_ORB, 1 );
+      gameHandler.Tweak( x, z, Constant.TILE_PRIZE_CARPET );
     }
-    else if ( tile == 261 )
+    else if ( tile == Constant.TILE_SHRUB )
     {
-      PlaySound( 10 );
-      gameHandler.Message( 27, GameState.language.GetText( "getShrub" ) );
-      GiveItem( 27, 1 );
-      gameHandler.Tweak( x, z, 248 );
+      PlaySound( PrefabStore.SND_PICKUP );
+      gameHandler.Message( Constant.ITEM_SHRUB, GameState.language.GetText( "getShrub" ) );
+      GiveItem( Constant.ITEM_SHRUB, 1 );
+      gameHandler.Tweak( x, z, Constant.TILE_PRIZE_CARPET );
     }
   }
 
   private void CollectTrash( int x, int z )
   {
-    gameHandler.Message( 1, GameState.language.GetText( "getTrash" ) );
-    GiveItem( 1, 1 );
-    PlaySound( 2 );
+    gameHandler.Message( Constant.ITEM_TRASH, GameState.language.GetText( "getTrash" ) );
+    GiveItem( Constant.ITEM_TRASH, 1 );
+    PlaySound( PrefabStore.SND_SWEEP );
     int tile;
 
     if ( Constant.TRASH_CONVERSIONS.TryGetValue( mapHandler.GetTile( x, z ), out tile ) )
@@ -1101,20 +1101,20 @@ public class PlayerHandler : MonoBehaviour
     // generic label.
     switch ( otherPlayer.GetCharacterFrame() )
     {
-      case 0:
-        gameHandler.Message( 12, "Mushroom Boy: " + Constant.OTHER_PLAYER_MESSAGES[GameState.otherPlayerMessage] );
+      case Constant.CHARACTER_FRAME_MUSH:
+        gameHandler.Message( Constant.ICON_MUSH, "Mushroom Boy: " + Constant.OTHER_PLAYER_MESSAGES[GameState.otherPlayerMessage] );
         break;
 
-      case 16:
-        gameHandler.Message( 13, "Moon Girl: " + Constant.OTHER_PLAYER_MESSAGES[GameState.otherPlayerMessage] );
+      case Constant.CHARACTER_FRAME_MOON:
+        gameHandler.Message( Constant.ICON_MOON, "Moon Girl: " + Constant.OTHER_PLAYER_MESSAGES[GameState.otherPlayerMessage] );
         break;
 
-      case 32:
-        gameHandler.Message( 14, "Dan Bro: " + Constant.OTHER_PLAYER_MESSAGES[GameState.otherPlayerMessage] );
+      case Constant.CHARACTER_FRAME_DAN:
+        gameHandler.Message( Constant.ICON_DAN, "Dan Bro: " + Constant.OTHER_PLAYER_MESSAGES[GameState.otherPlayerMessage] );
         break;
 
-      case 48:
-        gameHandler.Message( 15, "Rob Friend: " + Constant.OTHER_PLAYER_MESSAGES[GameState.otherPlayerMessage] );
+      case Constant.CHARACTER_FRAME_ROB:
+        gameHandler.Message( Constant.ICON_ROB, "Rob Friend: " + Constant.OTHER_PLAYER_MESSAGES[GameState.otherPlayerMessage] );
         break;
 
       default:
@@ -1206,7 +1206,7 @@ public class PlayerHandler : MonoBehaviour
 
       // A matching stack anywhere in the 16 slots is preferred over the first free slot. Each
       // stack caps at 32767, the short maximum, and any excess is dropped.
-      for ( int i = 0; i < 16; i++ )
+      for ( int i = 0; i < Constant.BAG_SIZE; i++ )
       {
         // A slot is free only if both its type and its count are empty.
         if ( freeSlot == -1 && GameState.bag[i, 0] == 0 && GameState.bag[i, 1] <= 0 )
@@ -1247,14 +1247,14 @@ public class PlayerHandler : MonoBehaviour
       }
       else
       {
-        gameHandler.Message( GameState.language.GetText( "bagFull" ), 3 );
+        gameHandler.Message( GameState.language.GetText( "bagFull" ), Constant.SAD );
       }
     }
   }
 
   private void RemoveItem( short type )
   {
-    for ( int i = 0; i < 16; i++ )
+    for ( int i = 0; i < Constant.BAG_SIZE; i++ )
     {
       if ( GameState.bag[i, 0] == type && GameState.bag[i, 1] > 0 )
       {
@@ -1288,7 +1288,7 @@ public class PlayerHandler : MonoBehaviour
 
   public void RemoveItem( short type, short amount )
   {
-    for ( int i = 0; i < 16; i++ )
+    for ( int i = 0; i < Constant.BAG_SIZE; i++ )
     {
       if ( GameState.bag[i, 0] == type && GameState.bag[i, 1] >= amount )
       {
@@ -1311,7 +1311,7 @@ public class PlayerHandler : MonoBehaviour
 
   public short CountItem( short type )
   {
-    for ( int i = 0; i < 16; i++ )
+    for ( int i = 0; i < Constant.BAG_SIZE; i++ )
     {
       // The scan stops at the first slot of the type. Along the way, empty slots have their type
       // cleared, so counting also tidies the bag.
@@ -1330,7 +1330,7 @@ public class PlayerHandler : MonoBehaviour
 
   public bool BagContainsItems()
   {
-    for ( int i = 0; i < 16; i++ )
+    for ( int i = 0; i < Constant.BAG_SIZE; i++ )
     {
       // Any slot with a positive count counts, since types are never negative.
       if ( GameState.bag[i, 0] > -1 && GameState.bag[i, 1] > 0 )
@@ -1344,125 +1344,125 @@ public class PlayerHandler : MonoBehaviour
 
   public bool UseItem( short type )
   {
-    for ( int i = 0; i < 16; i++ )
+    for ( int i = 0; i < Constant.BAG_SIZE; i++ )
     {
       if ( GameState.bag[i, 0] == type && GameState.bag[i, 1] > 0 )
       {
         switch ( GameState.bag[i, 0] )
         {
-          case 1:
+          case Constant.ITEM_TRASH:
             // TRASH
             return UseTrash( GameState.playerX, GameState.playerZ );
 
-          case 2:
+          case Constant.ITEM_BUCKET_AND_SPADE:
             // BUCKET AND SPADE
             DigTile( GameState.playerX, GameState.playerZ );
             return true;
 
-          case 3:
+          case Constant.ITEM_DETECTOR:
             // METAL DETECTOR
             DetectTreasure( GameState.playerX, GameState.playerZ );
             return true;
 
-          case 4:
+          case Constant.ITEM_TREASURE:
             // TREASURE
             return UseTreasure( GameState.playerX, GameState.playerZ );
 
-          case 5:
+          case Constant.ITEM_BALLOON:
             // BALLOON
-            if ( PlacePrize( 247 ) )
+            if ( PlacePrize( Constant.TILE_BALLOON ) )
             {
-              RemoveItem( 5 );
+              RemoveItem( Constant.ITEM_BALLOON );
             }
             return true;
 
-          case 6:
+          case Constant.ITEM_MAP:
             // MAP
             gameHandler.ToggleMapScreen();
             return true;
 
-          case 7:
+          case Constant.ITEM_TOKEN:
             // TOKEN
-            gameHandler.Message( 7, GameState.language.GetText( "useToken" ) );
+            gameHandler.Message( Constant.ITEM_TOKEN, GameState.language.GetText( "useToken" ) );
             return false;
 
-          case 8:
+          case Constant.ITEM_TROPHY:
             gameHandler.Message( GameState.language.GetText( "notImplemented" ) );
             return false;
 
-          case 9:
+          case Constant.ITEM_LAVA_LAMP:
             // LAVA LAMP
-            if ( PlacePrize( 236 ) )
+            if ( PlacePrize( Constant.TILE_LAVA_LAMP ) )
             {
-              RemoveItem( 9 );
+              RemoveItem( Constant.ITEM_LAVA_LAMP );
             }
             return true;
 
-          case 10:
+          case Constant.ITEM_TEDDY:
             // TEDDY
-            if ( PlacePrize( 237 ) )
+            if ( PlacePrize( Constant.TILE_TEDDY ) )
             {
-              RemoveItem( 10 );
+              RemoveItem( Constant.ITEM_TEDDY );
             }
             return true;
 
-          case 11:
+          case Constant.ITEM_SNAKE:
             // SNAKE
-            if ( PlacePrize( 238 ) )
+            if ( PlacePrize( Constant.TILE_SNAKE ) )
             {
-              RemoveItem( 11 );
+              RemoveItem( Constant.ITEM_SNAKE );
             }
             return true;
 
-          case 17:
+          case Constant.ITEM_PEARL:
             // PEARL
             return UsePearl( GameState.playerX, GameState.playerZ );
 
-          case 22:
+          case Constant.ITEM_STOOL:
             // STOOL
-            if ( PlacePrize( 256 ) )
+            if ( PlacePrize( Constant.TILE_STOOL ) )
             {
-              RemoveItem( 22 );
+              RemoveItem( Constant.ITEM_STOOL );
             }
             return true;
 
-          case 23:
+          case Constant.ITEM_SCALLOP:
             // SCALLOP
-            if ( PlacePrize( 257 ) )
+            if ( PlacePrize( Constant.TILE_PRIZE_SCALLOP ) )
             {
-              RemoveItem( 23 );
+              RemoveItem( Constant.ITEM_SCALLOP );
             }
             return true;
 
-          case 24:
+          case Constant.ITEM_CONCH:
             // CONCH
-            if ( PlacePrize( 258 ) )
+            if ( PlacePrize( Constant.TILE_PRIZE_CONCH ) )
             {
-              RemoveItem( 24 );
+              RemoveItem( Constant.ITEM_CONCH );
             }
             return true;
 
-          case 25:
+          case Constant.ITEM_CUSHION:
             // CUSHION
-            if ( PlacePrize( 259 ) )
+            if ( PlacePrize( Constant.TILE_CUSHION ) )
             {
-              RemoveItem( 25 );
+              RemoveItem( Constant.ITEM_CUSHION );
             }
             return true;
 
-          case 26:
+          case Constant.ITEM_SEASON_ORB:
             // SEASON ORB
-            if ( PlacePrize( 260 ) )
+            if ( PlacePrize( Constant.TILE_SEASON_ORB ) )
             {
-              RemoveItem( 26 );
+              RemoveItem( Constant.ITEM_SEASON_ORB );
             }
             return true;
 
-          case 27:
+          case Constant.ITEM_SHRUB:
             // SHRUB
-            if ( PlacePrize( 261 ) )
+            if ( PlacePrize( Constant.TILE_SHRUB ) )
             {
-              RemoveItem( 27 );
+              RemoveItem( Constant.ITEM_SHRUB );
             }
             return true;
 
@@ -1480,35 +1480,35 @@ public class PlayerHandler : MonoBehaviour
 
   private bool UseTrash( int x, int z )
   {
-    if ( mapHandler.GetTile( x - 1, z ) == 87 || mapHandler.GetTile( x + 1, z ) == 87 ||
-      mapHandler.GetTile( x, z - 1 ) == 87 || mapHandler.GetTile( x, z + 1 ) == 87 ||
-      mapHandler.GetTile( x - 1, z ) == 221 || mapHandler.GetTile( x + 1, z ) == 221 ||
-      mapHandler.GetTile( x, z - 1 ) == 221 || mapHandler.GetTile( x, z + 1 ) == 221 )
+    if ( mapHandler.GetTile( x - 1, z ) == Constant.TILE_BIN || mapHandler.GetTile( x + 1, z ) == Constant.TILE_BIN ||
+      mapHandler.GetTile( x, z - 1 ) == Constant.TILE_BIN || mapHandler.GetTile( x, z + 1 ) == Constant.TILE_BIN ||
+      mapHandler.GetTile( x - 1, z ) == Constant.TILE_BIN_CARPET || mapHandler.GetTile( x + 1, z ) == Constant.TILE_BIN_CARPET ||
+      mapHandler.GetTile( x, z - 1 ) == Constant.TILE_BIN_CARPET || mapHandler.GetTile( x, z + 1 ) == Constant.TILE_BIN_CARPET )
     {
-      gameHandler.Message( 1, GameState.language.GetText( "throwTrash" ), 0 );
+      gameHandler.Message( Constant.ITEM_TRASH, GameState.language.GetText( "throwTrash" ), Constant.SMILE );
       // Throwing trash empties every trash item one at a time. The cleanup trophy is given only
       // once the map has no trash left.
-      while ( CountItem( 1 ) > 0 )
+      while ( CountItem( Constant.ITEM_TRASH ) > 0 )
       {
-        RemoveItem( 1 );
+        RemoveItem( Constant.ITEM_TRASH );
       }
 
       if ( !mapHandler.ContainsTrash() )
       {
-        gameHandler.GiveTrophy( 0 );
+        gameHandler.GiveTrophy( Constant.TROPHY_ALL_TRASH );
       }
 
       return true;
     }
-    else if ( mapHandler.GetTile( x - 1, z ) == 26 || mapHandler.GetTile( x + 1, z ) == 26 ||
-      mapHandler.GetTile( x, z - 1 ) == 26 || mapHandler.GetTile( x, z + 1 ) == 26 )
+    else if ( mapHandler.GetTile( x - 1, z ) == Constant.TILE_MACHINE || mapHandler.GetTile( x + 1, z ) == Constant.TILE_MACHINE ||
+      mapHandler.GetTile( x, z - 1 ) == Constant.TILE_MACHINE || mapHandler.GetTile( x, z + 1 ) == Constant.TILE_MACHINE )
     {
-      gameHandler.Message( 1, GameState.language.GetText( "machineTrash" ), 0 );
+      gameHandler.Message( Constant.ITEM_TRASH, GameState.language.GetText( "machineTrash" ), Constant.SMILE );
       return true;
     }
     else
     {
-      gameHandler.Message( 1, GameState.language.GetText( "useTrash" ) );
+      gameHandler.Message( Constant.ITEM_TRASH, GameState.language.GetText( "useTrash" ) );
       return false;
     }
   }
@@ -1518,22 +1518,22 @@ public class PlayerHandler : MonoBehaviour
     int targetX = -1;
     int targetZ = -1;
 
-    int distance = int.MaxValue;
+    int nearestDistanceSquared = int.MaxValue;
 
     // The scan covers a 17 by 17 square around the player and keeps the nearest buried treasure
     // tile (154) by squared distance. On ties, the first found wins.
-    for ( int xScan = x - 8; xScan <= x + 8; xScan++ )
+    for ( int xScan = x - Constant.DETECTOR_RANGE; xScan <= x + Constant.DETECTOR_RANGE; xScan++ )
     {
-      for ( int zScan = z - 8; zScan <= z + 8; zScan++ )
+      for ( int zScan = z - Constant.DETECTOR_RANGE; zScan <= z + Constant.DETECTOR_RANGE; zScan++ )
       {
-        int d2 = ( ( xScan - x ) * ( xScan - x ) ) + ( ( zScan - z ) * ( zScan - z ) );
+        int distanceSquared = ( ( xScan - x ) * ( xScan - x ) ) + ( ( zScan - z ) * ( zScan - z ) );
 
-        if ( mapHandler.GetTile( xScan, zScan ) == 154 && d2 < distance )
+        if ( mapHandler.GetTile( xScan, zScan ) == Constant.TILE_TREASURE_SAND && distanceSquared < nearestDistanceSquared )
         {
           targetX = xScan;
           targetZ = zScan;
 
-          distance = d2;
+          nearestDistanceSquared = distanceSquared;
         }
       }
     }
@@ -1568,12 +1568,12 @@ public class PlayerHandler : MonoBehaviour
       }
       else
       {
-        gameHandler.Message( 3, GameState.language.GetText( "onSignal" ), 4 );
+        gameHandler.Message( Constant.ITEM_DETECTOR, GameState.language.GetText( "onSignal" ), Constant.SURPRISE );
       }
     }
     else
     {
-      gameHandler.Message( 3, GameState.language.GetText( "noSignal" ), 3 );
+      gameHandler.Message( Constant.ITEM_DETECTOR, GameState.language.GetText( "noSignal" ), Constant.SAD );
     }
   }
 
@@ -1581,91 +1581,91 @@ public class PlayerHandler : MonoBehaviour
   {
     int tile = mapHandler.GetTile( x, z );
 
-    if ( tile == 3 || tile == 4 || tile == 35 || tile == 37 ||
-      tile == 132 || tile == 133 || tile == 155 )
+    if ( tile == Constant.TILE_SAND || tile == Constant.TILE_SCRUB || tile == Constant.TILE_TREE_BOTTOM_LEFT || tile == Constant.TILE_TREE_BOTTOM_RIGHT ||
+      tile == Constant.TILE_CONCH || tile == Constant.TILE_SCALLOP || tile == Constant.TILE_DUG_SAND )
     {
       // Digging sand finds a token about 1 time in 25, since Range(0, 25) over ints returns 0 to
       // 24.
-      if ( UnityEngine.Random.Range( 0, 25 ) == 0 )
+      if ( UnityEngine.Random.Range( 0, Constant.SAND_TOKEN_CHANCE ) == 0 )
       {
-        gameHandler.Message( 7, GameState.language.GetText( "foundToken" ) );
-        GiveItem( 7, 1 );
+        gameHandler.Message( Constant.ITEM_TOKEN, GameState.language.GetText( "foundToken" ) );
+        GiveItem( Constant.ITEM_TOKEN, 1 );
       }
       else
       {
-        gameHandler.Message( 2, GameState.language.GetText( "getSand" ), 0 );
+        gameHandler.Message( Constant.ITEM_BUCKET_AND_SPADE, GameState.language.GetText( "getSand" ), Constant.SMILE );
       }
     }
-    else if ( tile == 161 )
+    else if ( tile == Constant.TILE_SNOW )
     {
-      gameHandler.Message( 2, GameState.language.GetText( "getSnow" ), 0 );
+      gameHandler.Message( Constant.ITEM_BUCKET_AND_SPADE, GameState.language.GetText( "getSnow" ), Constant.SMILE );
     }
-    else if ( tile == 154 )
+    else if ( tile == Constant.TILE_TREASURE_SAND )
     {
-      gameHandler.Message( 4, GameState.language.GetText( "getTreasure" ), 5 );
-      GiveItem( 4, 1 );
+      gameHandler.Message( Constant.ITEM_TREASURE, GameState.language.GetText( "getTreasure" ), Constant.VERY_SURPRISE );
+      GiveItem( Constant.ITEM_TREASURE, 1 );
       // Dug treasure becomes tile 155, which can itself be dug for sand. The treasure trophy is
       // given when none are left.
-      gameHandler.Tweak( x, z, 155 );
+      gameHandler.Tweak( x, z, Constant.TILE_DUG_SAND );
 
       if ( !mapHandler.ContainsTreasure() )
       {
-        gameHandler.GiveTrophy( 1 );
+        gameHandler.GiveTrophy( Constant.TROPHY_ALL_TREASURE );
       }
     }
     else
     {
-      gameHandler.Message( 2, GameState.language.GetText( "noDig" ), 3 );
+      gameHandler.Message( Constant.ITEM_BUCKET_AND_SPADE, GameState.language.GetText( "noDig" ), Constant.SAD );
     }
   }
 
   private bool UseTreasure( int x, int z )
   {
-    if ( mapHandler.GetTile( x - 1, z ) == 26 || mapHandler.GetTile( x + 1, z ) == 26 ||
-      mapHandler.GetTile( x, z - 1 ) == 26 || mapHandler.GetTile( x, z + 1 ) == 26 )
+    if ( mapHandler.GetTile( x - 1, z ) == Constant.TILE_MACHINE || mapHandler.GetTile( x + 1, z ) == Constant.TILE_MACHINE ||
+      mapHandler.GetTile( x, z - 1 ) == Constant.TILE_MACHINE || mapHandler.GetTile( x, z + 1 ) == Constant.TILE_MACHINE )
     {
       // Next to tile 26, treasure is traded for 10 tokens if one is held. The call still reports
       // success when none is held.
-      if ( CountItem( 4 ) > 0 )
+      if ( CountItem( Constant.ITEM_TREASURE ) > 0 )
       {
-        RemoveItem( 4 );
-        gameHandler.IncreaseTokens( 10 );
+        RemoveItem( Constant.ITEM_TREASURE );
+        gameHandler.IncreaseTokens( Constant.TREASURE_TOKEN_AMOUNT );
       }
       return true;
     }
-    else if ( PlacePrize( 250 ) )
+    else if ( PlacePrize( Constant.TILE_TREASURE ) )
     {
-      RemoveItem( 4 );
+      RemoveItem( Constant.ITEM_TREASURE );
       return true;
     }
     else
     {
-      gameHandler.Message( 4, GameState.language.GetText( "useTreasure" ), 2 );
+      gameHandler.Message( Constant.ITEM_TREASURE, GameState.language.GetText( "useTreasure" ), Constant.VERY_GRIN );
       return false;
     }
   }
 
   private bool UsePearl( int x, int z )
   {
-    if ( mapHandler.GetTile( x - 1, z ) == 26 || mapHandler.GetTile( x + 1, z ) == 26 ||
-      mapHandler.GetTile( x, z - 1 ) == 26 || mapHandler.GetTile( x, z + 1 ) == 26 )
+    if ( mapHandler.GetTile( x - 1, z ) == Constant.TILE_MACHINE || mapHandler.GetTile( x + 1, z ) == Constant.TILE_MACHINE ||
+      mapHandler.GetTile( x, z - 1 ) == Constant.TILE_MACHINE || mapHandler.GetTile( x, z + 1 ) == Constant.TILE_MACHINE )
     {
-      if ( CountItem( 17 ) > 0 )
+      if ( CountItem( Constant.ITEM_PEARL ) > 0 )
       {
-        RemoveItem( 17 );
-        gameHandler.IncreaseTokens( 2 );
+        RemoveItem( Constant.ITEM_PEARL );
+        gameHandler.IncreaseTokens( Constant.PEARL_TOKEN_AMOUNT );
       }
 
       return true;
     }
-    else if ( PlacePrize( 253 ) )
+    else if ( PlacePrize( Constant.TILE_PEARL ) )
     {
-      RemoveItem( 17 );
+      RemoveItem( Constant.ITEM_PEARL );
       return true;
     }
     else
     {
-      gameHandler.Message( 17, GameState.language.GetText( "usePearl" ), 1 );
+      gameHandler.Message( Constant.ITEM_PEARL, GameState.language.GetText( "usePearl" ), Constant.GRIN );
       return false;
     }
   }
@@ -1673,14 +1673,14 @@ public class PlayerHandler : MonoBehaviour
   private bool PlacePrize( int tile )
   {
     // Prizes can be placed only on tile 248. Tile 251 gets its own failure message.
-    if ( mapHandler.GetTile( GameState.playerX, GameState.playerZ ) == 248 )
+    if ( mapHandler.GetTile( GameState.playerX, GameState.playerZ ) == Constant.TILE_PRIZE_CARPET )
     {
       gameHandler.Tweak( GameState.playerX, GameState.playerZ, tile );
       return true;
     }
-    else if ( mapHandler.GetTile( GameState.playerX, GameState.playerZ ) == 251 )
+    else if ( mapHandler.GetTile( GameState.playerX, GameState.playerZ ) == Constant.TILE_ROOM_TILES )
     {
-      gameHandler.Message( GameState.language.GetText( "prizePlaceFailTiles" ), 0 );
+      gameHandler.Message( GameState.language.GetText( "prizePlaceFailTiles" ), Constant.SMILE );
       return false;
     }
     else
@@ -1701,15 +1701,15 @@ public class PlayerHandler : MonoBehaviour
     // unchanged.
     switch ( GameState.soundLevel )
     {
-      case 0:
+      case Constant.LEVEL_OFF:
         sounder.volume = 0f;
         break;
 
-      case 1:
+      case Constant.LEVEL_LOW:
         sounder.volume = 0.25f;
         break;
 
-      case 2:
+      case Constant.LEVEL_HIGH:
         sounder.volume = 1f;
         break;
     }

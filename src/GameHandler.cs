@@ -87,11 +87,11 @@ public class GameHandler : MonoBehaviour
         UpdateVolumes();
         playerHandler.transform.position = new Vector3(GameState.playerX, 0, GameState.playerZ);
         InvokeRepeating("AddSecond", 1, 1);
-        music = 2;
-        birdVector = new Vector3(0, 0, -2);
+        music = PrefabStore.MUS_OVERWORLD;
+        birdVector = new Vector3(0, 0, -Constant.BIRD_SPEED);
         // Starts the coin game warm-up; HandlePrewarmCoin counts it down each frame and
         // ToggleCoinGame refuses to open until it reaches zero.
-        GameState.coinGameWarmingTime = 10;
+        GameState.coinGameWarmingTime = Constant.COIN_GAME_PREWARM_TIME;
         // The coin game is initialised here once and then only moved on and off screen, unlike the
         // other minigames, which are initialised each time they are toggled on.
         coinGameHandler.Initialise();
@@ -115,30 +115,30 @@ public class GameHandler : MonoBehaviour
         else
         {
             // The companion using the player's chosen frame is given frame 0 instead, so no two
-            // characters share a sprite frame. The last three arguments are passed unchanged for
+            // characters share a sprite frame. The last two arguments are passed unchanged for
             // every case.
             switch (GameState.characterFrame)
             {
-                case 0:
+                case Constant.CHARACTER_FRAME_MUSH:
                 default:
-                    GameState.otherPlayerHandler1.Initialise(startX, startZ - 1, 16, 170, 125);
-                    GameState.otherPlayerHandler2.Initialise(startX, startZ + 1, 32, 127, 119);
-                    GameState.otherPlayerHandler3.Initialise(startX, startZ + 2, 48, 109, 149);
+                    GameState.otherPlayerHandler1.Initialise(startX, startZ - 1, Constant.CHARACTER_FRAME_MOON, Constant.OTHER_PLAYER_1_DESTINATION_X, Constant.OTHER_PLAYER_1_DESTINATION_Z);
+                    GameState.otherPlayerHandler2.Initialise(startX, startZ + 1, Constant.CHARACTER_FRAME_DAN, Constant.OTHER_PLAYER_2_DESTINATION_X, Constant.OTHER_PLAYER_2_DESTINATION_Z);
+                    GameState.otherPlayerHandler3.Initialise(startX, startZ + 2, Constant.CHARACTER_FRAME_ROB, Constant.OTHER_PLAYER_3_DESTINATION_X, Constant.OTHER_PLAYER_3_DESTINATION_Z);
                     break;
-                case 16:
-                    GameState.otherPlayerHandler1.Initialise(startX, startZ - 1, 0, 170, 125);
-                    GameState.otherPlayerHandler2.Initialise(startX, startZ + 1, 32, 127, 119);
-                    GameState.otherPlayerHandler3.Initialise(startX, startZ + 2, 48, 109, 149);
+                case Constant.CHARACTER_FRAME_MOON:
+                    GameState.otherPlayerHandler1.Initialise(startX, startZ - 1, Constant.CHARACTER_FRAME_MUSH, Constant.OTHER_PLAYER_1_DESTINATION_X, Constant.OTHER_PLAYER_1_DESTINATION_Z);
+                    GameState.otherPlayerHandler2.Initialise(startX, startZ + 1, Constant.CHARACTER_FRAME_DAN, Constant.OTHER_PLAYER_2_DESTINATION_X, Constant.OTHER_PLAYER_2_DESTINATION_Z);
+                    GameState.otherPlayerHandler3.Initialise(startX, startZ + 2, Constant.CHARACTER_FRAME_ROB, Constant.OTHER_PLAYER_3_DESTINATION_X, Constant.OTHER_PLAYER_3_DESTINATION_Z);
                     break;
-                case 32:
-                    GameState.otherPlayerHandler1.Initialise(startX, startZ - 1, 16, 170, 125);
-                    GameState.otherPlayerHandler2.Initialise(startX, startZ + 1, 0, 127, 119);
-                    GameState.otherPlayerHandler3.Initialise(startX, startZ + 2, 48, 109, 149);
+                case Constant.CHARACTER_FRAME_DAN:
+                    GameState.otherPlayerHandler1.Initialise(startX, startZ - 1, Constant.CHARACTER_FRAME_MOON, Constant.OTHER_PLAYER_1_DESTINATION_X, Constant.OTHER_PLAYER_1_DESTINATION_Z);
+                    GameState.otherPlayerHandler2.Initialise(startX, startZ + 1, Constant.CHARACTER_FRAME_MUSH, Constant.OTHER_PLAYER_2_DESTINATION_X, Constant.OTHER_PLAYER_2_DESTINATION_Z);
+                    GameState.otherPlayerHandler3.Initialise(startX, startZ + 2, Constant.CHARACTER_FRAME_ROB, Constant.OTHER_PLAYER_3_DESTINATION_X, Constant.OTHER_PLAYER_3_DESTINATION_Z);
                     break;
-                case 48:
-                    GameState.otherPlayerHandler1.Initialise(startX, startZ - 1, 16, 170, 125);
-                    GameState.otherPlayerHandler2.Initialise(startX, startZ + 1, 0, 127, 119);
-                    GameState.otherPlayerHandler3.Initialise(startX, startZ + 2, 32, 109, 149);
+                case Constant.CHARACTER_FRAME_ROB:
+                    GameState.otherPlayerHandler1.Initialise(startX, startZ - 1, Constant.CHARACTER_FRAME_MOON, Constant.OTHER_PLAYER_1_DESTINATION_X, Constant.OTHER_PLAYER_1_DESTINATION_Z);
+                    GameState.otherPlayerHandler2.Initialise(startX, startZ + 1, Constant.CHARACTER_FRAME_MUSH, Constant.OTHER_PLAYER_2_DESTINATION_X, Constant.OTHER_PLAYER_2_DESTINATION_Z);
+                    GameState.otherPlayerHandler3.Initialise(startX, startZ + 2, Constant.CHARACTER_FRAME_DAN, Constant.OTHER_PLAYER_3_DESTINATION_X, Constant.OTHER_PLAYER_3_DESTINATION_Z);
                     break;
             }
         }
@@ -172,8 +172,8 @@ public class GameHandler : MonoBehaviour
             string mapTweaks = PlayerPrefs.GetString("mapTweaks");
             string trophies = PlayerPrefs.GetString("trophies", "");
             string items = PlayerPrefs.GetString("items", "");
-            int soundLevel = PlayerPrefs.GetInt("soundLevel", 2);
-            int musicLevel = PlayerPrefs.GetInt("musicLevel", 2);
+            int soundLevel = PlayerPrefs.GetInt("soundLevel", Constant.LEVEL_HIGH);
+            int musicLevel = PlayerPrefs.GetInt("musicLevel", Constant.LEVEL_HIGH);
             GameState.indoors = PlayerPrefs.GetInt("indoors", 0) == 1;
             GameState.smilies = PlayerPrefs.GetInt("smilies", 1) == 1;
             GameState.teleportCount = PlayerPrefs.GetInt("teleportCount", 0);
@@ -234,7 +234,7 @@ public class GameHandler : MonoBehaviour
             {
                 // Zero means there is no solitaire score yet, so 32 is used as the starting low
                 // score, since lower is better.
-                GameState.lowScoreSolitaire = 32;
+                GameState.lowScoreSolitaire = Constant.SOLITAIRE_MARBLES;
             }
             if (mapTweaks != null && mapTweaks.Length > 0)
             {
@@ -329,7 +329,7 @@ public class GameHandler : MonoBehaviour
                     GameState.otherPlayerHandler3.SetEnabled(false);
                     ClearUpControls();
                     // Frame 1 is not a multiple of 16 and is set only while the intro runs.
-                    GameState.characterFrame = 1;
+                    GameState.characterFrame = Constant.CHARACTER_FRAME_NOBODY;
                     introHandler.Play();
                     introHandlerWasPlaying = true;
                 }
@@ -358,14 +358,14 @@ public class GameHandler : MonoBehaviour
         GameState.playerX = startX;
         GameState.playerZ = startZ;
         GameState.playerName = "Mushroom Boy";
-        GameState.uiScale = 0;
+        GameState.uiScale = Constant.UI_SCALE_LARGE;
         GameState.seconds = 0;
         GameState.statueSeconds = 0;
-        GameState.soundLevel = 2;
-        GameState.musicLevel = 2;
+        GameState.soundLevel = Constant.LEVEL_HIGH;
+        GameState.musicLevel = Constant.LEVEL_HIGH;
         // The bag is 16 slots, each holding an item id in column 0 and a count in column 1; Save
         // and the M key walk this same layout.
-        GameState.bag = new short[16, 2];
+        GameState.bag = new short[Constant.BAG_SIZE, 2];
         GameState.smilies = true;
         GameState.teleportCount = 0;
         GameState.minigameCount = 0;
@@ -383,23 +383,23 @@ public class GameHandler : MonoBehaviour
         // Any value other than 1 or 2, including an unknown saved one, gets the large layout.
         switch (GameState.uiScale)
         {
-            case 0:
+            case Constant.UI_SCALE_LARGE:
             default:
                 dpad.transform.localScale = Constant.LARGE_UI;
                 button.transform.localScale = Constant.LARGE_UI;
                 // dpadDistance tracks the square of the UI scale: 2500 is 50², 1406.25 is 37.5²
                 // and 625 is 25², so it is likely compared with squared distances.
-                GameState.dpadDistance = 2500;
+                GameState.dpadDistance = Constant.SQUARED_LARGE_DPAD_DISTANCE;
                 break;
-            case 1:
+            case Constant.UI_SCALE_MEDIUM:
                 dpad.transform.localScale = Constant.MEDIUM_UI;
                 button.transform.localScale = Constant.MEDIUM_UI;
-                GameState.dpadDistance = 1406.25f;
+                GameState.dpadDistance = Constant.SQUARED_MEDIUM_DPAD_DISTANCE;
                 break;
-            case 2:
+            case Constant.UI_SCALE_SMALL:
                 dpad.transform.localScale = Constant.SMALL_UI;
                 button.transform.localScale = Constant.SMALL_UI;
-                GameState.dpadDistance = 625;
+                GameState.dpadDistance = Constant.SQUARED_SMALL_DPAD_DISTANCE;
                 break;
         }
     }
@@ -408,7 +408,7 @@ public class GameHandler : MonoBehaviour
     {
         if (introHandler.IsPlaying())
         {
-            music = 1;
+            music = PrefabStore.MUS_INTRO;
         }
         else
         {
@@ -416,7 +416,7 @@ public class GameHandler : MonoBehaviour
             // control come back once, not every frame.
             if (introHandlerWasPlaying)
             {
-                music = 2;
+                music = PrefabStore.MUS_OVERWORLD;
                 playerHandler.SetEnabled(true);
                 GameState.otherPlayerHandler1.SetEnabled(true);
                 GameState.otherPlayerHandler2.SetEnabled(true);
@@ -469,7 +469,7 @@ public class GameHandler : MonoBehaviour
             // not while the bag or options screen is shown.
             for (int i = 0; i < GameState.bag.GetLength(0); i++)
             {
-                if (GameState.bag[i, 0] == 6 && GameState.bag[i, 1] > 0 
+                if (GameState.bag[i, 0] == Constant.ITEM_MAP && GameState.bag[i, 1] > 0 
                 && !bagHandler.gameObject.activeInHierarchy && !optionsHandler.gameObject.activeInHierarchy)
                 {
                     ToggleMapScreen();
@@ -560,14 +560,14 @@ public class GameHandler : MonoBehaviour
         // tile type 1.
         if (sharkTime <= 0)
         {
-            int x = GameState.playerX + Random.Range(-8, 8);
-            int z = GameState.playerZ + Random.Range(-8, 8);
-            if (mapHandler.GetTile(x, z) == 1)
+            int x = GameState.playerX + Random.Range(-Constant.SHARK_RANGE, Constant.SHARK_RANGE);
+            int z = GameState.playerZ + Random.Range(-Constant.SHARK_RANGE, Constant.SHARK_RANGE);
+            if (mapHandler.GetTile(x, z) == Constant.TILE_WATER)
             {
-                mapHandler.shark.position = new Vector3(x, 0.1f, z);
+                mapHandler.shark.position = new Vector3(x, Constant.OBJECT_HEIGHT, z);
                 mapHandler.sharkAnimation.Play();
             }
-            sharkTime = 25;
+            sharkTime = Constant.SHARK_SPAWN_TIME;
         }
         // When the shark animation ends, the shark is moved off screen and its animation is
         // stopped.
@@ -587,9 +587,9 @@ public class GameHandler : MonoBehaviour
         mapHandler.bird.Translate(birdVector * Time.deltaTime);
         // Once the bird passes 24 units behind the player it is placed 24 units ahead again, at a
         // random x from -16 to 15 around the player.
-        if (mapHandler.bird.position.z < GameState.playerZ - 24)
+        if (mapHandler.bird.position.z < GameState.playerZ - Constant.BIRD_RANGE_Z)
         {
-            mapHandler.bird.position = new Vector3(GameState.playerX + Random.Range(-16, 16), 0.2f, GameState.playerZ + 24);
+            mapHandler.bird.position = new Vector3(GameState.playerX + Random.Range(-Constant.BIRD_RANGE_X, Constant.BIRD_RANGE_X), Constant.BIRD_HEIGHT, GameState.playerZ + Constant.BIRD_RANGE_Z);
         }
         mapHandler.bird.gameObject.SetActive(!GameState.indoors);
     }
@@ -632,9 +632,9 @@ public class GameHandler : MonoBehaviour
         messageTick = 0f;
     }
 
-    public void Message(int portraitId, string message)
+    public void Message(int type, string message)
     {
-        messager.Message(portraitId, message);
+        messager.Message(type, message);
         messageTick = 0f;
     }
 
@@ -644,9 +644,9 @@ public class GameHandler : MonoBehaviour
         messageTick = 0f;
     }
 
-    public void Message(int portraitId, string message, byte smiley)
+    public void Message(int type, string message, byte smiley)
     {
-        messager.Message(portraitId, message + GetSmiley(smiley));
+        messager.Message(type, message + GetSmiley(smiley));
         messageTick = 0f;
     }
 
@@ -756,14 +756,14 @@ public class GameHandler : MonoBehaviour
         if (activated)
         {
             Application.targetFrameRate = 60;
-            music = 3;
+            music = PrefabStore.MUS_COCONUT;
             coconutGameHandler.Initialise();
             ClearUpControls();
         }
         else
         {
             Application.targetFrameRate = 60;
-            music = 2;
+            music = PrefabStore.MUS_OVERWORLD;
             ClearDownControls();
         }
         playerHandler.SetEnabled(!activated);
@@ -777,14 +777,14 @@ public class GameHandler : MonoBehaviour
         if (activated)
         {
             Application.targetFrameRate = 60;
-            music = 4;
+            music = PrefabStore.MUS_BOAT;
             boatGameHandler.Initialise();
             ClearUpControls();
         }
         else
         {
             Application.targetFrameRate = 60;
-            music = 2;
+            music = PrefabStore.MUS_OVERWORLD;
             ClearDownControls();
         }
         playerHandler.SetEnabled(!activated);
@@ -798,14 +798,14 @@ public class GameHandler : MonoBehaviour
         if (activated)
         {
             Application.targetFrameRate = 60;
-            music = 8;
+            music = PrefabStore.MUS_FISHING;
             fishingGameHandler.Initialise();
             ClearUpControls();
         }
         else
         {
             Application.targetFrameRate = 60;
-            music = 2;
+            music = PrefabStore.MUS_OVERWORLD;
             ClearDownControls();
         }
         playerHandler.SetEnabled(!activated);
@@ -819,14 +819,14 @@ public class GameHandler : MonoBehaviour
         if (activated)
         {
             Application.targetFrameRate = 60;
-            music = 5;
+            music = PrefabStore.MUS_PYRAMID;
             pyramidGameHandler.Initialise();
             ClearUpControls();
         }
         else
         {
             Application.targetFrameRate = 60;
-            music = 2;
+            music = PrefabStore.MUS_OVERWORLD;
             ClearDownControls();
         }
         playerHandler.SetEnabled(!activated);
@@ -840,14 +840,14 @@ public class GameHandler : MonoBehaviour
         if (activated)
         {
             Application.targetFrameRate = 60;
-            music = 7;
+            music = PrefabStore.MUS_TRACK;
             trackGameHandler.Initialise();
             ClearUpControls();
         }
         else
         {
             Application.targetFrameRate = 60;
-            music = 2;
+            music = PrefabStore.MUS_OVERWORLD;
             ClearDownControls();
         }
         playerHandler.SetEnabled(!activated);
@@ -861,14 +861,14 @@ public class GameHandler : MonoBehaviour
         if (activated)
         {
             Application.targetFrameRate = 60;
-            music = 6;
+            music = PrefabStore.MUS_BALL;
             ballGameHandler.Initialise();
             ClearUpControls();
         }
         else
         {
             Application.targetFrameRate = 60;
-            music = 2;
+            music = PrefabStore.MUS_OVERWORLD;
             ClearDownControls();
         }
         playerHandler.SetEnabled(!activated);
@@ -882,14 +882,14 @@ public class GameHandler : MonoBehaviour
         if (activated)
         {
             Application.targetFrameRate = 60;
-            music = 9;
+            music = PrefabStore.MUS_DIVING;
             divingGameHandler.Initialise();
             ClearUpControls();
         }
         else
         {
             Application.targetFrameRate = 60;
-            music = 2;
+            music = PrefabStore.MUS_OVERWORLD;
             ClearDownControls();
         }
         playerHandler.SetEnabled(!activated);
@@ -903,14 +903,14 @@ public class GameHandler : MonoBehaviour
         if (activated)
         {
             Application.targetFrameRate = 60;
-            music = 10;
+            music = PrefabStore.MUS_SKI;
             skiingGameHandler.Initialise();
             ClearUpControls();
         }
         else
         {
             Application.targetFrameRate = 60;
-            music = 2;
+            music = PrefabStore.MUS_OVERWORLD;
             ClearDownControls();
         }
         playerHandler.SetEnabled(!activated);
@@ -936,14 +936,14 @@ public class GameHandler : MonoBehaviour
         if (activated)
         {
             Application.targetFrameRate = 60;
-            music = 11;
+            music = PrefabStore.MUS_COIN;
             coinGameHandler.Activate();
             ClearUpControls();
         }
         else
         {
             Application.targetFrameRate = 60;
-            music = 2;
+            music = PrefabStore.MUS_OVERWORLD;
             ClearDownControls();
         }
         playerHandler.SetEnabled(!activated);
@@ -957,14 +957,14 @@ public class GameHandler : MonoBehaviour
         if (activated)
         {
             Application.targetFrameRate = 60;
-            music = 12;
+            music = PrefabStore.MUS_SOLITAIRE;
             solitaireGameHandler.Initialise();
             ClearUpControls();
         }
         else
         {
             Application.targetFrameRate = 60;
-            music = 2;
+            music = PrefabStore.MUS_OVERWORLD;
             ClearDownControls();
         }
         playerHandler.SetEnabled(!activated);
@@ -983,8 +983,8 @@ public class GameHandler : MonoBehaviour
         if (amount > 0)
         {
             // Zero or negative amounts are ignored; exactly one token uses the singular wording.
-            Message(7, GameState.language.GetText("acquiredTokens1") + amount + GameState.language.GetText(amount == 1 ? "acquiredToken2" : "acquiredTokens2"));
-            playerHandler.GiveItem(7, amount);
+            Message(Constant.ITEM_TOKEN, GameState.language.GetText("acquiredTokens1") + amount + GameState.language.GetText(amount == 1 ? "acquiredToken2" : "acquiredTokens2"));
+            playerHandler.GiveItem(Constant.ITEM_TOKEN, amount);
         }
     }
 
@@ -992,7 +992,7 @@ public class GameHandler : MonoBehaviour
     {
         // The spent total is increased by the amount asked for, whatever RemoveItem then removes.
         GameState.tokensSpent += amount;
-        playerHandler.RemoveItem(7, amount);
+        playerHandler.RemoveItem(Constant.ITEM_TOKEN, amount);
     }
 
     /// <summary>
@@ -1010,25 +1010,25 @@ public class GameHandler : MonoBehaviour
         // Timed map changes fire only when the play time equals each value exactly: 1500 s, 3600
         // s, 7500 s, 10800 s and 14400 s. A save loaded past one of them relies on the tweak
         // already stored in mapTweaks.
-        if (GameState.seconds == 1500)
+        if (GameState.seconds == Constant.ROOM_1_LAVA_LAMP_TIMEOUT)
         {
-            Tweak(206, 232, 236);
+            Tweak(Constant.ROOM_1_LAVA_LAMP_X, Constant.ROOM_1_LAVA_LAMP_Z, Constant.TILE_LAVA_LAMP);
         }
-        else if (GameState.seconds == 3600)
+        else if (GameState.seconds == Constant.ROOM_3_TEDDY_TIMEOUT)
         {
-            Tweak(218, 228, 237);
+            Tweak(Constant.ROOM_3_TEDDY_X, Constant.ROOM_3_TEDDY_Z, Constant.TILE_TEDDY);
         }
-        else if (GameState.seconds == 7500)
+        else if (GameState.seconds == Constant.ROOM_4_SNAKE_TIMEOUT)
         {
-            Tweak(230, 229, 238);
+            Tweak(Constant.ROOM_4_SNAKE_X, Constant.ROOM_4_SNAKE_Z, Constant.TILE_SNAKE);
         }
-        else if (GameState.seconds == 10800)
+        else if (GameState.seconds == Constant.ROOM_1_BALLOON_TIMEOUT)
         {
-            Tweak(201, 228, 247);
+            Tweak(Constant.ROOM_1_BALLOON_X, Constant.ROOM_1_BALLOON_Z, Constant.TILE_BALLOON);
         }
-        else if (GameState.seconds == 14400)
+        else if (GameState.seconds == Constant.ROOM_4_LAVA_LAMP_TIMEOUT)
         {
-            Tweak(226, 230, 236);
+            Tweak(Constant.ROOM_4_LAVA_LAMP_X, Constant.ROOM_4_LAVA_LAMP_Z, Constant.TILE_LAVA_LAMP);
         }
     }
 
@@ -1047,11 +1047,11 @@ public class GameHandler : MonoBehaviour
         }
         else if (playerHandler.CheckForObjectInFront())
         {
-            playerHandler.PlaySound(15);
+            playerHandler.PlaySound(PrefabStore.SND_POSITIVE);
         }
         else
         {
-            playerHandler.PlaySound(16);
+            playerHandler.PlaySound(PrefabStore.SND_NEGATIVE);
         }
     }
 
@@ -1059,7 +1059,7 @@ public class GameHandler : MonoBehaviour
     {
         if (!HasTrophy(trophyId))
         {
-            Message(8, GameState.language.GetText("trophyWin"));
+            Message(Constant.ITEM_TROPHY, GameState.language.GetText("trophyWin"));
             mapHandler.EnableTrophy(trophyId);
             GameState.trophies = GameState.trophies + trophyId + ",";
             if (HasAllTrophies())
@@ -1070,23 +1070,23 @@ public class GameHandler : MonoBehaviour
                 {
                     GameState.statueSeconds = GameState.seconds;
                 }
-                Tweak(136, 125, 135);
+                Tweak(Constant.STATUE_X, Constant.STATUE_Y, Constant.TILE_STATUE_BOTTOM);
                 // The second statue tile depends on the chosen character frame; any frame other
                 // than 16, 32 or 48 uses the frame 0 tile.
                 switch (GameState.characterFrame)
                 {
-                    case 0:
+                    case Constant.CHARACTER_FRAME_MUSH:
                     default:
-                        Tweak(136, 126, 136);
+                        Tweak(Constant.STATUE_X, Constant.STATUE_Y + 1, Constant.TILE_STATUE_MUSH);
                         break;
-                    case 16:
-                        Tweak(136, 126, 183);
+                    case Constant.CHARACTER_FRAME_MOON:
+                        Tweak(Constant.STATUE_X, Constant.STATUE_Y + 1, Constant.TILE_STATUE_MOON);
                         break;
-                    case 32:
-                        Tweak(136, 126, 184);
+                    case Constant.CHARACTER_FRAME_DAN:
+                        Tweak(Constant.STATUE_X, Constant.STATUE_Y + 1, Constant.TILE_STATUE_DAN);
                         break;
-                    case 48:
-                        Tweak(136, 126, 252);
+                    case Constant.CHARACTER_FRAME_ROB:
+                        Tweak(Constant.STATUE_X, Constant.STATUE_Y + 1, Constant.TILE_STATUE_ROB);
                         break;
                 }
             }
@@ -1097,7 +1097,7 @@ public class GameHandler : MonoBehaviour
     {
         // All of trophies 0 through 10 are needed, eleven in all; ids outside that range never
         // count towards the statue.
-        for (int i = 0; i <= 10; i++)
+        for (int i = 0; i <= Constant.MAX_TROPHIES; i++)
         {
             if (!HasTrophy(i))
             {
@@ -1166,15 +1166,15 @@ public class GameHandler : MonoBehaviour
         // Unknown levels mute the music; level 1 is a quarter volume and level 2 is full.
         switch (GameState.musicLevel)
         {
-            case 0:
+            case Constant.LEVEL_OFF:
             default:
                 musicPlayer.volume = 0f;
                 break;
-            case 1:
-                musicPlayer.volume = 0.25f;
+            case Constant.LEVEL_LOW:
+                musicPlayer.volume = Constant.MIN_VOLUME;
                 break;
-            case 2:
-                musicPlayer.volume = 1f;
+            case Constant.LEVEL_HIGH:
+                musicPlayer.volume = Constant.MAX_VOLUME;
                 break;
         }
         playerHandler.UpdateVolume();
@@ -1201,14 +1201,14 @@ public class GameHandler : MonoBehaviour
             {
                 // Unknown smiley codes give ":|", which has no leading space unlike the others.
                 default: return ":|";
-                case 0: return " :)";
-                case 1: return " :D";
-                case 2: return " :D!";
-                case 3: return " :(";
-                case 4: return " :O";
-                case 5: return " :O!";
-                case 6: return " :O!?";
-                case 7: return " xD";
+                case Constant.SMILE: return " :)";
+                case Constant.GRIN: return " :D";
+                case Constant.VERY_GRIN: return " :D!";
+                case Constant.SAD: return " :(";
+                case Constant.SURPRISE: return " :O";
+                case Constant.VERY_SURPRISE: return " :O!";
+                case Constant.QUESTION_SURPRISE: return " :O!?";
+                case Constant.XD: return " xD";
             }
         }
         return "";
@@ -1222,7 +1222,7 @@ public class GameHandler : MonoBehaviour
     public void Save()
     {
         // The "saved" message shows even when hasChosen is false and nothing is written.
-        Message(GameState.language.GetText("saved"), 0);
+        Message(GameState.language.GetText("saved"), Constant.SMILE);
         // Nothing is written until the player has chosen, so pausing or quitting during the intro
         // keeps the older save or none.
         if (GameState.hasChosen)
@@ -1250,7 +1250,7 @@ public class GameHandler : MonoBehaviour
             string items = "";
             // Only stacks with a positive id and count are saved, as "id,count;" pairs, e.g.
             // "7,12;6,1;"; this is the format LoadPlayer parses.
-            for (int i = 0; i < 16; i++)
+            for (int i = 0; i < Constant.BAG_SIZE; i++)
             {
                 if (GameState.bag[i, 0] > 0 && GameState.bag[i, 1] > 0)
                 {
@@ -1278,7 +1278,7 @@ public class GameHandler : MonoBehaviour
         tickles++;
         // The stats easter egg needs more than ten taps; ToggleMenu resets the count each time it
         // is called.
-        if (tickles > 10)
+        if (tickles > Constant.MAX_TICKLES)
         {
             // The int Range upper bound is exclusive, so 0 to 7 picks one of the eight stats
             // evenly.

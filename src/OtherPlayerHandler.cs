@@ -120,7 +120,7 @@ public class OtherPlayerHandler : MonoBehaviour
                 {
                     // Random.Range with ints excludes the upper bound, so the offset is -5 to 4 on
                     // each axis; an unwalkable pick is dropped by SetDestination.
-                    SetDestination(new Vector2(playerX + Random.Range(-5, 5), playerZ + Random.Range(-5, 5)));
+                    SetDestination(new Vector2(playerX + Random.Range(-Constant.OTHER_PLAYER_RANDOM_RANGE, Constant.OTHER_PLAYER_RANDOM_RANGE), playerZ + Random.Range(-Constant.OTHER_PLAYER_RANDOM_RANGE, Constant.OTHER_PLAYER_RANDOM_RANGE)));
                     timeToWander = wanderAmount;
                 }
                     
@@ -209,7 +209,7 @@ public class OtherPlayerHandler : MonoBehaviour
                     if (mapHandler.TileIsWalkable(playerX, playerZ + 1))
                     {
                         walking = true;
-                        steps = 10;
+                        steps = Constant.STEPS;
                     }
 
                     break;
@@ -223,12 +223,12 @@ public class OtherPlayerHandler : MonoBehaviour
                         hopping = true;
                         walking = false;
                         PlaySound(SOUND_SWOOSH);
-                        steps = 20;
+                        steps = Constant.HOP_STEPS;
                     }
                     else if (mapHandler.TileIsWalkable(playerX, playerZ - 1))
                     {
                         walking = true;
-                        steps = 10;
+                        steps = Constant.STEPS;
                     }
 
                     break;
@@ -238,7 +238,7 @@ public class OtherPlayerHandler : MonoBehaviour
                     if (mapHandler.TileIsWalkable(playerX + 1, playerZ))
                     {
                         walking = true;
-                        steps = 10;
+                        steps = Constant.STEPS;
                     }
 
                     break;
@@ -248,7 +248,7 @@ public class OtherPlayerHandler : MonoBehaviour
                     if (mapHandler.TileIsWalkable(playerX - 1, playerZ))
                     {
                         walking = true;
-                        steps = 10;
+                        steps = Constant.STEPS;
                     }
 
                     break;
@@ -627,13 +627,13 @@ public class OtherPlayerHandler : MonoBehaviour
     {
         switch (GameState.soundLevel)
         {
-            case 0:
+            case Constant.LEVEL_OFF:
                 sounder.volume = 0;
                 break;
-            case 1:
+            case Constant.LEVEL_LOW:
                 sounder.volume = 0.25f;
                 break;
-            case 2:
+            case Constant.LEVEL_HIGH:
                 sounder.volume = 1f;
                 break;
         }

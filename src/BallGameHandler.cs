@@ -68,12 +68,12 @@ public class BallGameHandler : MonoBehaviour {
 		playerAvatar = player.GetComponent<PlayerAvatar>();
 		otherPlayerAvatar = otherPlayer.GetComponent<PlayerAvatar>();
 
-		SetState(0);
+		SetState(BALL_STATE_MAIN);
 	}
 
 	void Update() {
 		switch (state) {
-		case 1:
+		case BALL_STATE_PLAYING:
 			/*Read controller input*/
 			playerVelocityX = Input.acceleration.x + Input.GetAxis("Horizontal") * inputAcceleration;
 			if (playerVelocityX > inputAcceleration) playerVelocityX = inputAcceleration;
@@ -147,12 +147,12 @@ public class BallGameHandler : MonoBehaviour {
 			playerOnFloor = true;
 			// Landing from a jump during the player's serve clears serveTime, which lets the serve
 			// throw on the next jump.
-			if (playerJumping && serveState == 2) serveTime = 0.0f;
+			if (playerJumping && serveState == BALL_SERVE_STATE_RIGHT) serveTime = 0.0f;
 			playerJumping = false;
 		}
 
 		/*Player hitting the ball*/
-		if (serveState == 0) {
+		if (serveState == BALL_SERVE_STATE_PLAY) {
 			// Hit box is ±bounceAreaX by ±bounceAreaY around the player.
 			if (ballX > playerX - bounceAreaX && ballX < playerX + bounceAreaX && ballY > playerY - bounceAreaY && ballY < playerY + bounceAreaY) {
 				// Effect and sound play only when the ball was travelling toward the player's
@@ -160,7 +160,7 @@ public class BallGameHandler : MonoBehaviour {
 				if (ballVelocityX > margin) {
 					slappy.localPosition = new Vector3(ballX, ballY, slappy.localPosition.z);
 					slappyTime = 0.15f;
-					PlaySound(3);
+					PlaySound(PrefabStore.SND_HIT);
 				}
 				// Moving right or pinned at the wall adds no speed to the return, leaving only the
 				// random variance.
@@ -182,7 +182,7 @@ public class BallGameHandler : MonoBehaviour {
 
 	void HandleOtherPlayerPhysics() {
 		switch (serveState) {
-		case 0:
+		case BALL_SERVE_STATE_PLAY:
 			/*Iterate otherPlayer movement*/
 			if (ballX > 0.0f) {
 				if (otherPlayerX < initialOtherPlayerX - margin) {
@@ -207,7 +207,7 @@ public class BallGameHandler : MonoBehaviour {
 					if (ballVelocityX < margin) {
 						slappy.localPosition = new Vector3(ballX, ballY, slappy.localPosition.z);
 						slappyTime = 0.15f;
-						PlaySound(3);
+						PlaySound(PrefabStore.SND_HIT);
 					}
 					JumpOtherPlayer();
 				}
@@ -216,7 +216,7 @@ public class BallGameHandler : MonoBehaviour {
 				ballVelocityY = serveAccelerationY + (serving ? 0.0f : otherPlayerHitBackY);
 			}
 			break;
-		case 1:
+		case BALL_SERVE_STATE_LEFT:
 			/*Iterate otherPlayer movement*/
 			if (otherPlayerX < initialOtherPlayerX - serveMargin) {
 				otherPlayerVelocityX = otherPlayerInputAcceleration;
@@ -232,7 +232,7 @@ public class BallGameHandler : MonoBehaviour {
 			}
 			serveTime -= Time.deltaTime;
 			break;
-		case 2:
+		case BALL_SERVE_STATE_RIGHT:
 			/*Iterate otherPlayer movement*/
 			if (otherPlayerX < -playerX - margin) {
 				otherPlayerVelocityX = otherPlayerInputAcceleration;
@@ -275,7 +275,7 @@ public class BallGameHandler : MonoBehaviour {
 
 	void HandleBallPhysics() {
 		switch (serveState) {
-		case 0:
+		case BALL_SERVE_STATE_PLAY:
 			/*Manage when the ball is at the net*/
 			if (ballX > -margin && ballX < margin) {
 				serving = false;
@@ -304,7 +304,7 @@ public class BallGameHandler : MonoBehaviour {
 			/*Ball spin*/
 			ballAngle += ballVelocityX * ballSpin * Time.deltaTime;
 			break;
-		case 1:
+		case BALL_SERVE_STATE_LEFT:
 			/*Position ball*/
 			ballAngle = 0.0f;
 			ballX = otherPlayerX + handOffsetX;
@@ -314,10 +314,10 @@ public class BallGameHandler : MonoBehaviour {
 			if (otherPlayerVelocityY < 0.0f && otherPlayerJumping) {
 				ballVelocityX = otherPlayerVelocityX;
 				ballVelocityY = serveAccelerationY;
-				SetServeState(0);
+				SetServeState(BALL_SERVE_STATE_PLAY);
 			}
 			break;
-		case 2:
+		case BALL_SERVE_STATE_RIGHT:
 			/*Position ball*/
 			ballAngle = 0.0f;
 			// Hand offset is mirrored for the player, who faces the other way.
@@ -328,7 +328,7 @@ public class BallGameHandler : MonoBehaviour {
 			if (serveTime <= 0.0f && (playerVelocityY < 0.0f && playerJumping)) {
 				ballVelocityX = playerVelocityX;
 				ballVelocityY = serveAccelerationY;
-				SetServeState(0);
+				SetServeState(BALL_SERVE_STATE_PLAY);
 			}
 			serveTime -= Time.deltaTime;
 			break;
@@ -358,29 +358,29 @@ public class BallGameHandler : MonoBehaviour {
 	/// </summary>
 	void ScoreLeft() {
 		leftScore++;
-		SetServeState(2);
-		PlaySound(7);
+		SetServeState(BALL_SERVE_STATE_RIGHT);
+		PlaySound(PrefabStore.SND_SCORE);
 		scoreLabel.text = leftScore + " - " + rightScore;
-		if (leftScore >= 10) {
-			SetState(2);
+		if (leftScore >= BALL_SCORE_LIMIT) {
+			SetState(BALL_STATE_SCORE);
 		}
 	}
 
 	void ScoreRight() {
 		rightScore++;
 		// Opponent lost the point, so it serves.
-		SetServeState(1);
-		PlaySound(7);
+		SetServeState(BALL_SERVE_STATE_LEFT);
+		PlaySound(PrefabStore.SND_SCORE);
 		scoreLabel.text = leftScore + " - " + rightScore;
-		if (rightScore >= 10) {
-			SetState(2);
+		if (rightScore >= BALL_SCORE_LIMIT) {
+			SetState(BALL_STATE_SCORE);
 		}
 	}
 
 	void SetState(byte newState) {
 		state = newState;
 		switch (state) {
-		case 0:
+		case BALL_STATE_MAIN:
 			//title
 			titleBox.SetActive(true);
 			beginButton.SetActive(true);
@@ -401,7 +401,7 @@ public class BallGameHandler : MonoBehaviour {
 			playerAvatar.running = false;
 			otherPlayerAvatar.running = false;
 			break;
-		case 1:
+		case BALL_STATE_PLAYING:
 			//playing
 			titleBox.SetActive(false);
 			beginButton.SetActive(false);
@@ -425,9 +425,9 @@ public class BallGameHandler : MonoBehaviour {
 			otherPlayerAvatar.running = false;
 
 			// The player always serves first.
-			SetServeState(2);
+			SetServeState(BALL_SERVE_STATE_RIGHT);
 			break;
-		case 2:
+		case BALL_STATE_SCORE:
 			//score
 			titleBox.SetActive(false);
 			beginButton.SetActive(false);
@@ -445,21 +445,21 @@ public class BallGameHandler : MonoBehaviour {
 			playerAvatar.running = false;
 			otherPlayerAvatar.running = false;
 
-			if (leftScore >= 10) {
-				appraisalLabel.text = GameState.language.GetText("youLost")+ gameHandler.GetSmiley(3);
+			if (leftScore >= BALL_SCORE_LIMIT) {
+				appraisalLabel.text = GameState.language.GetText("youLost")+ gameHandler.GetSmiley(SAD);
 			}
-			if (rightScore >= 10) {
+			if (rightScore >= BALL_SCORE_LIMIT) {
 				// Winning gives 3 tokens; winning 10-0 also gives trophy 4 and the flawless text.
-				gameHandler.IncreaseTokens(3);
+				gameHandler.IncreaseTokens(BALL_WIN_TOKENS);
 				if (leftScore <= 0) {
-					gameHandler.GiveTrophy(4);
-					appraisalLabel.text = GameState.language.GetText("flawlessVictory") + gameHandler.GetSmiley(2);
+					gameHandler.GiveTrophy(TROPHY_FLAWLESS_BALL);
+					appraisalLabel.text = GameState.language.GetText("flawlessVictory") + gameHandler.GetSmiley(VERY_GRIN);
 				} else {
-					appraisalLabel.text = GameState.language.GetText("youWon") + gameHandler.GetSmiley(1);
+					appraisalLabel.text = GameState.language.GetText("youWon") + gameHandler.GetSmiley(GRIN);
 				}
 			}
 			break;
-		case 3:
+		case BALL_STATE_HELP:
 			//help
 			titleBox.SetActive(false);
 			beginButton.SetActive(false);
@@ -477,11 +477,11 @@ public class BallGameHandler : MonoBehaviour {
 	void SetServeState(byte newServeState) {
 		serveState = newServeState;
 		switch (serveState) {
-		case 2:
+		case BALL_SERVE_STATE_RIGHT:
 			serving = true;
 			serveTime = serveDelay;
 			break;
-		case 1:
+		case BALL_SERVE_STATE_LEFT:
 			serving = true;
 			serveTime = serveDelay;
 			break;
@@ -492,7 +492,7 @@ public class BallGameHandler : MonoBehaviour {
 		playerJumping = true;
 		if (playerOnFloor) {
 			playerVelocityY = jumpPower;
-			PlaySound(0);
+			PlaySound(PrefabStore.SND_HOP);
 			// Lifting off the floor by margin stops the landing check from snapping back at once.
 			playerY = floorY + margin;
 			playerOnFloor = false;
@@ -503,7 +503,7 @@ public class BallGameHandler : MonoBehaviour {
 		otherPlayerJumping = true;
 		if (otherPlayerOnFloor) {
 			otherPlayerVelocityY = jumpPower;
-			PlaySound(0);
+			PlaySound(PrefabStore.SND_HOP);
 			otherPlayerOnFloor = false;
 		}
 	}
@@ -516,25 +516,25 @@ public class BallGameHandler : MonoBehaviour {
 	public void UpdateVolume() {
 		// Other sound levels leave the volume as it was.
 		switch (GameState.soundLevel) {
-		case 0:
+		case LEVEL_OFF:
 			sounder.volume = 0.0f;
 			break;
-		case 1:
+		case LEVEL_LOW:
 			sounder.volume = 0.25f;
 			break;
-		case 2:
+		case LEVEL_HIGH:
 			sounder.volume = 1.0f;
 			break;
 		}
 	}
 
 	public void Begin() {
-		SetState(1);
+		SetState(BALL_STATE_PLAYING);
 		GameState.keyLock = true;
 	}
 
 	public void GoToMain() {
-		SetState(0);
+		SetState(BALL_STATE_MAIN);
 		GameState.keyLock = true;
 	}
 
@@ -543,7 +543,7 @@ public class BallGameHandler : MonoBehaviour {
 	}
 
 	public void Help() {
-		SetState(3);
+		SetState(BALL_STATE_HELP);
 		GameState.keyLock = true;
 	}
 }

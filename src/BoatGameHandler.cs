@@ -101,7 +101,7 @@ public class BoatGameHandler : MonoBehaviour
 
 		if (obstacles == null)
 		{
-			obstacles = new Obstacle[256];
+			obstacles = new Obstacle[Constant.TOTAL_BOAT_COURSE_OBSTACLES];
 		}
 
 		if (boatX == null)
@@ -116,21 +116,21 @@ public class BoatGameHandler : MonoBehaviour
 
 		if (onScreenObstacleTextures == null)
 		{
-			onScreenObstacleTextures = new TextureShower[48];
+			onScreenObstacleTextures = new TextureShower[Constant.MAX_ON_SCREEN_OBSTACLES];
 		}
 
 		if (onScreenObstacleRefs == null)
 		{
-			onScreenObstacleRefs = new Obstacle[48];
+			onScreenObstacleRefs = new Obstacle[Constant.MAX_ON_SCREEN_OBSTACLES];
 		}
 
 		if (onScreenObstacleTransforms == null)
 		{
-			onScreenObstacleTransforms = new Transform[48];
+			onScreenObstacleTransforms = new Transform[Constant.MAX_ON_SCREEN_OBSTACLES];
 
-			for (int index = 0; index < 48; index++)
+			for (int index = 0; index < Constant.MAX_ON_SCREEN_OBSTACLES; index++)
 			{
-				GameObject instance = Instantiate(prefabStore.prefabs[34], boatGameProps);
+				GameObject instance = Instantiate(prefabStore.prefabs[PrefabStore.GO_BOAT_OBSTACLE], boatGameProps);
 				onScreenObstacleTransforms[index] = instance.transform;
 				instance.transform.localPosition = OFFSCREEN_OBSTACLE;
 				onScreenObstacleTextures[index] = instance.GetComponent<TextureShower>();
@@ -139,21 +139,21 @@ public class BoatGameHandler : MonoBehaviour
 
 		leftBarrier.localPosition = new Vector3(
 			leftBarrier.localPosition.x,
-			(cameraOffsetY - boatY[0]) % 8f,
+			(cameraOffsetY - boatY[0]) % Constant.BOAT_BARRIER_REPEAT,
 			leftBarrier.localPosition.z);
 		rightBarrier.localPosition = new Vector3(
 			rightBarrier.localPosition.x,
-			(cameraOffsetY - boatY[0]) % 8f,
+			(cameraOffsetY - boatY[0]) % Constant.BOAT_BARRIER_REPEAT,
 			rightBarrier.localPosition.z);
 
-		SetState(0);
+		SetState(Constant.BOAT_STATE_MAIN);
 	}
 
 	private void Update()
 	{
 		switch (state)
 		{
-			case 1:
+			case Constant.BOAT_STATE_PLAYING:
 				if (countDown <= 0)
 				{
 					if (boatY[0] < finishY)
@@ -165,7 +165,7 @@ public class BoatGameHandler : MonoBehaviour
 						boatVelocityX[0] = 0f;
 						boatVelocityY[0] = 0f;
 						boatSplashs[0].localScale = HIDDEN_SPRAY;
-						SetState(2);
+						SetState(Constant.BOAT_STATE_SCORE);
 					}
 
 					HandleOtherPlayers();
@@ -176,7 +176,7 @@ public class BoatGameHandler : MonoBehaviour
 				HandleTimers();
 				break;
 
-			case 2:
+			case Constant.BOAT_STATE_SCORE:
 				HandleOtherPlayers();
 				HandleCollisions();
 				HandleCourse();
@@ -199,7 +199,7 @@ public class BoatGameHandler : MonoBehaviour
 			boatVelocityX[0] = -inputAcceleration;
 		}
 
-		if (boatVelocityY[0] > 4f)
+		if (boatVelocityY[0] > Constant.MAX_BOAT_SPEED)
 		{
 			boatVelocityY[0] -= boatAcceleration * Time.deltaTime;
 		}
@@ -216,19 +216,19 @@ public class BoatGameHandler : MonoBehaviour
 		{
 			// Flipping the x scale on the shared flash toggle animates the spray, and the y scale
 			// grows with speed: at 4 the spray is at full height.
-			boatSplashs[0].localScale = new Vector3(GameState.flash ? 1 : -1, boatVelocityY[0] / 4f, 1f);
+			boatSplashs[0].localScale = new Vector3(GameState.flash ? 1 : -1, boatVelocityY[0] / Constant.MAX_BOAT_SPEED, 1f);
 		}
 
 		// The needle sweeps 170 degrees from 90 at rest; at a speed of 6 it reaches 90 - 170 =
 		// -80.
-		needle.localEulerAngles = new Vector3(0f, 0f, 90f - (boatVelocityY[0] / 6f * 170f));
+		needle.localEulerAngles = new Vector3(0f, 0f, 90f - (boatVelocityY[0] / Constant.JUMP_BOAT_SPEED * 170f));
 	}
 
 	private void HandleOtherPlayers()
 	{
 		if (boatY[1] < finishY)
 		{
-			if (boatVelocityY[1] > 4f)
+			if (boatVelocityY[1] > Constant.MAX_BOAT_SPEED)
 			{
 				// Speed past 4 is pulled back down, so a ramp boost of 6 decays back towards about
 				// 4; the player and the right-hand boat use the same rule.
@@ -242,17 +242,17 @@ public class BoatGameHandler : MonoBehaviour
 			// The left-hand boat steers towards the mirror image of the player's lane, but only
 			// while the player is more than 0.5 from the centre; otherwise its last sideways
 			// velocity is kept.
-			float windTarget = -boatX[0];
+			float targetX = -boatX[0];
 
-			if (boatX[0] < -0.5f || boatX[0] > 0.5f)
+			if (boatX[0] < -Constant.BOAT_CENTRE_BLEED || boatX[0] > Constant.BOAT_CENTRE_BLEED)
 			{
 				// A dead band of 0.1 either side of the target stops the boat from flipping
 				// direction every frame.
-				if (boatX[1] < windTarget - 0.1f)
+				if (boatX[1] < targetX - Constant.BOAT_FOLLOW_BLEED)
 				{
 					boatVelocityX[1] = otherPlayerInputAcceleration;
 				}
-				else if (boatX[1] > windTarget + 0.1f)
+				else if (boatX[1] > targetX + Constant.BOAT_FOLLOW_BLEED)
 				{
 					boatVelocityX[1] = -otherPlayerInputAcceleration;
 				}
@@ -268,7 +268,7 @@ public class BoatGameHandler : MonoBehaviour
 			}
 			else
 			{
-				boatSplashs[1].localScale = new Vector3(GameState.flash ? 1 : -1, boatVelocityY[1] / 4f, 1f);
+				boatSplashs[1].localScale = new Vector3(GameState.flash ? 1 : -1, boatVelocityY[1] / Constant.MAX_BOAT_SPEED, 1f);
 			}
 		}
 		else
@@ -280,7 +280,7 @@ public class BoatGameHandler : MonoBehaviour
 
 		if (boatY[2] < finishY)
 		{
-			if (boatVelocityY[2] > 4f)
+			if (boatVelocityY[2] > Constant.MAX_BOAT_SPEED)
 			{
 				boatVelocityY[2] -= boatAcceleration * Time.deltaTime;
 			}
@@ -298,10 +298,10 @@ public class BoatGameHandler : MonoBehaviour
 					// Types 0, 2 and 3 are hazards, so the right-hand boat steers away from any
 					// within 5 units ahead and 1 sideways. An obstacle exactly at the boat's x leaves
 					// its velocity at zero.
-					if (obstacle.type == 0 || obstacle.type == 2 || obstacle.type == 3)
+					if (obstacle.type == Constant.BOAT_OBSTACLE_ROCK || obstacle.type == Constant.BOAT_OBSTACLE_ISLAND || obstacle.type == Constant.BOAT_OBSTACLE_KELP)
 					{
-						if (obstacle.y > boatY[2] && obstacle.y < boatY[2] + 5f
-							&& obstacle.x > boatX[2] - 1f && obstacle.x < boatX[2] + 1f)
+						if (obstacle.y > boatY[2] && obstacle.y < boatY[2] + Constant.BOAT_AVOID_RANGE_Y
+							&& obstacle.x > boatX[2] - Constant.BOAT_AVOID_RANGE_X && obstacle.x < boatX[2] + Constant.BOAT_AVOID_RANGE_X)
 						{
 							if (obstacle.x > boatX[2])
 							{
@@ -316,7 +316,7 @@ public class BoatGameHandler : MonoBehaviour
 
 					// Type 1 is a ramp, so the right-hand boat steers towards it. This check runs
 					// after the hazard check, so a ramp later in the array can override a dodge.
-					if (obstacle.type == 1 && obstacle.y > boatY[2] && obstacle.y < boatY[2] + 5f)
+					if (obstacle.type == Constant.BOAT_OBSTACLE_RAMP && obstacle.y > boatY[2] && obstacle.y < boatY[2] + Constant.BOAT_AVOID_RANGE_Y)
 					{
 						if (obstacle.x < boatX[2])
 						{
@@ -336,7 +336,7 @@ public class BoatGameHandler : MonoBehaviour
 			}
 			else
 			{
-				boatSplashs[2].localScale = new Vector3(GameState.flash ? 1 : -1, boatVelocityY[2] / 4f, 1f);
+				boatSplashs[2].localScale = new Vector3(GameState.flash ? 1 : -1, boatVelocityY[2] / Constant.MAX_BOAT_SPEED, 1f);
 			}
 		}
 		else
@@ -443,17 +443,17 @@ public class BoatGameHandler : MonoBehaviour
 					// A hit inside 0.5 sideways or 0.75 along the river slows the boat and makes
 					// it blink for 2 seconds. Both boats in a pair are tested, so each one is
 					// penalised. Boats in the air or already flashing are skipped.
-					if (index != other && boatX[index] > boatX[other] - 0.5f && boatX[index] < boatX[other] + 0.5f
-						&& boatY[index] > boatY[other] - 0.75f && boatY[index] < boatY[other] + 0.75f)
+					if (index != other && boatX[index] > boatX[other] - Constant.BOAT_COLLISION_RANGE_X && boatX[index] < boatX[other] + Constant.BOAT_COLLISION_RANGE_X
+						&& boatY[index] > boatY[other] - Constant.BOAT_COLLISION_RANGE_Y && boatY[index] < boatY[other] + Constant.BOAT_COLLISION_RANGE_Y)
 					{
-						flashingTime[index] = 2f;
-						boatVelocityY[index] = 0.5f;
+						flashingTime[index] = Constant.BOAT_FLASH_TIME;
+						boatVelocityY[index] = Constant.MIN_BOAT_SPEED;
 
 						// Sound plays only for hits involving the player or boats ahead of the
 						// player.
 						if (boatY[other] > boatY[0] || index == 0)
 						{
-							PlaySound(3);
+							PlaySound(PrefabStore.SND_HIT);
 						}
 					}
 				}
@@ -465,22 +465,22 @@ public class BoatGameHandler : MonoBehaviour
 		{
 			if (boatY[0] > boatY[2])
 			{
-				place = 0;
+				place = Constant.BOAT_FIRST_PLACE;
 			}
 			else
 			{
-				place = 1;
+				place = Constant.BOAT_SECOND_PLACE;
 			}
 		}
 		else
 		{
 			if (boatY[0] > boatY[2])
 			{
-				place = 1;
+				place = Constant.BOAT_SECOND_PLACE;
 			}
 			else
 			{
-				place = 2;
+				place = Constant.BOAT_THIRD_PLACE;
 			}
 		}
 	}
@@ -495,48 +495,48 @@ public class BoatGameHandler : MonoBehaviour
 				{
 					// Flashing boats ignore obstacles. Types 0 and 3 are cleared by jumping, type
 					// 2 hits even a boat in the air, and type 1 is a ramp.
-					if (flashingTime[index] <= 0f && boatX[index] > obstacle.x - 0.5f && boatX[index] < obstacle.x + 0.5f
-						&& boatY[index] > obstacle.y - 0.75f && boatY[index] < obstacle.y + 0.75f)
+					if (flashingTime[index] <= 0f && boatX[index] > obstacle.x - Constant.BOAT_COLLISION_RANGE_X && boatX[index] < obstacle.x + Constant.BOAT_COLLISION_RANGE_X
+						&& boatY[index] > obstacle.y - Constant.BOAT_COLLISION_RANGE_Y && boatY[index] < obstacle.y + Constant.BOAT_COLLISION_RANGE_Y)
 					{
 						switch (obstacle.type)
 						{
-							case 0:
-							case 3:
+							case Constant.BOAT_OBSTACLE_ROCK:
+							case Constant.BOAT_OBSTACLE_KELP:
 								if (airTime[index] <= 0f)
 								{
-									flashingTime[index] = 2f;
-									boatVelocityY[index] = 0.5f;
+									flashingTime[index] = Constant.BOAT_FLASH_TIME;
+									boatVelocityY[index] = Constant.MIN_BOAT_SPEED;
 
 									if (boatY[index] > boatY[0] || index == 0)
 									{
-										PlaySound(3);
+										PlaySound(PrefabStore.SND_HIT);
 									}
 								}
 
 								break;
 
-							case 2:
-								flashingTime[index] = 2f;
-								boatVelocityY[index] = 0.5f;
+							case Constant.BOAT_OBSTACLE_ISLAND:
+								flashingTime[index] = Constant.BOAT_FLASH_TIME;
+								boatVelocityY[index] = Constant.MIN_BOAT_SPEED;
 
 								if (boatY[index] > boatY[0] || index == 0)
 								{
-									PlaySound(3);
+									PlaySound(PrefabStore.SND_HIT);
 								}
 
 								break;
 
-							case 1:
+							case Constant.BOAT_OBSTACLE_RAMP:
 								// A ramp can be taken again once less than 0.5 s of air time
 								// remains, which restarts a 2 s jump at speed 6.
-								if (airTime[index] <= 0.5f)
+								if (airTime[index] <= Constant.BOAT_MIN_RAMP_AIR)
 								{
-									airTime[index] = 2f;
-									boatVelocityY[index] = 6f;
+									airTime[index] = Constant.BOAT_AIR_TIME;
+									boatVelocityY[index] = Constant.JUMP_BOAT_SPEED;
 
 									if (boatY[index] > boatY[0] || index == 0)
 									{
-										PlaySound(0);
+										PlaySound(PrefabStore.SND_HOP);
 									}
 								}
 
@@ -547,7 +547,7 @@ public class BoatGameHandler : MonoBehaviour
 
 				// Obstacles from 2 units behind to 10 units ahead of the player are assigned a
 				// pooled sprite. SpawnObstacle ignores any that already have one.
-				if (obstacle.y > (boatY[0] + -2f) && obstacle.y < boatY[0] + 10f)
+				if (obstacle.y > (boatY[0] + Constant.BOAT_MIN_OBSTACLE_EXTENT) && obstacle.y < boatY[0] + Constant.BOAT_MAX_OBSTACLE_EXTENT)
 				{
 					SpawnObstacle(obstacle);
 				}
@@ -556,11 +556,11 @@ public class BoatGameHandler : MonoBehaviour
 
 		leftBarrier.localPosition = new Vector3(
 			leftBarrier.localPosition.x,
-			(cameraOffsetY - boatY[0]) % 8f,
+			(cameraOffsetY - boatY[0]) % Constant.BOAT_BARRIER_REPEAT,
 			leftBarrier.localPosition.z);
 		rightBarrier.localPosition = new Vector3(
 			rightBarrier.localPosition.x,
-			(cameraOffsetY - boatY[0]) % 8f,
+			(cameraOffsetY - boatY[0]) % Constant.BOAT_BARRIER_REPEAT,
 			rightBarrier.localPosition.z);
 		startLine.localPosition = new Vector3(
 			startLine.localPosition.x,
@@ -571,7 +571,7 @@ public class BoatGameHandler : MonoBehaviour
 			finishY + cameraOffsetY - boatY[0],
 			finishLine.localPosition.z);
 
-		for (int index = 0; index < 48; index++)
+		for (int index = 0; index < Constant.MAX_ON_SCREEN_OBSTACLES; index++)
 		{
 			if (onScreenObstacleTransforms[index] != null && onScreenObstacleRefs[index] != null)
 			{
@@ -601,7 +601,7 @@ public class BoatGameHandler : MonoBehaviour
 			onScreenObstacleTextures[nextObstacle].SetUv(obstacle.type % 2, obstacle.type / 2);
 			nextObstacle++;
 
-			if (nextObstacle >= 48)
+			if (nextObstacle >= Constant.MAX_ON_SCREEN_OBSTACLES)
 			{
 				nextObstacle = 0;
 			}
@@ -624,12 +624,12 @@ public class BoatGameHandler : MonoBehaviour
 				{
 					// Sound 28 is played as the count reaches zero, and sound 27 on the other
 					// ticks.
-					PlaySound(28);
+					PlaySound(PrefabStore.SND_GO);
 					countDownLabel.gameObject.SetActive(false);
 				}
 				else
 				{
-					PlaySound(27);
+					PlaySound(PrefabStore.SND_COUNTDOWN);
 				}
 			}
 			else
@@ -645,7 +645,7 @@ public class BoatGameHandler : MonoBehaviour
 
 		switch (state)
 		{
-			case 0:
+			case Constant.BOAT_STATE_MAIN:
 			default:
 				titleBox.SetActive(true);
 				beginButton.SetActive(true);
@@ -688,11 +688,11 @@ public class BoatGameHandler : MonoBehaviour
 
 				leftBarrier.localPosition = new Vector3(
 					leftBarrier.localPosition.x,
-					(cameraOffsetY - boatY[0]) % 8f,
+					(cameraOffsetY - boatY[0]) % Constant.BOAT_BARRIER_REPEAT,
 					leftBarrier.localPosition.z);
 				rightBarrier.localPosition = new Vector3(
 					rightBarrier.localPosition.x,
-					(cameraOffsetY - boatY[0]) % 8f,
+					(cameraOffsetY - boatY[0]) % Constant.BOAT_BARRIER_REPEAT,
 					rightBarrier.localPosition.z);
 				startLine.localPosition = new Vector3(
 					startLine.localPosition.x,
@@ -706,7 +706,7 @@ public class BoatGameHandler : MonoBehaviour
 				ClearMap();
 				break;
 
-			case 1:
+			case Constant.BOAT_STATE_PLAYING:
 				titleBox.SetActive(false);
 				beginButton.SetActive(false);
 				backButton.SetActive(false);
@@ -726,19 +726,19 @@ public class BoatGameHandler : MonoBehaviour
 					boatX[index] = startX[index];
 					boatY[index] = 0f;
 					// Boats start slow and speed up towards about 4 through boatAcceleration.
-					boatVelocityY[index] = 0.5f;
+					boatVelocityY[index] = Constant.MIN_BOAT_SPEED;
 					boatVelocityX[index] = 0f;
 					flashingTime[index] = 0f;
 					airTime[index] = 0f;
 				}
 
 				GenerateMap();
-				place = 0;
+				place = Constant.BOAT_FIRST_PLACE;
 				countDown = 3;
 				countDownLabel.text = "" + countDown;
 				break;
 
-			case 2:
+			case Constant.BOAT_STATE_SCORE:
 				titleBox.SetActive(false);
 				beginButton.SetActive(false);
 				backButton.SetActive(false);
@@ -753,27 +753,27 @@ public class BoatGameHandler : MonoBehaviour
 
 				switch (place)
 				{
-					case 0:
+					case Constant.BOAT_FIRST_PLACE:
 					default:
-						appraisalLabel.text = GameState.language.GetText("firstPlace") + gameHandler.GetSmiley(4);
-						gameHandler.IncreaseTokens(3);
-						gameHandler.GiveTrophy(5);
+						appraisalLabel.text = GameState.language.GetText("firstPlace") + gameHandler.GetSmiley(Constant.SURPRISE);
+						gameHandler.IncreaseTokens(Constant.BOAT_FIRST_PLACE_TOKENS);
+						gameHandler.GiveTrophy(Constant.TROPHY_WIN_BOAT);
 						break;
 
-					case 1:
-						appraisalLabel.text = GameState.language.GetText("secondPlace") + gameHandler.GetSmiley(1);
-						gameHandler.IncreaseTokens(1);
+					case Constant.BOAT_SECOND_PLACE:
+						appraisalLabel.text = GameState.language.GetText("secondPlace") + gameHandler.GetSmiley(Constant.GRIN);
+						gameHandler.IncreaseTokens(Constant.BOAT_SECOND_PLACE_TOKENS);
 						break;
 
-					case 2:
-						appraisalLabel.text = GameState.language.GetText("thirdPlace") + gameHandler.GetSmiley(3);
+					case Constant.BOAT_THIRD_PLACE:
+						appraisalLabel.text = GameState.language.GetText("thirdPlace") + gameHandler.GetSmiley(Constant.SAD);
 						break;
 				}
 
 				ClearMap();
 				break;
 
-			case 3:
+			case Constant.BOAT_STATE_HELP:
 				titleBox.SetActive(false);
 				beginButton.SetActive(false);
 				backButton.SetActive(false);
@@ -791,38 +791,38 @@ public class BoatGameHandler : MonoBehaviour
 
 	private void GenerateMap()
 	{
-		for (int index = 0; index < 256; index++)
+		for (int index = 0; index < Constant.TOTAL_BOAT_COURSE_OBSTACLES; index++)
 		{
 			float obstacleX = Random.Range(minScreenX, maxScreenX);
 			// Ramps (1 in 8) and the type 2 and 3 hazards are only placed inside the playable band
 			// [minX, maxX]. Outside it, only type 0 scenery is placed. A type 3 roll overrides a
 			// type 2 roll.
-			int type = Random.Range(0, 8) == 0 && obstacleX > minX && obstacleX < maxX ? 1 : 0;
+			int type = Random.Range(0, Constant.BOAT_RAMP_CHANCE) == 0 && obstacleX > minX && obstacleX < maxX ? Constant.BOAT_OBSTACLE_RAMP : Constant.BOAT_OBSTACLE_ROCK;
 
-			if (type == 0)
+			if (type == Constant.BOAT_OBSTACLE_ROCK)
 			{
 				if (obstacleX > minX && obstacleX < maxX)
 				{
-					if (Random.Range(0, 4) == 0)
+					if (Random.Range(0, Constant.BOAT_ISLAND_CHANCE) == 0)
 					{
-						type = 2;
+						type = Constant.BOAT_OBSTACLE_ISLAND;
 					}
 
-					if (Random.Range(0, 4) == 0)
+					if (Random.Range(0, Constant.BOAT_KELP_CHANCE) == 0)
 					{
-						type = 3;
+						type = Constant.BOAT_OBSTACLE_KELP;
 					}
 				}
 			}
 
 			// Obstacles are placed along y from 10 to 294, since the int overload of Random.Range
 			// excludes the upper bound.
-			obstacles[index] = new Obstacle((byte) type, obstacleX, Random.Range(10, 295));
+			obstacles[index] = new Obstacle((byte) type, obstacleX, Random.Range(Constant.MIN_BOAT_OBSTACLE_Y, Constant.MAX_BOAT_OBSTACLE_Y));
 		}
 
-		for (int indexA = 0; indexA < 256; indexA++)
+		for (int indexA = 0; indexA < Constant.TOTAL_BOAT_COURSE_OBSTACLES; indexA++)
 		{
-			for (int indexB = 0; indexB < 256; indexB++)
+			for (int indexB = 0; indexB < Constant.TOTAL_BOAT_COURSE_OBSTACLES; indexB++)
 			{
 				// When two obstacles overlap within 0.75, the earlier index is removed, leaving
 				// gaps (nulls) that every loop over obstacles must skip.
@@ -839,7 +839,7 @@ public class BoatGameHandler : MonoBehaviour
 
 	private void ClearMap()
 	{
-		for (int index = 0; index < 256; index++)
+		for (int index = 0; index < Constant.TOTAL_BOAT_COURSE_OBSTACLES; index++)
 		{
 			if (obstacles[index] != null)
 			{
@@ -848,7 +848,7 @@ public class BoatGameHandler : MonoBehaviour
 		}
 
 		// The pooled sprites let go of the cleared obstacles and leave the screen.
-		for (int index = 0; index < 48; index++)
+		for (int index = 0; index < Constant.MAX_ON_SCREEN_OBSTACLES; index++)
 		{
 			onScreenObstacleRefs[index] = null;
 			onScreenObstacleTransforms[index].localPosition = OFFSCREEN_OBSTACLE;
@@ -864,16 +864,16 @@ public class BoatGameHandler : MonoBehaviour
 	{
 		switch (GameState.soundLevel)
 		{
-			case 0:
+			case Constant.LEVEL_OFF:
 			default:
 				sounder.volume = 0f;
 				break;
 
-			case 1:
+			case Constant.LEVEL_LOW:
 				sounder.volume = 0.25f;
 				break;
 
-			case 2:
+			case Constant.LEVEL_HIGH:
 				sounder.volume = 1f;
 				break;
 		}
@@ -881,17 +881,17 @@ public class BoatGameHandler : MonoBehaviour
 
 	public void Begin()
 	{
-		SetState(1);
+		SetState(Constant.BOAT_STATE_PLAYING);
 	}
 
 	public void GoToMain()
 	{
-		SetState(0);
+		SetState(Constant.BOAT_STATE_MAIN);
 	}
 
 	private void Uninitialise()
 	{
-		for (int index = 0; index < 48; index++)
+		for (int index = 0; index < Constant.MAX_ON_SCREEN_OBSTACLES; index++)
 		{
 			// This assumes the pool exists. Calling it a second time without a fresh Initialise
 			// would throw.
@@ -910,7 +910,7 @@ public class BoatGameHandler : MonoBehaviour
 
 	public void Help()
 	{
-		SetState(3);
+		SetState(Constant.BOAT_STATE_HELP);
 		// keyLock is set after the help screen opens.
 		GameState.keyLock = true;
 	}

@@ -9,7 +9,7 @@ using UnityEngine.EventSystems;
 public class CoconutGameHandler : MonoBehaviour
 {
 	private const byte STATE_MAIN = 0;
-	private const byte STATE_INITIAL = 1;
+	private const byte STATE_PLAYING = 1;
 	private const byte STATE_GAME_OVER = 2;
 	private const byte STATE_HELP = 3;
 	private const byte SNAKE_STATE_FALLING = 0;
@@ -72,7 +72,7 @@ public class CoconutGameHandler : MonoBehaviour
     private byte lastCoconut;
 	private byte snakeState;
 	private int score;
-	private float lastUpdate;
+	private float nextUpdate;
 	private float initialPlayerX;
 	private float floorY;
 	private float playerX;
@@ -120,18 +120,18 @@ public class CoconutGameHandler : MonoBehaviour
 		rightSlithVector = new Vector3(slithSpeed, 0, 0);
         if (coconuts == null)
         {
-            coconuts = new Transform[8];
-			coconutGeometries = new Transform[8];
+            coconuts = new Transform[Constant.MAX_COCONUTS];
+			coconutGeometries = new Transform[Constant.MAX_COCONUTS];
 
-            for (int i = 0; i < 8; i++)
+            for (int i = 0; i < Constant.MAX_COCONUTS; i++)
             {
                 // pieces[1] is taken as the child that rotates. This relies on
                 // GetComponentsInChildren listing the root first, so the prefab needs at least one
                 // child.
-                GameObject coconutPrefab = Instantiate(prefabStore.prefabs[2], coconutGameProps);
-                coconutPrefab.transform.localPosition = OFFSCREEN;
-                coconuts[i] = coconutPrefab.transform;
-				Transform[] pieces = coconutPrefab.GetComponentsInChildren<Transform>();
+                GameObject coconut = Instantiate(prefabStore.prefabs[PrefabStore.GO_COCONUT], coconutGameProps);
+                coconut.transform.localPosition = OFFSCREEN;
+                coconuts[i] = coconut.transform;
+				Transform[] pieces = coconut.GetComponentsInChildren<Transform>();
 				coconutGeometries[i] = pieces[1];
 
 				// Half of the coconuts are mirrored on x at random, so they do not all look the
@@ -151,12 +151,12 @@ public class CoconutGameHandler : MonoBehaviour
 
     private void Update()
 	{
-		if (state == STATE_INITIAL)
+		if (state == STATE_PLAYING)
 		{
 			HandleInput();
 			HandlePhysics();
 			HandleDrops();
-			if (state == STATE_INITIAL)
+			if (state == STATE_PLAYING)
 			{
 				HandleTimers();
 			}
@@ -264,7 +264,7 @@ public class CoconutGameHandler : MonoBehaviour
 
     private void HandleDrops()
 	{
-		for (int i = 0; i < 8; i++)
+		for (int i = 0; i < Constant.MAX_COCONUTS; i++)
 		{
 			Transform coconut = coconuts[i];
 			coconut.Translate(fallVector * Time.deltaTime);
@@ -375,9 +375,9 @@ public class CoconutGameHandler : MonoBehaviour
 		// About once a second: a coconut spawns on half of the ticks, and always when none are on
 		// screen. A snake that has gone past twice the play bounds gets a 1 in 10 chance to fall
 		// again.
-		if (lastUpdate < 0)
+		if (nextUpdate < 0)
 		{
-            if (Random.Range(0, 2) == 0 || !CoconutsAreOnScreen())
+            if (Random.Range(0, Constant.COCONUT_DROP_RATE) == 0 || !CoconutsAreOnScreen())
             {
                 SpawnCoconut();
             }
@@ -386,17 +386,17 @@ public class CoconutGameHandler : MonoBehaviour
 			// has slithered out of them.
 			if (snake.localPosition.x < minX * 2 || snake.localPosition.x > maxX * 2)
 			{
-				if (Random.Range(0, 10) == 0)
+				if (Random.Range(0, Constant.SNAKE_DROP_RATE) == 0)
 				{
 					SetSnakeState(SNAKE_STATE_FALLING);
 				}
 			}
 
-			lastUpdate = 1.0f;
+			nextUpdate = Constant.COCONUT_TICK;
 		}
 		else
 		{
-			lastUpdate -= Time.deltaTime;
+			nextUpdate -= Time.deltaTime;
 		}
 
 		if (slappyTime > 0)
@@ -422,7 +422,7 @@ public class CoconutGameHandler : MonoBehaviour
 	{
 		coconuts[lastCoconut].localPosition = new Vector3(Random.Range(minX, maxX), coconutSpawnY, coconutSpawnZ);
         lastCoconut++;
-        if (lastCoconut >= 8)
+        if (lastCoconut >= Constant.MAX_COCONUTS)
         {
             lastCoconut = 0;
         }
@@ -509,7 +509,7 @@ public class CoconutGameHandler : MonoBehaviour
 				rightPlayerAvatar.running = false;
 				playerX = initialPlayerX;
 				playerY = floorY;
-                for (int j = 0; j < 8; j++)
+                for (int j = 0; j < Constant.MAX_COCONUTS; j++)
                 {
                     coconuts[j].localPosition = OFFSCREEN;
                 }
@@ -517,9 +517,9 @@ public class CoconutGameHandler : MonoBehaviour
 				score = 0;
 				UpdateScore();
 				break;
-			case STATE_INITIAL:
+			case STATE_PLAYING:
 				highScoreUpdated = false;
-				lastUpdate = 1.0f;
+				nextUpdate = Constant.COCONUT_TICK;
 
 				titleBox.SetActive(false);
 				beginButton.SetActive(false);
@@ -540,7 +540,7 @@ public class CoconutGameHandler : MonoBehaviour
 				score = 0;
 				UpdateScore();
 
-                for (int i = 0; i < 8; i++)
+                for (int i = 0; i < Constant.MAX_COCONUTS; i++)
                 {
                     coconuts[i].localPosition = OFFSCREEN;
                 }
@@ -560,7 +560,7 @@ public class CoconutGameHandler : MonoBehaviour
 				rightPlayerAvatar.running = false;
 				playerX = initialPlayerX;
 				playerY = floorY;
-                for (int j = 0; j < 8; j++)
+                for (int j = 0; j < Constant.MAX_COCONUTS; j++)
                 {
                     coconuts[j].localPosition = OFFSCREEN;
                 }
@@ -649,7 +649,7 @@ public class CoconutGameHandler : MonoBehaviour
 
     public void Begin()
 	{
-		SetState(STATE_INITIAL);
+		SetState(STATE_PLAYING);
 		GameState.keyLock = true;
 	}
 

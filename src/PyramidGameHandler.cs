@@ -52,20 +52,20 @@ public class PyramidGameHandler : MonoBehaviour
 
         if (map == null)
         {
-            map = new byte[11, 9];
+            map = new byte[Constant.PYRAMID_BOARD_SIZE_X, Constant.PYRAMID_BOARD_SIZE_Z];
         }
         if (mapPrefabs == null)
         {
-            mapPrefabs = new GameObject[11, 9];
+            mapPrefabs = new GameObject[Constant.PYRAMID_BOARD_SIZE_X, Constant.PYRAMID_BOARD_SIZE_Z];
         }
-        SetState(0);
+        SetState(Constant.PYRAMID_STATE_MAIN);
     }
     // Update is called once per frame
 	void Update()
     {
 		switch (state)
         {
-            case 1:
+            case Constant.PYRAMID_STATE_SETUP:
                 System.Collections.Generic.List<Touch> touches = new System.Collections.Generic.List<Touch>();
                 foreach (Touch touch in Input.touches)
                 {
@@ -99,7 +99,7 @@ public class PyramidGameHandler : MonoBehaviour
                                 // bottom, so row j maps to map row 9 - j; j 0 gives z 9, which
                                 // CycleTile rejects, and j 6 gives z 3, the top row the generator
                                 // fills.
-                                if (i >= 0 && i < 11 && j >= 0 && j < 7)
+                                if (i >= 0 && i < Constant.PYRAMID_BOARD_SIZE_X && j >= 0 && j < 7)
                                 {
                                     CycleTile(i, 9 - j);
                                 }
@@ -108,18 +108,18 @@ public class PyramidGameHandler : MonoBehaviour
                     }
                 }
                 break;
-            case 2:
+            case Constant.PYRAMID_STATE_RUNNING:
                 // A step is 20 ticks; gems move only on a tick and snap to the next tile when the
                 // count reaches zero.
                 if (steps <= 0)
                 {
-                    steps = 20;
+                    steps = Constant.PYRAMID_GEM_STEP;
                 }
                 else
                 {
                     // Each tick is at least 0.02 s, so a step lasts at least 0.4 s whatever the
                     // frame rate, and each tick moves a gem by moveSpeed local units.
-                    if (stepTick >= 0.02f)
+                    if (stepTick >= Constant.PYRAMID_GEM_STEP_TICK)
                     {
                         if (gem1 != null)
                         {
@@ -209,15 +209,15 @@ public class PyramidGameHandler : MonoBehaviour
                             }
                             // Gems are resolved in order 1, 2, 3; a gem that toggles a filter
                             // changes the tile a later gem may land on in the same step.
-                            if (gem1 != null && gem1Direction != 4)
+                            if (gem1 != null && gem1Direction != Constant.NOWHERE)
                             {
                                 gem1Direction = LandOnTile(gem1X, gem1Z, gem1Direction, gem1Type, gem1);
                             }
-                            if (gem2 != null && gem2Direction != 4)
+                            if (gem2 != null && gem2Direction != Constant.NOWHERE)
                             {
                                 gem2Direction = LandOnTile(gem2X, gem2Z, gem2Direction, gem2Type, gem2);
                             }
-                            if (gem3 != null && gem3Direction != 4)
+                            if (gem3 != null && gem3Direction != Constant.NOWHERE)
                             {
                                 gem3Direction = LandOnTile(gem3X, gem3Z, gem3Direction, gem3Type, gem3);
                             }
@@ -231,14 +231,14 @@ public class PyramidGameHandler : MonoBehaviour
                 }
                 // The round ends once all three gems are stopped, including ones destroyed at the
                 // exit or on a red gem, since those always return 4.
-                if (gem1Direction == 4 && gem2Direction == 4 && gem3Direction == 4)
+                if (gem1Direction == Constant.NOWHERE && gem2Direction == Constant.NOWHERE && gem3Direction == Constant.NOWHERE)
                 {
-                    SetState(3);
+                    SetState(Constant.PYRAMID_STATE_SCORE);
                 }
                 nextTimeout += Time.deltaTime;
                 // After 15 s of play the Next and Return buttons appear while gems may still be
                 // moving, so a stuck round can be left; state stays 2.
-                if (nextTimeout > 15)
+                if (nextTimeout > Constant.PYRAMID_NEXT_TIMEOUT)
                 {
                     titleBox.SetActive(false);
                     beginButton.SetActive(false);
@@ -275,7 +275,7 @@ public class PyramidGameHandler : MonoBehaviour
     private byte LandOnTile(int x, int z, byte direction, int type, Transform gem)
     {
         // Gem has left the pyramid
-        if (x < 0 || x >= 11 || z < 0 || z >= 9)
+        if (x < 0 || x >= Constant.PYRAMID_BOARD_SIZE_X || z < 0 || z >= Constant.PYRAMID_BOARD_SIZE_Z)
         {
             // Only leaving through column 5 scores; leaving anywhere else stops the gem without
             // scoring and leaves its object in place.
@@ -286,112 +286,112 @@ public class PyramidGameHandler : MonoBehaviour
                 runningTotal++;
                 // The trophy fires only on the exact count of 50, so it is given once per unbroken
                 // run; a red gem or squashing block resets the run to 0.
-                if (runningTotal == 50)
+                if (runningTotal == Constant.PYRAMID_TROPHY_THRESHOLD)
                 {
-                    gameHandler.GiveTrophy(3);
+                    gameHandler.GiveTrophy(Constant.TROPHY_GEM_50);
                 }
                 twinkle.SetActive(true);
-                twinkleTimeout = 0.125f;
-                PlaySound(4);
+                twinkleTimeout = Constant.TWINKLE_TIMEOUT;
+                PlaySound(PrefabStore.SND_GEM);
                 score.text = GameState.language.GetText("gems") + gems;
                 Destroy(gem.gameObject);
             }
-            return 4;
+            return Constant.NOWHERE;
         }
         // Arrow codes: 12 sends south, 13 west, 14 east. Code 0 and any other value keep the
         // current direction.
         switch (map[x, z])
         {
-            case 12:
-                return 2;
-            case 13:
-                return 3;
-            case 14:
-                return 1;
-            case 2:
-                if (type == 0)
+            case Constant.PYRAMID_TILE_ARROW_DOWN:
+                return Constant.SOUTH;
+            case Constant.PYRAMID_TILE_ARROW_LEFT:
+                return Constant.WEST;
+            case Constant.PYRAMID_TILE_ARROW_RIGHT:
+                return Constant.EAST;
+            case Constant.PYRAMID_TILE_BLUE_LEFT:
+                if (type == Constant.GEM_BLUE)
                 {
-                    PlaySound(8);
+                    PlaySound(PrefabStore.SND_BLIM);
                     CycleTile(x, z);
                 }
-                return 3;
-            case 3:
-                if (type == 0)
+                return Constant.WEST;
+            case Constant.PYRAMID_TILE_BLUE_RIGHT:
+                if (type == Constant.GEM_BLUE)
                 {
-                    PlaySound(8);
+                    PlaySound(PrefabStore.SND_BLIM);
                     CycleTile(x, z);
                 }
-                return 1;
-            case 4:
-                if (type == 1)
+                return Constant.EAST;
+            case Constant.PYRAMID_TILE_GREEN_LEFT:
+                if (type == Constant.GEM_GREEN)
                 {
-                    PlaySound(8);
+                    PlaySound(PrefabStore.SND_BLIM);
                     CycleTile(x, z);
                 }
-                return 3;
-            case 5:
-                if (type == 1)
+                return Constant.WEST;
+            case Constant.PYRAMID_TILE_GREEN_RIGHT:
+                if (type == Constant.GEM_GREEN)
                 {
-                    PlaySound(8);
+                    PlaySound(PrefabStore.SND_BLIM);
                     CycleTile(x, z);
                 }
-                return 1;
-            case 6:
-                if (type == 2)
+                return Constant.EAST;
+            case Constant.PYRAMID_TILE_ORANGE_LEFT:
+                if (type == Constant.GEM_ORANGE)
                 {
-                    PlaySound(8);
+                    PlaySound(PrefabStore.SND_BLIM);
                     CycleTile(x, z);
                 }
-                return 3;
-            case 7:
-                if (type == 2)
+                return Constant.WEST;
+            case Constant.PYRAMID_TILE_ORANGE_RIGHT:
+                if (type == Constant.GEM_ORANGE)
                 {
-                    PlaySound(8);
+                    PlaySound(PrefabStore.SND_BLIM);
                     CycleTile(x, z);
                 }
-                return 1;
-            case 8:
-                if (type == 3)
+                return Constant.EAST;
+            case Constant.PYRAMID_TILE_PURPLE_LEFT:
+                if (type == Constant.GEM_PURPLE)
                 {
-                    PlaySound(8);
+                    PlaySound(PrefabStore.SND_BLIM);
                     CycleTile(x, z);
                 }
-                return 3;
-            case 9:
-                if (type == 3)
+                return Constant.WEST;
+            case Constant.PYRAMID_TILE_PURPLE_RIGHT:
+                if (type == Constant.GEM_PURPLE)
                 {
-                    PlaySound(8);
+                    PlaySound(PrefabStore.SND_BLIM);
                     CycleTile(x, z);
                 }
-                return 1;
-            case 10:
-                if (type == 4)
+                return Constant.EAST;
+            case Constant.PYRAMID_TILE_RED_LEFT:
+                if (type == Constant.GEM_RED)
                 {
-                    PlaySound(8);
+                    PlaySound(PrefabStore.SND_BLIM);
                     CycleTile(x, z);
                 }
-                return 3;
-            case 11:
-                if (type == 4)
+                return Constant.WEST;
+            case Constant.PYRAMID_TILE_RED_RIGHT:
+                if (type == Constant.GEM_RED)
                 {
-                    PlaySound(8);
+                    PlaySound(PrefabStore.SND_BLIM);
                     CycleTile(x, z);
                 }
-                return 1;
-            case 1: // Pyramid red gem
-                PlaySound(5);
+                return Constant.EAST;
+            case Constant.PYRAMID_TILE_LAVA: // Pyramid red gem
+                PlaySound(PrefabStore.SND_LAVA);
                 Destroy(gem.gameObject);
                 // The gem is replaced by a fresh object at the hit tile; it is not tracked in gem1
                 // to gem3, so ClearMap and SetUpNewGems never destroy it.
-                Transform newRedGem = Instantiate(prefabStore.prefabs[22], board).transform;
-                newRedGem.localPosition = new Vector3(x * tileSize, (9 - z) * tileSize, gemY);
+                Transform poof = Instantiate(prefabStore.prefabs[PrefabStore.GO_POOF], board).transform;
+                poof.localPosition = new Vector3(x * tileSize, (9 - z) * tileSize, gemY);
                 runningTotal = 0;
-                return 4;
-            case 15: // Squashing block
-                PlaySound(6);
+                return Constant.NOWHERE;
+            case Constant.PYRAMID_TILE_ROCK: // Squashing block
+                PlaySound(PrefabStore.SND_SLIDE);
                 // The squashing block stops the gem but leaves its object on the board.
                 runningTotal = 0;
-                return 4;
+                return Constant.NOWHERE;
         }
         return direction;
     }
@@ -401,7 +401,7 @@ public class PyramidGameHandler : MonoBehaviour
         state = newState;
         switch (state)
         {
-            case 0:
+            case Constant.PYRAMID_STATE_MAIN:
                 titleBox.SetActive(true);
                 beginButton.SetActive(true);
                 backButton.SetActive(true);
@@ -417,7 +417,7 @@ public class PyramidGameHandler : MonoBehaviour
                 // becomes code 0.
                 ClearMap();
                 break;
-            case 1:
+            case Constant.PYRAMID_STATE_SETUP:
                 wipe.localPosition = startWipe;
                 SetUpNewMap();
                 UpdateGemPositions();
@@ -430,7 +430,7 @@ public class PyramidGameHandler : MonoBehaviour
                 helpBox.SetActive(false);
                 helpButton.SetActive(false);
                 break;
-            case 2:
+            case Constant.PYRAMID_STATE_RUNNING:
                 titleBox.SetActive(false);
                 beginButton.SetActive(false);
                 backButton.SetActive(false);
@@ -441,12 +441,12 @@ public class PyramidGameHandler : MonoBehaviour
                 helpButton.SetActive(false);
                 // All gems start falling south; SetUpNewGems places them in a column at x 5, z 0
                 // to 2 above the generated rows.
-                gem1Direction = 2;
-                gem2Direction = 2;
-                gem3Direction = 2;
+                gem1Direction = Constant.SOUTH;
+                gem2Direction = Constant.SOUTH;
+                gem3Direction = Constant.SOUTH;
                 nextTimeout = 0;
                 break;
-            case 3:
+            case Constant.PYRAMID_STATE_SCORE:
                 titleBox.SetActive(false);
                 beginButton.SetActive(false);
                 backButton.SetActive(false);
@@ -456,7 +456,7 @@ public class PyramidGameHandler : MonoBehaviour
                 helpBox.SetActive(false);
                 helpButton.SetActive(false);
                 break;
-            case 4:
+            case Constant.PYRAMID_STATE_HELP:
                 titleBox.SetActive(false);
                 beginButton.SetActive(false);
                 backButton.SetActive(false);
@@ -484,9 +484,9 @@ public class PyramidGameHandler : MonoBehaviour
         {
             Destroy(gem3.gameObject);
         }
-        for (int i = 0; i < 11; i++)
+        for (int i = 0; i < Constant.PYRAMID_BOARD_SIZE_X; i++)
         {
-            for (int j = 0; j < 9; j++)
+            for (int j = 0; j < Constant.PYRAMID_BOARD_SIZE_Z; j++)
             {
                 map[i, j] = 0;
             }
@@ -496,9 +496,9 @@ public class PyramidGameHandler : MonoBehaviour
 
     private void SetUpNewMap()
     {
-        for (int i = 0; i < 11; i++)
+        for (int i = 0; i < Constant.PYRAMID_BOARD_SIZE_X; i++)
         {
-            for (int j = 0; j < 9; j++)
+            for (int j = 0; j < Constant.PYRAMID_BOARD_SIZE_Z; j++)
             {
                 map[i, j] = 0;
             }
@@ -506,44 +506,44 @@ public class PyramidGameHandler : MonoBehaviour
         // Rows 0 to 2 stay empty so the gems can fall into the pyramid. Red gems sit near the
         // sides and on rows 4 and 7; the row 6 blocks span columns 3 to 7, leaving column 5
         // reachable only round them.
-        map[Random.Range(0, 2), 3] = 1;
-        map[Random.Range(9, 11), 3] = 1;
-        map[Random.Range(0, 2), 4] = 1;
-        map[3, 4] = 1;
-        map[7, 4] = 1;
-        map[Random.Range(9, 11), 4] = 1;
-        map[0, 5] = 1;
-        map[10, 5] = 1;
-        map[1, 6] = 1;
-        map[3, 6] = 15;
-        map[4, 6] = 15;
-        map[5, 6] = 15;
-        map[6, 6] = 15;
-        map[7, 6] = 15;
-        map[9, 6] = 1;
-        map[0, 7] = 1;
+        map[Random.Range(0, 2), 3] = Constant.PYRAMID_TILE_LAVA;
+        map[Random.Range(9, 11), 3] = Constant.PYRAMID_TILE_LAVA;
+        map[Random.Range(0, 2), 4] = Constant.PYRAMID_TILE_LAVA;
+        map[3, 4] = Constant.PYRAMID_TILE_LAVA;
+        map[7, 4] = Constant.PYRAMID_TILE_LAVA;
+        map[Random.Range(9, 11), 4] = Constant.PYRAMID_TILE_LAVA;
+        map[0, 5] = Constant.PYRAMID_TILE_LAVA;
+        map[10, 5] = Constant.PYRAMID_TILE_LAVA;
+        map[1, 6] = Constant.PYRAMID_TILE_LAVA;
+        map[3, 6] = Constant.PYRAMID_TILE_ROCK;
+        map[4, 6] = Constant.PYRAMID_TILE_ROCK;
+        map[5, 6] = Constant.PYRAMID_TILE_ROCK;
+        map[6, 6] = Constant.PYRAMID_TILE_ROCK;
+        map[7, 6] = Constant.PYRAMID_TILE_ROCK;
+        map[9, 6] = Constant.PYRAMID_TILE_LAVA;
+        map[0, 7] = Constant.PYRAMID_TILE_LAVA;
         if (Random.Range(0, 2) == 0)
         {
-            map[4, 7] = 1;
+            map[4, 7] = Constant.PYRAMID_TILE_LAVA;
         }
         else
         {
-            map[6, 7] = 1;
+            map[6, 7] = Constant.PYRAMID_TILE_LAVA;
         }
-        map[10, 7] = 1;
-        map[0, 8] = 1;
-        map[10, 8] = 1;
+        map[10, 7] = Constant.PYRAMID_TILE_LAVA;
+        map[0, 8] = Constant.PYRAMID_TILE_LAVA;
+        map[10, 8] = Constant.PYRAMID_TILE_LAVA;
         // Any edge cell from row 3 to 7 not holding a red gem becomes a block, walling the sides
         // of the pyramid.
         for (int j = 3; j < 8; j++)
         {
             if (map[0, j] == 0)
             {
-                map[0, j] = 15;
+                map[0, j] = Constant.PYRAMID_TILE_ROCK;
             }
             if (map[10, j] == 0)
             {
-                map[10, j] = 15;
+                map[10, j] = Constant.PYRAMID_TILE_ROCK;
             }
         }
         // Filters go in before arrows, because AddRandomArrows writes only to empty cells; the
@@ -607,15 +607,15 @@ public class PyramidGameHandler : MonoBehaviour
 
     private void RemoveAllArrows()
     {
-        for (int x = 0; x < 11; x++)
+        for (int x = 0; x < Constant.PYRAMID_BOARD_SIZE_X; x++)
         {
-            for (int z = 0; z < 9; z++)
+            for (int z = 0; z < Constant.PYRAMID_BOARD_SIZE_Z; z++)
             {
                 switch (map[x, z])
                 {
-                    case 12:
-                    case 13:
-                    case 14:
+                    case Constant.PYRAMID_TILE_ARROW_DOWN:
+                    case Constant.PYRAMID_TILE_ARROW_LEFT:
+                    case Constant.PYRAMID_TILE_ARROW_RIGHT:
                         map[x, z] = 0;
                         break;
                 }
@@ -629,7 +629,7 @@ public class PyramidGameHandler : MonoBehaviour
     /// </summary>
     private void AddRandomArrows()
     {
-        for (int a = 0; a < 5; a++)
+        for (int attempt = 0; attempt < Constant.PYRAMID_RANDOM_ARROWS; attempt++)
         {
             int x = Random.Range(0, 11);
             int z = Random.Range(3, 9);
@@ -638,13 +638,13 @@ public class PyramidGameHandler : MonoBehaviour
                 switch(Random.Range(0, 3))
                 {
                     case 0:
-                        map[x, z] = 12;
+                        map[x, z] = Constant.PYRAMID_TILE_ARROW_DOWN;
                         break;
                     case 1:
-                        map[x, z] = 13;
+                        map[x, z] = Constant.PYRAMID_TILE_ARROW_LEFT;
                         break;
                     case 2:
-                        map[x, z] = 14;
+                        map[x, z] = Constant.PYRAMID_TILE_ARROW_RIGHT;
                         break;
                 }
             }
@@ -659,37 +659,37 @@ public class PyramidGameHandler : MonoBehaviour
     {
         switch (filterType)
         {
-            case 1:
+            case Constant.GEM_GREEN:
                 if (Random.Range(0, 2) == 0)
                 {
-                    return 4;
+                    return Constant.PYRAMID_TILE_GREEN_LEFT;
                 }
-                return 5;
-            case 2:
+                return Constant.PYRAMID_TILE_GREEN_RIGHT;
+            case Constant.GEM_ORANGE:
                 if (Random.Range(0, 2) == 0)
                 {
-                    return 6;
+                    return Constant.PYRAMID_TILE_ORANGE_LEFT;
                 }
-                return 7;
-            case 3:
+                return Constant.PYRAMID_TILE_ORANGE_RIGHT;
+            case Constant.GEM_PURPLE:
                 if (Random.Range(0, 2) == 0)
                 {
-                    return 8;
+                    return Constant.PYRAMID_TILE_PURPLE_LEFT;
                 }
-                return 9;
-            case 4:
+                return Constant.PYRAMID_TILE_PURPLE_RIGHT;
+            case Constant.GEM_RED:
                 if (Random.Range(0, 2) == 0)
                 {
-                    return 10;
+                    return Constant.PYRAMID_TILE_RED_LEFT;
                 }
-                return 11;
-            case 0:
+                return Constant.PYRAMID_TILE_RED_RIGHT;
+            case Constant.GEM_BLUE:
             default:
                 if (Random.Range(0, 2) == 0)
                 {
-                    return 2;
+                    return Constant.PYRAMID_TILE_BLUE_LEFT;
                 }
-                return 3;
+                return Constant.PYRAMID_TILE_BLUE_RIGHT;
         }
     }
 
@@ -747,68 +747,68 @@ public class PyramidGameHandler : MonoBehaviour
     /// </summary>
     private void CycleTile (int x, int z)
     {
-        if (x >= 0 && x < 11 && z >= 0 && z < 9)
+        if (x >= 0 && x < Constant.PYRAMID_BOARD_SIZE_X && z >= 0 && z < Constant.PYRAMID_BOARD_SIZE_Z)
         {
             switch(map[x, z])
             {
                 case 0:
-                    map[x, z] = 12;
-                    PlaySound(9);
+                    map[x, z] = Constant.PYRAMID_TILE_ARROW_DOWN;
+                    PlaySound(PrefabStore.SND_BLIP);
                     break;
-                case 12:
-                    map[x, z] = 13;
-                    PlaySound(9);
+                case Constant.PYRAMID_TILE_ARROW_DOWN:
+                    map[x, z] = Constant.PYRAMID_TILE_ARROW_LEFT;
+                    PlaySound(PrefabStore.SND_BLIP);
                     break;
-                case 13:
-                    map[x, z] = 14;
-                    PlaySound(9);
+                case Constant.PYRAMID_TILE_ARROW_LEFT:
+                    map[x, z] = Constant.PYRAMID_TILE_ARROW_RIGHT;
+                    PlaySound(PrefabStore.SND_BLIP);
                     break;
-                case 14:
+                case Constant.PYRAMID_TILE_ARROW_RIGHT:
                     map[x, z] = 0;
-                    PlaySound(9);
+                    PlaySound(PrefabStore.SND_BLIP);
                     break;
-                case 2:
-                    map[x, z] = 3;
-                    PlaySound(9);
+                case Constant.PYRAMID_TILE_BLUE_LEFT:
+                    map[x, z] = Constant.PYRAMID_TILE_BLUE_RIGHT;
+                    PlaySound(PrefabStore.SND_BLIP);
                     break;
-                case 3:
-                    map[x, z] = 2;
-                    PlaySound(9);
+                case Constant.PYRAMID_TILE_BLUE_RIGHT:
+                    map[x, z] = Constant.PYRAMID_TILE_BLUE_LEFT;
+                    PlaySound(PrefabStore.SND_BLIP);
                     break;
-                case 4:
-                    map[x, z] = 5;
-                    PlaySound(9);
+                case Constant.PYRAMID_TILE_GREEN_LEFT:
+                    map[x, z] = Constant.PYRAMID_TILE_GREEN_RIGHT;
+                    PlaySound(PrefabStore.SND_BLIP);
                     break;
-                case 5:
-                    map[x, z] = 4;
-                    PlaySound(9);
+                case Constant.PYRAMID_TILE_GREEN_RIGHT:
+                    map[x, z] = Constant.PYRAMID_TILE_GREEN_LEFT;
+                    PlaySound(PrefabStore.SND_BLIP);
                     break;
-                case 6:
-                    map[x, z] = 7;
-                    PlaySound(9);
+                case Constant.PYRAMID_TILE_ORANGE_LEFT:
+                    map[x, z] = Constant.PYRAMID_TILE_ORANGE_RIGHT;
+                    PlaySound(PrefabStore.SND_BLIP);
                     break;
-                case 7:
-                    map[x, z] = 6;
-                    PlaySound(9);
+                case Constant.PYRAMID_TILE_ORANGE_RIGHT:
+                    map[x, z] = Constant.PYRAMID_TILE_ORANGE_LEFT;
+                    PlaySound(PrefabStore.SND_BLIP);
                     break;
-                case 8:
-                    map[x, z] = 9;
-                    PlaySound(9);
+                case Constant.PYRAMID_TILE_PURPLE_LEFT:
+                    map[x, z] = Constant.PYRAMID_TILE_PURPLE_RIGHT;
+                    PlaySound(PrefabStore.SND_BLIP);
                     break;
-                case 9:
-                    map[x, z] = 8;
-                    PlaySound(9);
+                case Constant.PYRAMID_TILE_PURPLE_RIGHT:
+                    map[x, z] = Constant.PYRAMID_TILE_PURPLE_LEFT;
+                    PlaySound(PrefabStore.SND_BLIP);
                     break;
-                case 10:
-                    map[x, z] = 11;
-                    PlaySound(9);
+                case Constant.PYRAMID_TILE_RED_LEFT:
+                    map[x, z] = Constant.PYRAMID_TILE_RED_RIGHT;
+                    PlaySound(PrefabStore.SND_BLIP);
                     break;
-                case 11:
-                    map[x, z] = 10;
-                    PlaySound(9);
+                case Constant.PYRAMID_TILE_RED_RIGHT:
+                    map[x, z] = Constant.PYRAMID_TILE_RED_LEFT;
+                    PlaySound(PrefabStore.SND_BLIP);
                     break;
                 default:
-                    PlaySound(16);
+                    PlaySound(PrefabStore.SND_NEGATIVE);
                     break;
             }
             UpdateTile(x, z);
@@ -817,9 +817,9 @@ public class PyramidGameHandler : MonoBehaviour
 
     private void UpdateMap()
     {
-        for (int i = 0; i < 11; i++)
+        for (int i = 0; i < Constant.PYRAMID_BOARD_SIZE_X; i++)
         {
-            for (int j = 0; j < 9; j++)
+            for (int j = 0; j < Constant.PYRAMID_BOARD_SIZE_Z; j++)
             {
                 UpdateTile(i, j);
             }
@@ -840,55 +840,55 @@ public class PyramidGameHandler : MonoBehaviour
         {
             case 0:
                 break;
-            case 1:
-                mapPrefabs[x, z] = Instantiate(prefabStore.prefabs[10], board);
+            case Constant.PYRAMID_TILE_LAVA:
+                mapPrefabs[x, z] = Instantiate(prefabStore.prefabs[PrefabStore.GO_LAVA], board);
                 break;
-            case 2:
-                mapPrefabs[x, z] = Instantiate(prefabStore.prefabs[11], board);
+            case Constant.PYRAMID_TILE_BLUE_LEFT:
+                mapPrefabs[x, z] = Instantiate(prefabStore.prefabs[PrefabStore.GO_LEFT_BLUE], board);
                 break;
-            case 3:
-                mapPrefabs[x, z] = Instantiate(prefabStore.prefabs[16], board);
+            case Constant.PYRAMID_TILE_BLUE_RIGHT:
+                mapPrefabs[x, z] = Instantiate(prefabStore.prefabs[PrefabStore.GO_RIGHT_BLUE], board);
                 break;
-            case 4:
-                mapPrefabs[x, z] = Instantiate(prefabStore.prefabs[12], board);
+            case Constant.PYRAMID_TILE_GREEN_LEFT:
+                mapPrefabs[x, z] = Instantiate(prefabStore.prefabs[PrefabStore.GO_LEFT_GREEN], board);
                 break;
-            case 5:
-                mapPrefabs[x, z] = Instantiate(prefabStore.prefabs[17], board);
+            case Constant.PYRAMID_TILE_GREEN_RIGHT:
+                mapPrefabs[x, z] = Instantiate(prefabStore.prefabs[PrefabStore.GO_RIGHT_GREEN], board);
                 break;
-            case 6:
-                mapPrefabs[x, z] = Instantiate(prefabStore.prefabs[13], board);
+            case Constant.PYRAMID_TILE_ORANGE_LEFT:
+                mapPrefabs[x, z] = Instantiate(prefabStore.prefabs[PrefabStore.GO_LEFT_ORANGE], board);
                 break;
-            case 7:
-                mapPrefabs[x, z] = Instantiate(prefabStore.prefabs[18], board);
+            case Constant.PYRAMID_TILE_ORANGE_RIGHT:
+                mapPrefabs[x, z] = Instantiate(prefabStore.prefabs[PrefabStore.GO_RIGHT_ORANGE], board);
                 break;
-            case 8:
-                mapPrefabs[x, z] = Instantiate(prefabStore.prefabs[14], board);
+            case Constant.PYRAMID_TILE_PURPLE_LEFT:
+                mapPrefabs[x, z] = Instantiate(prefabStore.prefabs[PrefabStore.GO_LEFT_PURPLE], board);
                 break;
-            case 9:
-                mapPrefabs[x, z] = Instantiate(prefabStore.prefabs[19], board);
+            case Constant.PYRAMID_TILE_PURPLE_RIGHT:
+                mapPrefabs[x, z] = Instantiate(prefabStore.prefabs[PrefabStore.GO_RIGHT_PURPLE], board);
                 break;
-            case 10:
-                mapPrefabs[x, z] = Instantiate(prefabStore.prefabs[15], board);
+            case Constant.PYRAMID_TILE_RED_LEFT:
+                mapPrefabs[x, z] = Instantiate(prefabStore.prefabs[PrefabStore.GO_LEFT_RED], board);
                 break;
-            case 11:
-                mapPrefabs[x, z] = Instantiate(prefabStore.prefabs[20], board);
+            case Constant.PYRAMID_TILE_RED_RIGHT:
+                mapPrefabs[x, z] = Instantiate(prefabStore.prefabs[PrefabStore.GO_RIGHT_RED], board);
                 break;
-            case 12:
-                mapPrefabs[x, z] = Instantiate(prefabStore.prefabs[9], board);
+            case Constant.PYRAMID_TILE_ARROW_DOWN:
+                mapPrefabs[x, z] = Instantiate(prefabStore.prefabs[PrefabStore.GO_ARROW], board);
                 // Arrows share one prefab, rotated per direction: 180 for south, 90 for west, 270
                 // for east.
                 mapPrefabs[x, z].transform.localEulerAngles = new Vector3(0, 0, 180);
                 break;
-            case 13:
-                mapPrefabs[x, z] = Instantiate(prefabStore.prefabs[9], board);
+            case Constant.PYRAMID_TILE_ARROW_LEFT:
+                mapPrefabs[x, z] = Instantiate(prefabStore.prefabs[PrefabStore.GO_ARROW], board);
                 mapPrefabs[x, z].transform.localEulerAngles = new Vector3(0, 0, 90);
                 break;
-            case 14:
-                mapPrefabs[x, z] = Instantiate(prefabStore.prefabs[9], board);
+            case Constant.PYRAMID_TILE_ARROW_RIGHT:
+                mapPrefabs[x, z] = Instantiate(prefabStore.prefabs[PrefabStore.GO_ARROW], board);
                 mapPrefabs[x, z].transform.localEulerAngles = new Vector3(0, 0, 270);
                 break;
-            case 15:
-                mapPrefabs[x, z] = Instantiate(prefabStore.prefabs[21], board);
+            case Constant.PYRAMID_TILE_ROCK:
+                mapPrefabs[x, z] = Instantiate(prefabStore.prefabs[PrefabStore.GO_ROCK], board);
                 break;
         }
         if (mapPrefabs[x, z] != null)
@@ -903,19 +903,19 @@ public class PyramidGameHandler : MonoBehaviour
     {
         switch(gemType)
         {
-            case 0:
-                return 4;
-            case 1:
-                return 5;
-            case 2:
-                return 6;
-            case 3:
-                return 7;
-            case 4:
-                return 8;
+            case Constant.GEM_BLUE:
+                return PrefabStore.GO_BLUE_GEM;
+            case Constant.GEM_GREEN:
+                return PrefabStore.GO_GREEN_GEM;
+            case Constant.GEM_ORANGE:
+                return PrefabStore.GO_ORANGE_GEM;
+            case Constant.GEM_PURPLE:
+                return PrefabStore.GO_PURPLE_GEM;
+            case Constant.GEM_RED:
+                return PrefabStore.GO_RED_GEM;
         }
         // Unknown gem types fall back to the type 0 prefab.
-        return 4;
+        return PrefabStore.GO_BLUE_GEM;
     }
 
     private void PlaySound (int index)
@@ -927,13 +927,13 @@ public class PyramidGameHandler : MonoBehaviour
     {
         switch(GameState.soundLevel)
         {
-            case 1:
+            case Constant.LEVEL_LOW:
                 sounder.volume = 0.25f;
                 break;
-            case 2:
+            case Constant.LEVEL_HIGH:
                 sounder.volume = 1f;
                 break;
-            case 0:
+            case Constant.LEVEL_OFF:
             default:
                 sounder.volume = 0;
                 break;
@@ -942,12 +942,12 @@ public class PyramidGameHandler : MonoBehaviour
 
     public void Begin()
     {
-        SetState(1);
+        SetState(Constant.PYRAMID_STATE_SETUP);
     }
 
     public void GoToMain()
     {
-        SetState(0);
+        SetState(Constant.PYRAMID_STATE_MAIN);
     }
 
     public void Back()
@@ -955,22 +955,22 @@ public class PyramidGameHandler : MonoBehaviour
         ClearMap();
         // Tokens are the integer part of gems / 10, e.g. 27 gems give 2 tokens. The count is read
         // after ClearMap, which does not reset gems.
-        gameHandler.IncreaseTokens((short)(gems / 10));
+        gameHandler.IncreaseTokens((short)(gems / Constant.PYRAMID_TOKEN_DIVISOR));
         gameHandler.TogglePyramidGame();
     }
 
     public void Run()
     {
-        SetState(2);
+        SetState(Constant.PYRAMID_STATE_RUNNING);
     }
 
     public void Next()
     {
-        SetState(1);
+        SetState(Constant.PYRAMID_STATE_SETUP);
     }
 
     public void Help()
     {
-        SetState(4);
+        SetState(Constant.PYRAMID_STATE_HELP);
     }
 }

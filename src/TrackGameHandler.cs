@@ -551,7 +551,7 @@ public class TrackGameHandler : MonoBehaviour
 		// requested on several frames.
 		if(distance > 249 && distance < 255)
 		{
-			gameHandler.GiveTrophy(7);
+			gameHandler.GiveTrophy(Constant.TROPHY_TRACK_250);
 		}
 		// The high score is raised live during the run, not only when it ends.
 		if(distance > GameState.highScoreTrack)
@@ -583,14 +583,14 @@ public class TrackGameHandler : MonoBehaviour
 	{
 		switch(GameState.soundLevel)
 		{
-			case 0:
+			case Constant.LEVEL_OFF:
 			default:
 			sounder.volume = 0.0f;
 			break;
-			case 1:
+			case Constant.LEVEL_LOW:
 			sounder.volume = 0.25f;
 			break;
-			case 2:
+			case Constant.LEVEL_HIGH:
 			sounder.volume = 1.0f;
 			break;
 		}

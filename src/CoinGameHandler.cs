@@ -19,11 +19,11 @@ public class CoinGameHandler : MonoBehaviour
 	public static Vector3 COIN_MOVE_LEFT = new Vector3(-COIN_MOVE_SPEED, 0, 0);
 	public static Vector3 COIN_MOVE_RIGHT = new Vector3(COIN_MOVE_SPEED, 0, 0);
 	public static Vector3 COIN_DROP = new Vector3(0, -0.5f, 0);
-	public static Vector3 SLOT_LEFT = new Vector3(-3, 5, -0.8f);
-	public static Vector3 SLOT_MIDDLE = new Vector3(0, 5, -0.8f);
-	public static Vector3 SLOT_RIGHT = new Vector3(3, 5, -0.8f);
+	public static Vector3 SLOT_LEFT = new Vector3(-3, 5, Constant.COIN_Z);
+	public static Vector3 SLOT_MIDDLE = new Vector3(0, 5, Constant.COIN_Z);
+	public static Vector3 SLOT_RIGHT = new Vector3(3, 5, Constant.COIN_Z);
 	public static Vector3 OFF_SCREEN = new Vector3(100, 100, 100);
-	public static Vector3 FALLING = new Vector3(0, -2, 0);
+	public static Vector3 FALLING = new Vector3(0, -Constant.COIN_FALL_SPEED, 0);
 	public float topMinX;
     public float topMaxX;
 	public float bottomMinX;
@@ -77,19 +77,18 @@ public class CoinGameHandler : MonoBehaviour
             for (int i = 0; i < MAX_COINS; i++)
             {
 				coins[i] = new Coin();
-                GameObject coinPrefab = Instantiate(prefabStore.prefabs[PrefabStore.GO_COIN], coinGameProps);
-                coinTransforms[i] = coinPrefab.transform;
+                coinTransforms[i] = Instantiate(prefabStore.prefabs[PrefabStore.GO_COIN], coinGameProps).transform;
 				coinTransforms[i].localEulerAngles = new Vector3(0, 0, Random.Range(0, 360));
 				if (i < MAX_INITIAL_COINS)
 				{
 					coins[i].active = true;
 					if (i < 10)
 					{
-						coinTransforms[i].localPosition = new Vector3(Random.Range(topMinX, topMaxX), Random.Range(pusher.localPosition.y, maxY), -0.8f);
+						coinTransforms[i].localPosition = new Vector3(Random.Range(topMinX, topMaxX), Random.Range(pusher.localPosition.y, maxY), Constant.COIN_Z);
 					}
 					else
 					{
-						coinTransforms[i].localPosition = new Vector3(Random.Range(bottomMinX, bottomMaxX), Random.Range(minY, pusher.localPosition.y + 1.5f), -0.8f);
+						coinTransforms[i].localPosition = new Vector3(Random.Range(bottomMinX, bottomMaxX), Random.Range(minY, pusher.localPosition.y + 1.5f), Constant.COIN_Z);
 						coins[i].bottom = true;
 					}
 				}
@@ -165,21 +164,21 @@ public class CoinGameHandler : MonoBehaviour
 										if (leftTime <= 0)
 										{
 											DropToken(SLOT_LEFT);
-											leftTime = 0.6f;
+											leftTime = Constant.COIN_SLOT_TIME;
 										}
 										break;
 									case "MiddleSlot":
 										if (middleTime <= 0)
 										{
 											DropToken(SLOT_MIDDLE);
-											middleTime = 0.6f;
+											middleTime = Constant.COIN_SLOT_TIME;
 										}
 										break;
 									case "RightSlot":
 										if (rightTime <= 0)
 										{
 											DropToken(SLOT_RIGHT);
-											rightTime = 0.6f;
+											rightTime = Constant.COIN_SLOT_TIME;
 										}
 										break;
 								}
@@ -282,7 +281,7 @@ public class CoinGameHandler : MonoBehaviour
 	                        float dx = x - jx;
 	                        float dy = y - jy;
 	                        float distSqu = (dx * dx) + (dy * dy);
-	                        if (distSqu > 0.47f * 0.47f && distSqu < 0.94f * 0.94f)
+	                        if (distSqu > Constant.COIN_RADIUS_SQUARED && distSqu < Constant.COIN_COLLIDE_RANGE_SQUARED)
 	                        {
 		                        float angleToJ = ATanFull(dx, dy) + GameState.coinGameBias;
 		                        move += new Vector3(Mathf.Cos(angleToJ) * COIN_MOVE_SPEED, (-Mathf.Sin(angleToJ)) * COIN_MOVE_SPEED, 0);
@@ -294,14 +293,14 @@ public class CoinGameHandler : MonoBehaviour
 				
 				if (Mathf.Abs(move.y) > 0 && coins[i].bottom)
 				{
-					cointransform.Rotate(0, 0, 50 * Time.deltaTime);
+					cointransform.Rotate(0, 0, Constant.COIN_MOVE_ROTATE_SPEED * Time.deltaTime);
 				}
 			} else if (coinTransforms[i].localPosition.y < minY) {
 				if (coins[i].fallTime > 0)
 				{
 					coins[i].fallTime -= Time.deltaTime;
                     coinTransforms[i].localPosition += FALLING * Time.deltaTime;
-					coinTransforms[i].Rotate(200 * Time.deltaTime, 0, 0);
+					coinTransforms[i].Rotate(Constant.COIN_FALL_ROTATE_SPEED * Time.deltaTime, 0, 0);
 				}
 				else
 				{
@@ -353,7 +352,7 @@ public class CoinGameHandler : MonoBehaviour
 		{
 			coins[index].active = true;
 			coins[index].fallTime = 0;
-			coinTransforms[index].localPosition = position + new Vector3(Random.Range(-0.5f, 0.5f), 0, 0);
+			coinTransforms[index].localPosition = position + new Vector3(Random.Range(-Constant.COIN_VARIATION_X, Constant.COIN_VARIATION_X), 0, 0);
 			coinTransforms[index].localEulerAngles = new Vector3(0, 0, Random.Range(0, 360));
 			gameHandler.DecreaseTokens(1);
 			UpdateUi();
@@ -375,7 +374,7 @@ public class CoinGameHandler : MonoBehaviour
 	/// </summary>
 	private void RemoveCoin(int index)
 	{
-		coins[index].fallTime = 0.5f;
+		coins[index].fallTime = Constant.COIN_FALL_TIME;
 		coins[index].active = false;
 		coins[index].bottom = false;
 	}

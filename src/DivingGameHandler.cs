@@ -74,8 +74,8 @@ public class DivingGameHandler : MonoBehaviour
     {
         playerHandler = GameObject.Find("PlayerHandler").GetComponent<PlayerHandler>();
         // Places the rock strips for the starting playerY, before the first scroll update.
-        leftRocks.localPosition = new Vector3(leftRocks.localPosition.x, (cameraOffsetY - playerY) % 15, leftRocks.localPosition.z);
-        rightRocks.localPosition = new Vector3(rightRocks.localPosition.x, (cameraOffsetY - playerY) % 15, rightRocks.localPosition.z);
+        leftRocks.localPosition = new Vector3(leftRocks.localPosition.x, (cameraOffsetY - playerY) % Constant.DIVING_WALL_REPEAT, leftRocks.localPosition.z);
+        rightRocks.localPosition = new Vector3(rightRocks.localPosition.x, (cameraOffsetY - playerY) % Constant.DIVING_WALL_REPEAT, rightRocks.localPosition.z);
     }
 
     // WARNING - Initialise needs to be called manually because of execution order issues.
@@ -91,30 +91,30 @@ public class DivingGameHandler : MonoBehaviour
         // object references that ClearMap destroys.
         if (objectTransforms == null)
         {
-            objectTransforms = new Transform[64];
+            objectTransforms = new Transform[Constant.MAX_DIVING_OBJECTS];
         }
         if (objectTypes == null)
         {
-            objectTypes = new byte[64];
+            objectTypes = new byte[Constant.MAX_DIVING_OBJECTS];
         }
         if (objectXs == null)
         {
-            objectXs = new float[64];
+            objectXs = new float[Constant.MAX_DIVING_OBJECTS];
         }
         if (objectYs == null)
         {
-            objectYs = new float[64];
+            objectYs = new float[Constant.MAX_DIVING_OBJECTS];
         }
-        SetState(0);
+        SetState(Constant.DIVING_STATE_MAIN);
     }
 
     void Update()
     {
         switch (state)
         {
-            case 0: // main
+            case Constant.DIVING_STATE_MAIN: // main
                 break;
-            case 1: // game
+            case Constant.DIVING_STATE_PLAYING: // game
                 // When air runs out the game ends, but physics and timers still run once this
                 // frame after SetState(2).
                 if (air > 0)
@@ -123,12 +123,12 @@ public class DivingGameHandler : MonoBehaviour
                 }
                 else
                 {
-                    SetState(2); // done, go to final scene
+                    SetState(Constant.DIVING_STATE_END); // done, go to final scene
                 }
                 HandlePhysics();
                 HandleTimers();
                 break;
-            case 2: // final
+            case Constant.DIVING_STATE_END: // final
                 break;
             default:
                 break;
@@ -164,7 +164,7 @@ public class DivingGameHandler : MonoBehaviour
             {
                 playerVelocityY = 0;
             }
-            if (playerVelocityY > -1.5)
+            if (playerVelocityY > Constant.MAX_DIVE_SPEED)
             {
                 playerVelocityY -= playerAccelerationY * Time.deltaTime;
             }
@@ -175,7 +175,7 @@ public class DivingGameHandler : MonoBehaviour
             {
                 playerVelocityY = 0;
             }
-            if (playerVelocityY < 2)
+            if (playerVelocityY < Constant.MAX_SURFACE_SPEED)
             {
                 playerVelocityY += playerAccelerationY * Time.deltaTime; // gravity sucks
             }
@@ -201,23 +201,23 @@ public class DivingGameHandler : MonoBehaviour
         // method still runs this frame.
         if (playerY > maxY-1 && holdingPearl)
         {
-            SetState(2); // done, win!
+            SetState(Constant.DIVING_STATE_END); // done, win!
         }
         if (playerY > maxY)
         {
             playerY = maxY;
             playerVelocityY = 0;
             // The breath sound plays only if at least 3 seconds of air were used.
-            if (air <= 57)
+            if (air <= Constant.MAX_DIVING_AIR - Constant.DIVING_AIR_SPAM)
             {
-                PlaySound(17); // ahh breathe
+                PlaySound(PrefabStore.SND_AIR); // ahh breathe
             }
-            air = 60;
+            air = Constant.MAX_DIVING_AIR;
             UpdateAir();
         }
-        if (playerY < -200)
+        if (playerY < Constant.DIVING_MAP_BOTTOM)
         {
-            playerY = -200;
+            playerY = Constant.DIVING_MAP_BOTTOM;
             playerVelocityY = 0;
         }
         // Truncation toward zero, so the depth label refreshes only when a whole unit is crossed.
@@ -245,55 +245,55 @@ public class DivingGameHandler : MonoBehaviour
         {
             player.localPosition = new Vector3(playerX, cameraOffsetY, player.localPosition.z);
         }
-        // Reset every frame, so coral slows the diver only while overlapping it. Multiple corals
+        // Reset every frame, so kelp slows the diver only while overlapping it. Multiple kelps
         // still give 0.5.
         maxSpeedModifier = 1;
-        for (var i = 0; i < 64; i++)
+        for (var i = 0; i < Constant.MAX_DIVING_OBJECTS; i++)
         {
             // Hit box is 1.5 units either side of the object centre on both axes, in world Y
             // (before the camera offset is applied).
-            if (objectTransforms[i] != null && playerX > objectXs[i] - 1.5f && playerX < objectXs[i] + 1.5f && playerY > objectYs[i] - 1.5f && playerY < objectYs[i] + 1.5f)
+            if (objectTransforms[i] != null && playerX > objectXs[i] - Constant.DIVING_COLLISION_RANGE_X && playerX < objectXs[i] + Constant.DIVING_COLLISION_RANGE_X && playerY > objectYs[i] - Constant.DIVING_COLLISION_RANGE_Y && playerY < objectYs[i] + Constant.DIVING_COLLISION_RANGE_Y)
             {
                 switch (objectTypes[i])
                 {
-                    case 0: // coral
-                        maxSpeedModifier = 0.5f;
+                    case Constant.DIVING_OBJECT_KELP: // kelp
+                        maxSpeedModifier = Constant.DIVING_KELP_SPEED_MODIFIER;
                         break;
-                    case 1: // shark
-                    case 2:
-                    case 3:
-                    case 4:
+                    case Constant.DIVING_OBJECT_LEFT_CLAM: // clam or shark
+                    case Constant.DIVING_OBJECT_RIGHT_CLAM:
+                    case Constant.DIVING_OBJECT_LEFT_SHARK:
+                    case Constant.DIVING_OBJECT_RIGHT_SHARK:
                         // flashingTime doubles as 2 seconds of invulnerability, so one shark costs
                         // 5 seconds of air at most once per hit window.
                         if (flashingTime <= 0)
                         {
                             slappy.localPosition = new Vector3(playerX, cameraOffsetY, slappy.localPosition.z);
-                            slappyTime = 0.15f;
-                            air -= 5;
+                            slappyTime = Constant.DIVING_SLAPPY_TIME;
+                            air -= Constant.DIVING_AIR_LOSS;
                             UpdateAir();
-                            flashingTime = 2;
+                            flashingTime = Constant.DIVING_FLASH_TIME;
                             // Any hit drops the pearl and forfeits the no-drop trophy for this
                             // run.
                             holdingPearl = false;
                             hasDroppedPearl = true;
-                            PlaySound(3); // boing
+                            PlaySound(PrefabStore.SND_HIT); // boing
                         }
                         break;
-                    case 5: // bubble
-                        air = 60;
+                    case Constant.DIVING_OBJECT_O2: // bubble
+                        air = Constant.MAX_DIVING_AIR;
                         UpdateAir();
                         // The destroyed object reads as null from the next frame under Unity's
                         // object comparison, so the bubble stops colliding after that.
                         Object.Destroy(objectTransforms[i].gameObject);
-                        PlaySound(17); // ahh breathe
+                        PlaySound(PrefabStore.SND_AIR); // ahh breathe
                         break;
-                    case 6: // pearl
+                    case Constant.DIVING_OBJECT_PEARL: // pearl
                         // The pearl cannot be picked up while blinking, so it is not re-grabbed in
                         // the same frame a shark knocks it loose.
                         if (!holdingPearl && flashingTime <= 0)
                         {
                             holdingPearl = true;
-                            PlaySound(12); // swallow
+                            PlaySound(PrefabStore.SND_CATCH); // swallow
                         }
                         break;
                 }
@@ -304,13 +304,13 @@ public class DivingGameHandler : MonoBehaviour
         player.localEulerAngles = new Vector3(0, 0, playerVelocityY > -0.1f ? playerVelocityX * steerMagnitude : 180 - playerVelocityX * steerMagnitude);
         // The 0.05 dead zone keeps the last facing and direction when input is near zero, so the
         // held pearl stays on the same side.
-        if (playerVelocityX < -0.05f)
+        if (playerVelocityX < -Constant.DIVING_MOVEMENT_BLEED)
         {
             leftPlayer.SetActive(true);
             rightPlayer.SetActive(false);
             direction = -1;
         }
-        else if (playerVelocityX > 0.05f)
+        else if (playerVelocityX > Constant.DIVING_MOVEMENT_BLEED)
         {
             leftPlayer.SetActive(false);
             rightPlayer.SetActive(true);
@@ -318,46 +318,46 @@ public class DivingGameHandler : MonoBehaviour
         }
         // The rock strips repeat every 15 units. Taking the scroll modulo 15 keeps them within one
         // tile, e.g. offset 3 at depth -40 gives (3 + 40) % 15 = 13.
-        leftRocks.localPosition = new Vector3(leftRocks.localPosition.x, (cameraOffsetY - playerY) % 15, leftRocks.localPosition.z);
-        rightRocks.localPosition = new Vector3(rightRocks.localPosition.x, (cameraOffsetY - playerY) % 15, rightRocks.localPosition.z);
+        leftRocks.localPosition = new Vector3(leftRocks.localPosition.x, (cameraOffsetY - playerY) % Constant.DIVING_WALL_REPEAT, leftRocks.localPosition.z);
+        rightRocks.localPosition = new Vector3(rightRocks.localPosition.x, (cameraOffsetY - playerY) % Constant.DIVING_WALL_REPEAT, rightRocks.localPosition.z);
         // Every object keeps world coordinates and is drawn relative to the player, because the
         // camera follows the player vertically.
-        for (var i = 0; i < 64; i++)
+        for (var i = 0; i < Constant.MAX_DIVING_OBJECTS; i++)
         {
             if (objectTransforms[i] != null)
             {
                 // Slot 63 always holds the pearl (see GenerateMap), so index rather than type
                 // decides its carry behaviour.
-                if (i == 63) // pearl
+                if (i == Constant.LAST_DIVING_OBJECT) // pearl
                 {
                     if (holdingPearl)
                     {
-                        objectXs[i] = playerX + 0.5f * direction;
+                        objectXs[i] = playerX + Constant.DIVING_HAND_OFFSET * direction;
                         objectYs[i] = playerY;
                     }
-                    else if (objectYs[i] > -200) // push towards starting position
+                    else if (objectYs[i] > Constant.DIVING_MAP_BOTTOM) // push towards starting position
                     {
-                        objectYs[i] += -1 * Time.deltaTime;
+                        objectYs[i] += Constant.PEARL_FALL_SPEED * Time.deltaTime;
                     }
                 }
                 switch (objectTypes[i])
                 {
                     // Types 3 and 4 cross the shaft at 2 units per second and wrap between twice
                     // minX and twice maxX, so they re-enter from off screen.
-                    case 3: // leftmost shark
+                    case Constant.DIVING_OBJECT_LEFT_SHARK: // leftmost shark
                         if (objectXs[i] > minX * 2)
                         {
-                            objectXs[i] -= 2 * Time.deltaTime;
+                            objectXs[i] -= Constant.DIVING_SHARK_MOVE_SPEED * Time.deltaTime;
                         }
                         else
                         {
                             objectXs[i] = maxX * 2;
                         }
                         break;
-                    case 4: // rightmost shark
+                    case Constant.DIVING_OBJECT_RIGHT_SHARK: // rightmost shark
                         if (objectXs[i] < maxX * 2)
                         {
-                            objectXs[i] += 2 * Time.deltaTime;
+                            objectXs[i] += Constant.DIVING_SHARK_MOVE_SPEED * Time.deltaTime;
                         }
                         else
                         {
@@ -368,8 +368,8 @@ public class DivingGameHandler : MonoBehaviour
                 objectTransforms[i].localPosition = new Vector3(objectXs[i], objectYs[i] + cameraOffsetY - playerY, objectTransforms[i].localPosition.z);
             }
         }
-        top.localPosition = new Vector3(0, 6 + cameraOffsetY - playerY, -0.65f);
-        bottom.localPosition = new Vector3(0, -200 + cameraOffsetY - playerY, -0.65f);
+        top.localPosition = new Vector3(0, Constant.DIVING_TOP_Y + cameraOffsetY - playerY, Constant.DIVING_TOP_Z);
+        bottom.localPosition = new Vector3(0, Constant.DIVING_MAP_BOTTOM + cameraOffsetY - playerY, -0.65f);
     }
 
     private void HandleTimers()
@@ -396,11 +396,11 @@ public class DivingGameHandler : MonoBehaviour
     private void UpdateAir()
     {
         airLabel.text = GameState.language.GetText("air") + air + "s";
-        if (air < 10)
+        if (air < Constant.DIVING_LOW_AIR)
         {
             // Darkens linearly over the last 10 seconds, e.g. air 7 gives alpha 0.3 and air 0
             // gives 1.
-            vignette.color = new Color(1, 1, 1, 1 - (float)air / 10);
+            vignette.color = new Color(1, 1, 1, 1 - (float)air / Constant.DIVING_LOW_AIR);
         }
         else
         {
@@ -433,7 +433,7 @@ public class DivingGameHandler : MonoBehaviour
         state = newState;
         switch (state)
         {
-            case 0: // main
+            case Constant.DIVING_STATE_MAIN: // main
                 titleBox.SetActive(true);
                 beginButton.SetActive(true);
                 backButton.SetActive(true);
@@ -448,12 +448,12 @@ public class DivingGameHandler : MonoBehaviour
                 helpButton.SetActive(true);
                 vignette.color = INVISIBLE;
                 ClearMap();
-                air = 60;
+                air = Constant.MAX_DIVING_AIR;
                 playerX = startingPlayerX;
                 playerY = startingPlayerY;
                 playerVelocityX = playerVelocityY = 0;
                 break;
-            case 1: // game
+            case Constant.DIVING_STATE_PLAYING: // game
                 titleBox.SetActive(false);
                 beginButton.SetActive(false);
                 backButton.SetActive(false);
@@ -477,7 +477,7 @@ public class DivingGameHandler : MonoBehaviour
                 playerVelocityX = playerVelocityY = 0;
                 flashingTime = 0;
                 break;
-            case 2: // final
+            case Constant.DIVING_STATE_END: // final
                 titleBox.SetActive(false);
                 beginButton.SetActive(false);
                 backButton.SetActive(false);
@@ -494,22 +494,22 @@ public class DivingGameHandler : MonoBehaviour
                 // this is normally false, giving the fail text.
                 if (playerY > maxY - 1 && holdingPearl) // win
                 {
-                    finalScoreLabel.text = GameState.language.GetText("divingPearl") + gameHandler.GetSmiley(5);
-                    gameHandler.IncreaseTokens(5);
-                    gameHandler.Message(17, GameState.language.GetText("getPearl"));
-                    playerHandler.GiveItem(17, 1); // pearl
+                    finalScoreLabel.text = GameState.language.GetText("divingPearl") + gameHandler.GetSmiley(Constant.VERY_SURPRISE);
+                    gameHandler.IncreaseTokens(Constant.DIVING_TOKENS);
+                    gameHandler.Message(Constant.ITEM_PEARL, GameState.language.GetText("getPearl"));
+                    playerHandler.GiveItem(Constant.ITEM_PEARL, 1); // pearl
                     // The trophy is given only if no shark knocked the pearl loose during the run.
                     if (!hasDroppedPearl)
                     {
-                        gameHandler.GiveTrophy(9);
+                        gameHandler.GiveTrophy(Constant.TROPHY_DIVING_PEARL);
                     }
                 }
                 else
                 {
-                    finalScoreLabel.text = GameState.language.GetText("divingFail") + gameHandler.GetSmiley(3);
+                    finalScoreLabel.text = GameState.language.GetText("divingFail") + gameHandler.GetSmiley(Constant.SAD);
                 }
                 break;
-            case 3: // help
+            case Constant.DIVING_STATE_HELP: // help
                 titleBox.SetActive(false);
                 beginButton.SetActive(false);
                 backButton.SetActive(false);
@@ -529,18 +529,18 @@ public class DivingGameHandler : MonoBehaviour
 
     private void GenerateMap()
     {
-        float distanceBetweenHearts = 25;
+        float distanceBetweenBubbles = 25;
         ClearMap();
-        for (var i = 0; i < 64; i++)
+        for (var i = 0; i < Constant.MAX_DIVING_OBJECTS; i++)
         {
             // Slots 0 to 7 are always bubbles, placed every 25 units at -25 through -200.
-            if (i < 8) // bubbles at start
+            if (i < Constant.DIVING_MAX_O2) // bubbles at start
             {
-                objectTypes[i] = 5;
+                objectTypes[i] = Constant.DIVING_OBJECT_O2;
             }
-            else if (i == 63) // find pearl
+            else if (i == Constant.LAST_DIVING_OBJECT) // find pearl
             {
-                objectTypes[63] = 6;
+                objectTypes[Constant.LAST_DIVING_OBJECT] = Constant.DIVING_OBJECT_PEARL;
             }
             else // ok to go into other categories
             {
@@ -551,49 +551,49 @@ public class DivingGameHandler : MonoBehaviour
             int propIndex;
             switch (objectTypes[i])
             {
-                case 0: // coral
-                    propIndex = 35;
+                case Constant.DIVING_OBJECT_KELP: // kelp
+                    propIndex = PrefabStore.GO_DIVING_KELP;
                     break;
-                case 1: // shark
-                    propIndex = 36;
+                case Constant.DIVING_OBJECT_LEFT_CLAM: // left clam
+                    propIndex = PrefabStore.GO_DIVING_LEFT_CLAM;
                     break;
-                case 2: // shark
-                    propIndex = 37;
+                case Constant.DIVING_OBJECT_RIGHT_CLAM: // right clam
+                    propIndex = PrefabStore.GO_DIVING_RIGHT_CLAM;
                     break;
-                case 3: // shark
-                    propIndex = 38;
+                case Constant.DIVING_OBJECT_LEFT_SHARK: // left shark
+                    propIndex = PrefabStore.GO_DIVING_LEFT_SHARK;
                     break;
-                case 4: // shark
-                    propIndex = 39;
+                case Constant.DIVING_OBJECT_RIGHT_SHARK: // right shark
+                    propIndex = PrefabStore.GO_DIVING_RIGHT_SHARK;
                     break;
-                case 5: // bubble
-                    propIndex = 40;
+                case Constant.DIVING_OBJECT_O2: // bubble
+                    propIndex = PrefabStore.GO_DIVING_O2;
                     break;
-                case 6: // pearl
-                    propIndex = 41;
+                case Constant.DIVING_OBJECT_PEARL: // pearl
+                    propIndex = PrefabStore.GO_DIVING_PEARL;
                     break;
                 default:
-                    propIndex = 35;
+                    propIndex = PrefabStore.GO_DIVING_KELP;
                     break;
             }
-            var o = Object.Instantiate(prefabStore.prefabs[propIndex], divingGameProps);
+            var prop = Object.Instantiate(prefabStore.prefabs[propIndex], divingGameProps);
             switch (propIndex)
             {
-                case 35: // coral
+                case PrefabStore.GO_DIVING_KELP: // kelp
                     objectXs[i] = Random.Range(minX, maxX);
-                    // Coral skips the overlap test, so it may sit on top of other objects.
-                    objectYs[i] = Random.Range(-195, -2);
-                    o.transform.localEulerAngles = new Vector3(0, 0, Random.Range(0, 360));
-                    o.transform.localPosition = OFFSCREEN_OBSTACLE;
+                    // Kelp skips the overlap test, so it may sit on top of other objects.
+                    objectYs[i] = Random.Range(Constant.DIVING_MAP_SPAWN_BOTTOM, Constant.DIVING_MAP_TOP);
+                    prop.transform.localEulerAngles = new Vector3(0, 0, Random.Range(0, 360));
+                    prop.transform.localPosition = OFFSCREEN_OBSTACLE;
                     break;
-                case 36: // upper shark
+                case PrefabStore.GO_DIVING_LEFT_CLAM: // left clam
                     bool found = false;
                     while (!found)
                     {
-                        // Type-1 sharks stay in the left half and type-2 sharks in the right half
+                        // Left clams stay in the left half and right clams in the right half
                         // of the shaft.
                         float x = Random.Range(minX, minX / 2);
-                        float y = Random.Range(-195, -2);
+                        float y = Random.Range(Constant.DIVING_MAP_SPAWN_BOTTOM, Constant.DIVING_MAP_TOP);
                         // Retries until the spot is free. Spots are kept at least 3 units apart in
                         // x or 6 in y.
                         if (!CoordinatesAreTaken(x, y))
@@ -603,14 +603,14 @@ public class DivingGameHandler : MonoBehaviour
                             found = true;
                         }
                     }
-                    o.transform.localPosition = OFFSCREEN_OBSTACLE;
+                    prop.transform.localPosition = OFFSCREEN_OBSTACLE;
                     break;
-                case 37: // lower shark
+                case PrefabStore.GO_DIVING_RIGHT_CLAM: // right clam
                     found = false;
                     while (!found)
                     {
                         float x = Random.Range(maxX / 2, maxX);
-                        float y = Random.Range(-195, -2);
+                        float y = Random.Range(Constant.DIVING_MAP_SPAWN_BOTTOM, Constant.DIVING_MAP_TOP);
                         if (!CoordinatesAreTaken(x, y))
                         {
                             objectXs[i] = x;
@@ -618,15 +618,15 @@ public class DivingGameHandler : MonoBehaviour
                             found = true;
                         }
                     }
-                    o.transform.localPosition = OFFSCREEN_OBSTACLE;
+                    prop.transform.localPosition = OFFSCREEN_OBSTACLE;
                     break;
-                case 38: // left shark
-                case 39: // right shark
+                case PrefabStore.GO_DIVING_LEFT_SHARK: // left shark
+                case PrefabStore.GO_DIVING_RIGHT_SHARK: // right shark
                     found = false;
                     while (!found)
                     {
                         float x = Random.Range(minX, maxX);
-                        float y = Random.Range(-195, -2);
+                        float y = Random.Range(Constant.DIVING_MAP_SPAWN_BOTTOM, Constant.DIVING_MAP_TOP);
                         if (!CoordinatesAreTaken(x, y))
                         {
                             objectXs[i] = x;
@@ -634,14 +634,14 @@ public class DivingGameHandler : MonoBehaviour
                             found = true;
                         }
                     }
-                    o.transform.localPosition = OFFSCREEN_SHARK;
+                    prop.transform.localPosition = OFFSCREEN_SHARK;
                     break;
-                case 40: // bubble
+                case PrefabStore.GO_DIVING_O2: // bubble
                     found = false;
                     while (!found)
                     {
                         float x = Random.Range(minX, maxX);
-                        float y = (i + 1) * -distanceBetweenHearts;
+                        float y = (i + 1) * -distanceBetweenBubbles;
                         if (!CoordinatesAreTaken(x, y))
                         {
                             objectXs[i] = x;
@@ -649,16 +649,16 @@ public class DivingGameHandler : MonoBehaviour
                             found = true;
                         }
                     }
-                    o.transform.localPosition = OFFSCREEN_OBSTACLE;
+                    prop.transform.localPosition = OFFSCREEN_OBSTACLE;
                     break;
-                case 41: // pearl
+                case PrefabStore.GO_DIVING_PEARL: // pearl
                     objectXs[i] = Random.Range(minX, maxX);
                     // The pearl always starts at the floor, -200.
-                    objectYs[i] = -200;
-                    o.transform.localPosition = OFFSCREEN_OBSTACLE;
+                    objectYs[i] = Constant.DIVING_MAP_BOTTOM;
+                    prop.transform.localPosition = OFFSCREEN_OBSTACLE;
                     break;
             }
-            objectTransforms[i] = o.transform;
+            objectTransforms[i] = prop.transform;
         }
     }
 
@@ -670,7 +670,7 @@ public class DivingGameHandler : MonoBehaviour
     {
         float xDist = 3;
         float yDist = 6;
-        for (var i = 0; i < 64; i++)
+        for (var i = 0; i < Constant.MAX_DIVING_OBJECTS; i++)
         {
             if (x > objectXs[i] - xDist && x < objectXs[i] + xDist && y > objectYs[i] - yDist && y < objectYs[i] + yDist)
             {
@@ -686,7 +686,7 @@ public class DivingGameHandler : MonoBehaviour
     /// </summary>
     private void ClearMap()
     {
-        for (var i = 0; i < 64; i++)
+        for (var i = 0; i < Constant.MAX_DIVING_OBJECTS; i++)
         {
             objectXs[i] = 0;
             objectYs[i] = 0;
@@ -708,13 +708,13 @@ public class DivingGameHandler : MonoBehaviour
         // unchanged.
         switch (GameState.soundLevel)
         {
-            case 0:
+            case Constant.LEVEL_OFF:
                 sounder.volume = 0f;
                 break;
-            case 1:
+            case Constant.LEVEL_LOW:
                 sounder.volume = 0.25f;
                 break;
-            case 2:
+            case Constant.LEVEL_HIGH:
                 sounder.volume = 1f;
                 break;
         }
@@ -724,12 +724,12 @@ public class DivingGameHandler : MonoBehaviour
 
     public void Begin()
     {
-        SetState(1);
+        SetState(Constant.DIVING_STATE_PLAYING);
     }
 
     public void GoToMain()
     {
-        SetState(0);
+        SetState(Constant.DIVING_STATE_MAIN);
     }
 
     public void Back()
@@ -739,7 +739,7 @@ public class DivingGameHandler : MonoBehaviour
 
     public void Help()
     {
-        SetState(3);
+        SetState(Constant.DIVING_STATE_HELP);
     }
 }
 

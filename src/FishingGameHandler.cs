@@ -71,20 +71,20 @@ public class FishingGameHandler : MonoBehaviour {
 	/// </summary>
 	public static readonly Vector3 OFFSCREEN = new Vector3(0f, -100f, 0f);
 
-	private byte state = 0;
-	private byte onHook = 0;
+	private byte state = Constant.FISHING_STATE_MAIN;
+	private byte onHook = Constant.NOTHING;
 
 	private int fishedFish = 0;
 
-	private int lastFish = 0;
-	private int lastJelly = 0;
-	private int lastEel = 0;
-	private int lastKelp = 0;
+	private int nextFish = 0;
+	private int nextJelly = 0;
+	private int nextEel = 0;
+	private int nextKelp = 0;
 	private int zappingEel;
 
 	private int lastTimeLeft = 0;
 
-	private float lastUpdate = 0;
+	private float nextUpdate = 0;
 
 	private float hookY;
 	private float accelerationY;
@@ -132,8 +132,8 @@ public class FishingGameHandler : MonoBehaviour {
 
 		if (fishs == null) {
 
-			fishs = new Transform[8];
-			for (int a = 0; a < 8; a++) {
+			fishs = new Transform[Constant.MAX_FISHS];
+			for (int a = 0; a < Constant.MAX_FISHS; a++) {
 
 				GameObject copy = Instantiate(prefabStore.prefabs[28], fishingGameProps);
 
@@ -148,8 +148,8 @@ public class FishingGameHandler : MonoBehaviour {
 
 		if (jellies == null) {
 
-			jellies = new Transform[8];
-			for (int a = 0; a < 8; a++) {
+			jellies = new Transform[Constant.MAX_JELLIES];
+			for (int a = 0; a < Constant.MAX_JELLIES; a++) {
 
 				GameObject copy = Instantiate(prefabStore.prefabs[29], fishingGameProps);
 
@@ -163,8 +163,8 @@ public class FishingGameHandler : MonoBehaviour {
 
 		if (eels == null) {
 
-			eels = new Transform[8];
-			for (int a = 0; a < 8; a++) {
+			eels = new Transform[Constant.MAX_EELS];
+			for (int a = 0; a < Constant.MAX_EELS; a++) {
 
 				GameObject copy = Instantiate(prefabStore.prefabs[30], fishingGameProps);
 
@@ -178,8 +178,8 @@ public class FishingGameHandler : MonoBehaviour {
 
 		if (kelps == null) {
 
-			kelps = new Transform[8];
-			for (int a = 0; a < 8; a++) {
+			kelps = new Transform[Constant.MAX_KELPS];
+			for (int a = 0; a < Constant.MAX_KELPS; a++) {
 
 				GameObject copy = Instantiate(prefabStore.prefabs[32], fishingGameProps);
 
@@ -201,7 +201,7 @@ public class FishingGameHandler : MonoBehaviour {
 
 		}
 
-		SetState(0);
+		SetState(Constant.FISHING_STATE_MAIN);
 
 	}
 
@@ -209,11 +209,11 @@ public class FishingGameHandler : MonoBehaviour {
 
 		switch (state) {
 
-			case 0: {
+			case Constant.FISHING_STATE_MAIN: {
 
 			} break;
 
-			case 1: {
+			case Constant.FISHING_STATE_PLAYING: {
 
 				// During a zap the hook is frozen and input is ignored until zapTick runs out.
 				// Only then is the zapping eel removed and control returned.
@@ -228,11 +228,11 @@ public class FishingGameHandler : MonoBehaviour {
 
 				} else {
 
-					if (zappingEel > -1) {
+					if (zappingEel > Constant.INVALID) {
 
 						eels[zappingEel].localPosition = OFFSCREEN;
 
-						zappingEel = -1;
+						zappingEel = Constant.INVALID;
 
 					}
 
@@ -256,7 +256,7 @@ public class FishingGameHandler : MonoBehaviour {
 
 			} break;
 
-			case 2: {
+			case Constant.FISHING_STATE_SCORE: {
 
 			} break;
 
@@ -353,7 +353,7 @@ public class FishingGameHandler : MonoBehaviour {
 
 	private void HandleFish() {
 
-		for (int a = 0; a < 8; a++) {
+		for (int a = 0; a < Constant.MAX_FISHS; a++) {
 
 			Transform fish = fishs[a];
 
@@ -365,13 +365,13 @@ public class FishingGameHandler : MonoBehaviour {
 
 				if (HookIsCatching(fish.localPosition)) {
 
-					Catch(fish, 1);
+					Catch(fish, Constant.ON_HOOK_FISH);
 
 				}
 
 				// The 0.5 margin lets a prop spawned exactly at minFishX/maxFishX survive its
 				// first frames. It is parked only once it drifts past the far edge.
-				if (fish.localPosition.x < minFishX - 0.5f || fish.localPosition.x > maxFishX + 0.5f) {
+				if (fish.localPosition.x < minFishX - Constant.FISH_SPAWN_BLEED || fish.localPosition.x > maxFishX + Constant.FISH_SPAWN_BLEED) {
 
 					fish.localPosition = OFFSCREEN;
 
@@ -387,11 +387,11 @@ public class FishingGameHandler : MonoBehaviour {
 
 			if (HookIsCatching(bigFish.localPosition)) {
 
-				Catch(bigFish, 4);
+				Catch(bigFish, Constant.ON_HOOK_BIG_FISH);
 
 			}
 
-			if (bigFish.localPosition.x < minFishX - 0.5f || bigFish.localPosition.x > maxFishX + 0.5f) {
+			if (bigFish.localPosition.x < minFishX - Constant.FISH_SPAWN_BLEED || bigFish.localPosition.x > maxFishX + Constant.FISH_SPAWN_BLEED) {
 
 				bigFish.localPosition = OFFSCREEN;
 
@@ -403,7 +403,7 @@ public class FishingGameHandler : MonoBehaviour {
 
 	private void HandleJellies() {
 
-		for (int a = 0; a < 8; a++) {
+		for (int a = 0; a < Constant.MAX_JELLIES; a++) {
 
 			Transform jelly = jellies[a];
 
@@ -413,11 +413,11 @@ public class FishingGameHandler : MonoBehaviour {
 
 				if (HookIsCatching(jelly.localPosition)) {
 
-					Catch(jelly, 2);
+					Catch(jelly, Constant.ON_HOOK_JELLY);
 
 				}
 
-				if (jelly.localPosition.x < minFishX - 0.5f || jelly.localPosition.x > maxFishX + 0.5f) {
+				if (jelly.localPosition.x < minFishX - Constant.FISH_SPAWN_BLEED || jelly.localPosition.x > maxFishX + Constant.FISH_SPAWN_BLEED) {
 
 					jelly.localPosition = OFFSCREEN;
 
@@ -431,28 +431,28 @@ public class FishingGameHandler : MonoBehaviour {
 
 	private void HandleEels() {
 
-		for (int a = 0; a < 8; a++) {
+		for (int a = 0; a < Constant.MAX_EELS; a++) {
 
 			Transform eel = eels[a];
 
 			if (eel.localPosition.y > -50f && a != zappingEel) {
 
 				// While a zap runs, every other eel swims away from x = 0 and is flipped to face
-				// that way. The y scale comes from the last spawned eel, since all eels share one
-				// prefab.
-				if (zappingEel > -1) {
+				// that way. The y scale comes from eels[nextEel], the next slot to spawn into, since
+				// all eels share one prefab.
+				if (zappingEel > Constant.INVALID) {
 
 					if (eel.localPosition.x < 0f) {
 
 						eel.Translate(-swimVector * Time.deltaTime);
-						eel.localScale = new Vector3(eelScaleX, eels[lastEel].localScale.y, 1f);
+						eel.localScale = new Vector3(eelScaleX, eels[nextEel].localScale.y, 1f);
 
 					}
 
 					if (eel.localPosition.x > 0f) {
 
 						eel.Translate(swimVector * Time.deltaTime);
-						eel.localScale = new Vector3(-eelScaleX, eels[lastEel].localScale.y, 1f);
+						eel.localScale = new Vector3(-eelScaleX, eels[nextEel].localScale.y, 1f);
 
 					}
 
@@ -474,7 +474,7 @@ public class FishingGameHandler : MonoBehaviour {
 
 				}
 
-				if (eel.localPosition.x < minFishX - 0.5f || eel.localPosition.x > maxFishX + 0.5f) {
+				if (eel.localPosition.x < minFishX - Constant.FISH_SPAWN_BLEED || eel.localPosition.x > maxFishX + Constant.FISH_SPAWN_BLEED) {
 
 					eel.localPosition = OFFSCREEN;
 
@@ -488,7 +488,7 @@ public class FishingGameHandler : MonoBehaviour {
 
 	private void HandleKelps() {
 
-		for (int a = 0; a < 8; a++) {
+		for (int a = 0; a < Constant.MAX_KELPS; a++) {
 
 			Transform kelp = kelps[a];
 
@@ -498,11 +498,11 @@ public class FishingGameHandler : MonoBehaviour {
 
 				if (HookIsCatching(kelp.localPosition)) {
 
-					Catch(kelp, 5);
+					Catch(kelp, Constant.ON_HOOK_KELP);
 
 				}
 
-				if (kelp.localPosition.x < minFishX - 0.5f || kelp.localPosition.x > maxFishX + 0.5f) {
+				if (kelp.localPosition.x < minFishX - Constant.FISH_SPAWN_BLEED || kelp.localPosition.x > maxFishX + Constant.FISH_SPAWN_BLEED) {
 
 					kelp.localPosition = OFFSCREEN;
 
@@ -518,47 +518,47 @@ public class FishingGameHandler : MonoBehaviour {
 
 		// Spawn rolls happen about once a second, not every frame. Fish have a 50% chance, and a
 		// fish is forced when none is on screen. Other props unlock at 3, 5, 10 and 25 caught.
-		if (lastUpdate < 0) {
+		if (nextUpdate < 0) {
 
-			if (UnityEngine.Random.Range(0, 2) == 0 || (!FishAreOnScreen())) {
+			if (UnityEngine.Random.Range(0, Constant.FISH_SPAWN_RATE) == 0 || (!FishAreOnScreen())) {
 
 				SpawnFish();
 
 			}
 
-			if (fishedFish >= 3 && UnityEngine.Random.Range(0, 5) == 0) {
+			if (fishedFish >= Constant.JELLY_SPAWN_THRESHOLD && UnityEngine.Random.Range(0, Constant.JELLY_SPAWN_RATE) == 0) {
 
 				SpawnJelly();
 
 			}
 
-			if (fishedFish >= 10 && UnityEngine.Random.Range(0, 5) == 0) {
+			if (fishedFish >= Constant.EEL_SPAWN_THRESHOLD && UnityEngine.Random.Range(0, Constant.EEL_SPAWN_RATE) == 0) {
 
 				SpawnEel();
 
 			}
 
 			// Only one big fish exists. It is not respawned while it is still in play.
-			if (fishedFish >= 25 && UnityEngine.Random.Range(0, 10) == 0 && bigFish.localPosition.y < -50f) {
+			if (fishedFish >= Constant.BIG_FISH_SPAWN_THRESHOLD && UnityEngine.Random.Range(0, Constant.BIG_FISH_SPAWN_RATE) == 0 && bigFish.localPosition.y < -50f) {
 
-				bool fromRight = UnityEngine.Random.Range(0, 2) == 0;
+				bool fromLeft = UnityEngine.Random.Range(0, 2) == 0;
 
-				bigFish.localPosition = new Vector3(fromRight ? minFishX : maxFishX, minFishY, bigFishZ);
-				bigFish.localScale = new Vector3(bigFishScaleX * (fromRight ? -1 : 1), bigFish.localScale.y, 1f);
+				bigFish.localPosition = new Vector3(fromLeft ? minFishX : maxFishX, minFishY, bigFishZ);
+				bigFish.localScale = new Vector3(bigFishScaleX * (fromLeft ? -1 : 1), bigFish.localScale.y, 1f);
 
 			}
 
-			if (fishedFish >= 5 && UnityEngine.Random.Range(0, 10) == 0) {
+			if (fishedFish >= Constant.KELP_SPAWN_THRESHOLD && UnityEngine.Random.Range(0, Constant.KELP_SPAWN_RATE) == 0) {
 
 				SpawnKelp();
 
 			}
 
-			lastUpdate = 1f;
+			nextUpdate = Constant.FISH_TICK;
 
 		} else {
 
-			lastUpdate -= Time.deltaTime;
+			nextUpdate -= Time.deltaTime;
 
 		}
 
@@ -586,7 +586,7 @@ public class FishingGameHandler : MonoBehaviour {
 
 		if (timeLeft <= 0f) {
 
-			SetState(2);
+			SetState(Constant.FISHING_STATE_SCORE);
 
 		}
 
@@ -596,7 +596,7 @@ public class FishingGameHandler : MonoBehaviour {
 
 		// Hit box is 1.5 x 1.5 centred on x = 0 and the hook height. It only catches with an empty
 		// hook and while no zap runs, so one hook holds at most one thing.
-		return zapTick <= 0 && onHook == 0 && position.x > -0.75f && position.x < 0.75f && position.y > hookY - 0.75f && position.y < hookY + 0.75f;
+		return zapTick <= 0 && onHook == Constant.NOTHING && position.x > -Constant.FISH_HOOK_CATCHMENT_X && position.x < Constant.FISH_HOOK_CATCHMENT_X && position.y > hookY - Constant.FISH_HOOK_CATCHMENT_Y && position.y < hookY + Constant.FISH_HOOK_CATCHMENT_Y;
 
 	}
 
@@ -604,23 +604,23 @@ public class FishingGameHandler : MonoBehaviour {
 
 		// The eel must be in the narrow centre column (|x| < 0.25) and anywhere above the hook,
 		// touching the line rather than the hook.
-		return position.x > -0.25f && position.x < 0.25f && position.y > hookY;
+		return position.x > -Constant.FISH_LINE_CATCHMENT_X && position.x < Constant.FISH_LINE_CATCHMENT_X && position.y > hookY;
 
 	}
 
 	private void SpawnFish() {
 
-		bool fromRight = UnityEngine.Random.Range(0, 2) == 0;
+		bool fromLeft = UnityEngine.Random.Range(0, 2) == 0;
 
 		// Pools are reused round-robin. A ninth spawn reuses the slot of the first, even if that
 		// prop is still on screen.
-		fishs[lastFish].localPosition = new Vector3(fromRight ? minFishX : maxFishX, UnityEngine.Random.Range(minFishY, maxFishY), fishZ);
-		fishs[lastFish].localScale = new Vector3(fishScaleX * (fromRight ? -1 : 1), fishs[lastFish].localScale.y, 1f);
+		fishs[nextFish].localPosition = new Vector3(fromLeft ? minFishX : maxFishX, UnityEngine.Random.Range(minFishY, maxFishY), fishZ);
+		fishs[nextFish].localScale = new Vector3(fishScaleX * (fromLeft ? -1 : 1), fishs[nextFish].localScale.y, 1f);
 
-		lastFish++;
-		if (lastFish >= 8) {
+		nextFish++;
+		if (nextFish >= Constant.MAX_FISHS) {
 
-			lastFish = 0;
+			nextFish = 0;
 
 		}
 
@@ -628,15 +628,15 @@ public class FishingGameHandler : MonoBehaviour {
 
 	private void SpawnJelly() {
 
-		bool fromRight = UnityEngine.Random.Range(0, 2) == 0;
+		bool fromLeft = UnityEngine.Random.Range(0, 2) == 0;
 
-		jellies[lastJelly].localPosition = new Vector3(fromRight ? minFishX : maxFishX, UnityEngine.Random.Range(minFishY, maxFishY), jellyZ);
-		jellies[lastJelly].localScale = new Vector3(jellyScaleX * (fromRight ? -1 : 1), jellies[lastJelly].localScale.y, 1f);
+		jellies[nextJelly].localPosition = new Vector3(fromLeft ? minFishX : maxFishX, UnityEngine.Random.Range(minFishY, maxFishY), jellyZ);
+		jellies[nextJelly].localScale = new Vector3(jellyScaleX * (fromLeft ? -1 : 1), jellies[nextJelly].localScale.y, 1f);
 
-		lastJelly++;
-		if (lastJelly >= 8) {
+		nextJelly++;
+		if (nextJelly >= Constant.MAX_JELLIES) {
 
-			lastJelly = 0;
+			nextJelly = 0;
 
 		}
 
@@ -644,15 +644,15 @@ public class FishingGameHandler : MonoBehaviour {
 
 	private void SpawnEel() {
 
-		bool fromRight = UnityEngine.Random.Range(0, 2) == 0;
+		bool fromLeft = UnityEngine.Random.Range(0, 2) == 0;
 
-		eels[lastEel].localPosition = new Vector3(fromRight ? minFishX : maxFishX, UnityEngine.Random.Range(minFishY, maxFishY), eelZ);
-		eels[lastEel].localScale = new Vector3(eelScaleX * (fromRight ? -1 : 1), eels[lastEel].localScale.y, 1f);
+		eels[nextEel].localPosition = new Vector3(fromLeft ? minFishX : maxFishX, UnityEngine.Random.Range(minFishY, maxFishY), eelZ);
+		eels[nextEel].localScale = new Vector3(eelScaleX * (fromLeft ? -1 : 1), eels[nextEel].localScale.y, 1f);
 
-		lastEel++;
-		if (lastEel >= 8) {
+		nextEel++;
+		if (nextEel >= Constant.MAX_EELS) {
 
-			lastEel = 0;
+			nextEel = 0;
 
 		}
 
@@ -660,15 +660,15 @@ public class FishingGameHandler : MonoBehaviour {
 
 	private void SpawnKelp() {
 
-		bool fromRight = UnityEngine.Random.Range(0, 2) == 0;
+		bool fromLeft = UnityEngine.Random.Range(0, 2) == 0;
 
-		kelps[lastKelp].localPosition = new Vector3(fromRight ? minFishX : maxFishX, UnityEngine.Random.Range(minFishY, maxFishY), kelpZ);
-		kelps[lastKelp].localScale = new Vector3(kelpScaleX * (fromRight ? -1 : 1), kelps[lastKelp].localScale.y, 1f);
+		kelps[nextKelp].localPosition = new Vector3(fromLeft ? minFishX : maxFishX, UnityEngine.Random.Range(minFishY, maxFishY), kelpZ);
+		kelps[nextKelp].localScale = new Vector3(kelpScaleX * (fromLeft ? -1 : 1), kelps[nextKelp].localScale.y, 1f);
 
-		lastKelp++;
-		if (lastKelp >= 8) {
+		nextKelp++;
+		if (nextKelp >= Constant.MAX_KELPS) {
 
-			lastKelp = 0;
+			nextKelp = 0;
 
 		}
 
@@ -692,13 +692,13 @@ public class FishingGameHandler : MonoBehaviour {
 
 	private void KickFish() {
 
-		if (onHook > 0) {
+		if (onHook > Constant.NOTHING) {
 
-			PlaySound(14);
+			PlaySound(PrefabStore.SND_BOP);
 
 		}
 
-		onHook = 0;
+		onHook = Constant.NOTHING;
 		UpdateHook();
 
 	}
@@ -712,25 +712,25 @@ public class FishingGameHandler : MonoBehaviour {
 
 		switch (onHook) {
 
-			case 1: {
+			case Constant.ON_HOOK_FISH: {
 
 				hookFish.SetActive(true);
 
 			} break;
 
-			case 2: {
+			case Constant.ON_HOOK_JELLY: {
 
 				hookJelly.SetActive(true);
 
 			} break;
 
-			case 4: {
+			case Constant.ON_HOOK_BIG_FISH: {
 
 				hookBigFish.SetActive(true);
 
 			} break;
 
-			case 5: {
+			case Constant.ON_HOOK_KELP: {
 
 				hookKelp.SetActive(true);
 
@@ -750,7 +750,7 @@ public class FishingGameHandler : MonoBehaviour {
 		onHook = type;
 		UpdateHook();
 
-		PlaySound(11);
+		PlaySound(PrefabStore.SND_HOOK);
 
 	}
 
@@ -758,48 +758,48 @@ public class FishingGameHandler : MonoBehaviour {
 
 		switch (onHook) {
 
-			case 1: {
+			case Constant.ON_HOOK_FISH: {
 
 				fishedFish++;
-				onHook = 0;
+				onHook = Constant.NOTHING;
 				UpdateHook();
 
 				UpdateScore();
 
-				PlaySound(12);
+				PlaySound(PrefabStore.SND_CATCH);
 
 			} break;
 
 			// A jelly brought up zaps instead of scoring.
-			case 2: {
+			case Constant.ON_HOOK_JELLY: {
 
 				Zap();
 				UpdateHook();
 
 			} break;
 
-			case 3: {
+			case Constant.ON_HOOK_EEL: {
 
 				// Nothing.
 
 			} break;
 
-			case 4: {
+			case Constant.ON_HOOK_BIG_FISH: {
 
 				fishedFish++;
 				// The big fish counts as one fish and also awards a trophy.
-				gameHandler.GiveTrophy(6);
-				onHook = 0;
+				gameHandler.GiveTrophy(Constant.TROPHY_BIG_FISH);
+				onHook = Constant.NOTHING;
 				UpdateHook();
 
 				UpdateScore();
 
-				PlaySound(12);
+				PlaySound(PrefabStore.SND_CATCH);
 
 			} break;
 
 			// Kelp is never collected. It stays on the hook until a press or an eel kicks it off.
-			case 5: {
+			case Constant.ON_HOOK_KELP: {
 
 				// Nothing.
 
@@ -829,10 +829,10 @@ public class FishingGameHandler : MonoBehaviour {
 	private void Zap() {
 
 		zapTick = zapTime;
-		onHook = 0;
+		onHook = Constant.NOTHING;
 		UpdateHook();
 
-		PlaySound(13);
+		PlaySound(PrefabStore.SND_ZAP);
 
 	}
 
@@ -849,7 +849,7 @@ public class FishingGameHandler : MonoBehaviour {
 		
 		switch (state) {
 
-			case 0: {	// Start screen
+			case Constant.FISHING_STATE_MAIN: {	// Start screen
 
 				titleBox.SetActive(true);
 				beginButton.SetActive(true);
@@ -867,14 +867,14 @@ public class FishingGameHandler : MonoBehaviour {
 				fishedFish = 0;
 				hookY = maxHookY;
 				zapTick = 0f;
-				onHook = 0;
+				onHook = Constant.NOTHING;
 				UpdateHook();
 
 				UpdateScore();
 
 			} break;
 
-			case 1: {	// Play
+			case Constant.FISHING_STATE_PLAYING: {	// Play
 
 				highScoreUpdated = false;
 				timerLabel.text = "" + (int)timeLeft;
@@ -897,16 +897,16 @@ public class FishingGameHandler : MonoBehaviour {
 				initialAccelerationY = Mathf.Abs(Input.acceleration.y);
 
 				// Clears leftovers from the previous round before the timer restarts.
-				for (int a = 0; a < 8; a++) { fishs[a].localPosition = OFFSCREEN; }
-				for (int a = 0; a < 8; a++) { jellies[a].localPosition = OFFSCREEN; }
-				for (int a = 0; a < 8; a++) { eels[a].localPosition = OFFSCREEN; }
-				for (int a = 0; a < 8; a++) { kelps[a].localPosition = OFFSCREEN; }
+				for (int a = 0; a < Constant.MAX_FISHS; a++) { fishs[a].localPosition = OFFSCREEN; }
+				for (int a = 0; a < Constant.MAX_JELLIES; a++) { jellies[a].localPosition = OFFSCREEN; }
+				for (int a = 0; a < Constant.MAX_EELS; a++) { eels[a].localPosition = OFFSCREEN; }
+				for (int a = 0; a < Constant.MAX_KELPS; a++) { kelps[a].localPosition = OFFSCREEN; }
 
 				bigFish.localPosition = OFFSCREEN;
 
 				hookY = maxHookY;
 				zapTick = 0f;
-				onHook = 0;
+				onHook = Constant.NOTHING;
 				UpdateHook();
 
 				UpdateScore();
@@ -915,7 +915,7 @@ public class FishingGameHandler : MonoBehaviour {
 
 			} break;
 
-			case 2: {	// Final score
+			case Constant.FISHING_STATE_SCORE: {	// Final score
 
 				titleBox.SetActive(false);
 				beginButton.SetActive(false);
@@ -932,7 +932,7 @@ public class FishingGameHandler : MonoBehaviour {
 
 				hookY = maxHookY;
 				zapTick = 0f;
-				onHook = 0;
+				onHook = Constant.NOTHING;
 				UpdateHook();
 
 				UpdateScore();
@@ -940,7 +940,7 @@ public class FishingGameHandler : MonoBehaviour {
 
 			} break;
 
-			case 3: {	// Help
+			case Constant.FISHING_STATE_HELP: {	// Help
 
 				titleBox.SetActive(false);
 				beginButton.SetActive(false);
@@ -958,7 +958,7 @@ public class FishingGameHandler : MonoBehaviour {
 				fishedFish = 0;
 				hookY = maxHookY;
 				zapTick = 0f;
-				onHook = 0;
+				onHook = Constant.NOTHING;
 				UpdateHook();
 
 				UpdateScore();
@@ -983,35 +983,35 @@ public class FishingGameHandler : MonoBehaviour {
 
 		// Tokens by catch: under 10 gives none, 10–19 gives 1, 20–29 gives 2, and 30 or more gives
 		// 3. For example, 15 fish earns 1 token.
-		if (fishedFish < 5) {
+		if (fishedFish < Constant.FISH_THRESHOLD_1) {
 
-			appraisalLabel.text = GameState.language.GetText("appraisal1") + gameHandler.GetSmiley(3);
+			appraisalLabel.text = GameState.language.GetText("appraisal1") + gameHandler.GetSmiley(Constant.SAD);
 			
-		} else if (fishedFish < 10) {
+		} else if (fishedFish < Constant.FISH_THRESHOLD_2) {
 			
-			appraisalLabel.text = GameState.language.GetText("appraisal2") + gameHandler.GetSmiley(0);
+			appraisalLabel.text = GameState.language.GetText("appraisal2") + gameHandler.GetSmiley(Constant.SMILE);
 			
-		} else if (fishedFish < 20) {
+		} else if (fishedFish < Constant.FISH_THRESHOLD_3) {
 			
-			appraisalLabel.text = GameState.language.GetText("appraisal3") + gameHandler.GetSmiley(1);
+			appraisalLabel.text = GameState.language.GetText("appraisal3") + gameHandler.GetSmiley(Constant.GRIN);
 
 			gameHandler.IncreaseTokens(1);
 			
-		} else if (fishedFish < 30) {
+		} else if (fishedFish < Constant.FISH_THRESHOLD_4) {
 			
-			appraisalLabel.text = GameState.language.GetText("appraisal4") + gameHandler.GetSmiley(4);
+			appraisalLabel.text = GameState.language.GetText("appraisal4") + gameHandler.GetSmiley(Constant.SURPRISE);
 
 			gameHandler.IncreaseTokens(2);
 			
-		} else if (fishedFish < 50) {
+		} else if (fishedFish < Constant.FISH_THRESHOLD_5) {
 			
-			appraisalLabel.text = GameState.language.GetText("appraisal5") + gameHandler.GetSmiley(5);
+			appraisalLabel.text = GameState.language.GetText("appraisal5") + gameHandler.GetSmiley(Constant.VERY_SURPRISE);
 
 			gameHandler.IncreaseTokens(3);
 			
 		} else {
 			
-			appraisalLabel.text = GameState.language.GetText("appraisal6") + gameHandler.GetSmiley(6);
+			appraisalLabel.text = GameState.language.GetText("appraisal6") + gameHandler.GetSmiley(Constant.QUESTION_SURPRISE);
 
 			gameHandler.IncreaseTokens(3);
 			
@@ -1032,21 +1032,21 @@ public class FishingGameHandler : MonoBehaviour {
 
 		switch (GameState.soundLevel) {
 
-			case 0: {
+			case Constant.LEVEL_OFF: {
 
 				sounder.volume = 0f;
 
 			} break;
 
-			case 1: {
+			case Constant.LEVEL_LOW: {
 
-				sounder.volume = 0.25f;
+				sounder.volume = Constant.MIN_VOLUME;
 
 			} break;
 
-			case 2: {
+			case Constant.LEVEL_HIGH: {
 
-				sounder.volume = 1f;
+				sounder.volume = Constant.MAX_VOLUME;
 
 			} break;
 
@@ -1056,13 +1056,13 @@ public class FishingGameHandler : MonoBehaviour {
 
 	public void Begin() {
 
-		SetState(1);
+		SetState(Constant.FISHING_STATE_PLAYING);
 
 	}
 
 	public void GoToMain() {
 
-		SetState(0);
+		SetState(Constant.FISHING_STATE_MAIN);
 
 	}
 
@@ -1071,28 +1071,28 @@ public class FishingGameHandler : MonoBehaviour {
 	/// </summary>
 	private void Uninitialise() {
 
-		for (int a = 0; a < 8; a++) {
+		for (int a = 0; a < Constant.MAX_FISHS; a++) {
 
 			Destroy(fishs[a].gameObject);
 
 		}
 		fishs = null;
 
-		for (int a = 0; a < 8; a++) {
+		for (int a = 0; a < Constant.MAX_JELLIES; a++) {
 
 			Destroy(jellies[a].gameObject);
 
 		}
 		jellies = null;
 
-		for (int a = 0; a < 8; a++) {
+		for (int a = 0; a < Constant.MAX_EELS; a++) {
 
 			Destroy(eels[a].gameObject);
 
 		}
 		eels = null;
 
-		for (int a = 0; a < 8; a++) {
+		for (int a = 0; a < Constant.MAX_KELPS; a++) {
 
 			Destroy(kelps[a].gameObject);
 
@@ -1116,7 +1116,7 @@ public class FishingGameHandler : MonoBehaviour {
 
 	public void Help() {
 
-		SetState(3);
+		SetState(Constant.FISHING_STATE_HELP);
 
 	}
 

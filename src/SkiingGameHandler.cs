@@ -96,20 +96,20 @@ public class SkiingGameHandler : MonoBehaviour {
         // instead of instantiating more.
         prefabStore = GameObject.Find("PrefabStore").GetComponent<PrefabStore>();
         if(obstacles == null) {
-            obstacles = new Obstacle[256];
+            obstacles = new Obstacle[Constant.TOTAL_SKI_COURSE_OBSTACLES];
         }
         if(onScreenObstacleTextures == null) {
-            onScreenObstacleTextures = new TextureShower[48];
+            onScreenObstacleTextures = new TextureShower[Constant.MAX_ON_SCREEN_OBSTACLES];
         }
         if(onScreenObstacleRefs == null) {
-            onScreenObstacleRefs = new Obstacle[48];
+            onScreenObstacleRefs = new Obstacle[Constant.MAX_ON_SCREEN_OBSTACLES];
         }
         if(onScreenObstacleTransforms == null) {
-            onScreenObstacleTransforms = new Transform[48];
-            for(int i = 0; i < 48; i++) {
+            onScreenObstacleTransforms = new Transform[Constant.MAX_ON_SCREEN_OBSTACLES];
+            for(int i = 0; i < Constant.MAX_ON_SCREEN_OBSTACLES; i++) {
                 // These 48 props are a fixed pool of obstacle sprites that SpawnObstacle hands out
                 // in turn.
-                GameObject structure = Instantiate(prefabStore.prefabs[42], skiGameProps) as GameObject;
+                GameObject structure = Instantiate(prefabStore.prefabs[PrefabStore.GO_SKI_OBSTACLE], skiGameProps);
                 onScreenObstacleTransforms[i] = structure.transform;
                 structure.transform.localPosition = OFFSCREEN_OBSTACLE;
                 onScreenObstacleTextures[i] = structure.GetComponent<TextureShower>();
@@ -117,18 +117,18 @@ public class SkiingGameHandler : MonoBehaviour {
         }
         // The barrier position wraps every 8 units, so a repeating barrier graphic scrolls without
         // end. With cameraOffsetY 2 and skiY -13: 15 % 8 = 7.
-        leftBarrier.localPosition = new Vector3(leftBarrier.localPosition.x, (cameraOffsetY - skiY) % 8, leftBarrier.localPosition.z);
-        rightBarrier.localPosition = new Vector3(rightBarrier.localPosition.x, (cameraOffsetY - skiY) % 8, rightBarrier.localPosition.z);
+        leftBarrier.localPosition = new Vector3(leftBarrier.localPosition.x, (cameraOffsetY - skiY) % Constant.SKI_BARRIER_REPEAT, leftBarrier.localPosition.z);
+        rightBarrier.localPosition = new Vector3(rightBarrier.localPosition.x, (cameraOffsetY - skiY) % Constant.SKI_BARRIER_REPEAT, rightBarrier.localPosition.z);
         // Cached here as well as in Start, so SetState(0) below has them even if Initialise runs
         // before Start.
         normalSkiierTransform = normalSkiier.transform;
         invertedSkiierTransform = invertedSkiier.transform;
         // Set state (title screen)
-        SetState(0);
+        SetState(Constant.SKIING_STATE_MAIN);
     }
     private void Update() {
         switch(state) {
-            case 1: // In game
+            case Constant.SKIING_STATE_PLAYING: // In game
                 // skiY is still above the finish line, so the run continues.
                 if(skiY > finishY) {
                     HandleInput();
@@ -140,13 +140,13 @@ public class SkiingGameHandler : MonoBehaviour {
                     // added to the score, and a skier still inverted crashes, before the score is
                     // rated and the high score checked.
                     LandJump();
-                    SetState(2);
+                    SetState(Constant.SKIING_STATE_SCORE);
                 }
                 HandlePhysics();
                 HandleCourse();
                 HandleTimers();
                 break;
-            case 2: // Final screen
+            case Constant.SKIING_STATE_SCORE: // Final screen
                 HandlePhysics();
                 HandleCourse();
                 HandleTimers();
@@ -155,7 +155,7 @@ public class SkiingGameHandler : MonoBehaviour {
     }
     private void HandleInput() {
         // Update player velocity and position
-        if (playerState != 2) {
+        if (playerState != Constant.SKIING_PLAYER_STATE_CRASHED) {
             // Calculate the horizontal velocity of the player
             skiVelocityX = Input.acceleration.x + Input.GetAxis("Horizontal");
             // Clamp the horizontal velocity of the player
@@ -166,7 +166,7 @@ public class SkiingGameHandler : MonoBehaviour {
                 skiVelocityX = -inputAcceleration;
             }
             // Slow (or speed up) the vertical velocity of the player
-            if (skiVelocityY < -4) {
+            if (skiVelocityY < Constant.MAX_SKI_SPEED) {
                 skiVelocityY -= skiAcceleration * Time.deltaTime;
             } else {
                 skiVelocityY += skiAcceleration * Time.deltaTime;
@@ -181,7 +181,7 @@ public class SkiingGameHandler : MonoBehaviour {
         } else {
             // The x scale flips sign on GameState.flash to animate the spray. The y scale is speed
             // over -4, so it is 1 at -4 and 1.5 at -6.
-            skiierSplash.localScale = new Vector3(GameState.flash ? 1:-1, skiVelocityY / -4, 1);
+            skiierSplash.localScale = new Vector3(GameState.flash ? 1:-1, skiVelocityY / Constant.MAX_SKI_SPEED, 1);
         }
         // Calculate input status
         Touch[] touches = null;
@@ -223,36 +223,36 @@ public class SkiingGameHandler : MonoBehaviour {
         // In the air a tap toggles between upright and inverted. Turning back upright earns 25
         // pending points, which are only added on landing. A tap while crashed gets the skier
         // moving again at -0.5.
-        if(playerState == 0 && airTime > 0) {
-            SetPlayerState(1);
+        if(playerState == Constant.SKIING_PLAYER_STATE_NORMAL && airTime > 0) {
+            SetPlayerState(Constant.SKIING_PLAYER_STATE_FLIPPED);
         }
-        else if(playerState == 1 && airTime > 0) {
-            SetPlayerState(0);
-            points += 25;
+        else if(playerState == Constant.SKIING_PLAYER_STATE_FLIPPED && airTime > 0) {
+            SetPlayerState(Constant.SKIING_PLAYER_STATE_NORMAL);
+            points += Constant.SKIING_FLIP_POINTS;
         }
-        else if(playerState == 2) {
-            skiVelocityY = -0.5f;
-            SetPlayerState(0);
+        else if(playerState == Constant.SKIING_PLAYER_STATE_CRASHED) {
+            skiVelocityY = Constant.MIN_SKI_SPEED;
+            SetPlayerState(Constant.SKIING_PLAYER_STATE_NORMAL);
         }
     }
     private void SetPlayerState(byte newState) {
         playerState = newState;
         switch(playerState) {
-            case 0: // Skiing
+            case Constant.SKIING_PLAYER_STATE_NORMAL: // Skiing
                 normalSkiier.SetActive(true);
                 invertedSkiier.SetActive(false);
                 crashedSkiier.SetActive(false);
                 break;
-            case 1: // Inverted
+            case Constant.SKIING_PLAYER_STATE_FLIPPED: // Inverted
                 normalSkiier.SetActive(false);
                 invertedSkiier.SetActive(true);
                 crashedSkiier.SetActive(false);
                 break;
-            case 2: // Crashed
+            case Constant.SKIING_PLAYER_STATE_CRASHED: // Crashed
                 normalSkiier.SetActive(false);
                 invertedSkiier.SetActive(false);
                 crashedSkiier.SetActive(true);
-                PlaySound(26);
+                PlaySound(PrefabStore.SND_OW);
                 break;
         }
     }
@@ -271,18 +271,18 @@ public class SkiingGameHandler : MonoBehaviour {
         // by (0.5, -0.5, 0.2) from SHADOW_START.
         skiierShadow.localPosition = SHADOW_START + (SHADOW_OFFSET * airTime);
         // Below 0.1 the skier counts as grounded, so LandJump runs on every grounded frame.
-        if(airTime < 0.1f) {
+        if(airTime < Constant.SKI_MIN_FLIP_AIR) {
             LandJump();
         }
     }
     private void LandJump() {
         // Landing while inverted makes the player crash
-        if (playerState == 1) {
+        if (playerState == Constant.SKIING_PLAYER_STATE_FLIPPED) {
             skiVelocityY = 0;
             points = 0;
             polePoints = 0;
-            SetPlayerState(2);
-            PlaySound(3);
+            SetPlayerState(Constant.SKIING_PLAYER_STATE_CRASHED);
+            PlaySound(PrefabStore.SND_HIT);
         }
         if(points > 0) {
             GivePoints(points);
@@ -297,40 +297,40 @@ public class SkiingGameHandler : MonoBehaviour {
             if(obstacle != null) {
                 // The hit box is 0.5 wide and 1.5 tall. While flashingTime runs after a hit, all
                 // obstacle contact is skipped, ramps and poles included.
-                if(flashingTime <= 0 && skiY > obstacle.y - 0.75f && skiY < obstacle.y + 0.75f) {
-                    if(skiX > obstacle.x - 0.25f && skiX < obstacle.x + 0.25f) {
+                if(flashingTime <= 0 && skiY > obstacle.y - Constant.SKI_COLLISION_RANGE_Y && skiY < obstacle.y + Constant.SKI_COLLISION_RANGE_Y) {
+                    if(skiX > obstacle.x - Constant.SKI_COLLISION_RANGE_X && skiX < obstacle.x + Constant.SKI_COLLISION_RANGE_X) {
                         switch(obstacle.type) {
-                            case 0:
+                            case Constant.SKI_OBSTACLE_TREE:
                                 // The player crashes on this obstacle unless they are high in a jump
-                                if(airTime > 1) {
+                                if(airTime > Constant.SKI_MIN_TREE_AIR) {
                                     if(lastTree != obstacleIndex) {
                                         // Increment score for jumping over the obstacle
-                                        PlaySound(22);
-                                        points += 100;
+                                        PlaySound(PrefabStore.SND_EXTRA_POINT);
+                                        points += Constant.SKIING_TREE_POINTS;
                                     }
                                     lastTree = obstacleIndex;
                                 } else {
-                                    flashingTime = 2;
-                                    skiVelocityY = -0.5f;
-                                    PlaySound(3);
+                                    flashingTime = Constant.SKI_FLASH_TIME;
+                                    skiVelocityY = Constant.MIN_SKI_SPEED;
+                                    PlaySound(PrefabStore.SND_HIT);
                                     points = 0;
                                     airTime = 0;
                                     // The amount is passed in already negative, so the score drops
                                     // by 100 and can go below zero.
-                                    LosePoints(-100);
+                                    LosePoints(Constant.SKIING_CRASH_POINTS);
                                 }
                                 break;
-                            case 2:
-                            case 3:
-                            case 4:
+                            case Constant.SKI_OBSTACLE_SNOWMAN:
+                            case Constant.SKI_OBSTACLE_BLUE_POLE:
+                            case Constant.SKI_OBSTACLE_RED_POLE:
                                 // The player crashes on these obstacles unless they are jumping
                                 if(airTime <= 0) {
-                                    flashingTime = 2;
-                                    skiVelocityY = -0.5f;
-                                    PlaySound(3);
+                                    flashingTime = Constant.SKI_FLASH_TIME;
+                                    skiVelocityY = Constant.MIN_SKI_SPEED;
+                                    PlaySound(PrefabStore.SND_HIT);
                                     points = 0;
                                     airTime = 0;
-                                    LosePoints(-100);
+                                    LosePoints(Constant.SKIING_CRASH_POINTS);
                                 }
                                 break;
                             default:
@@ -338,28 +338,28 @@ public class SkiingGameHandler : MonoBehaviour {
                         }
                     }
                     // If the player passes over a ramp
-                    if(skiX > obstacle.x - 0.5f && skiX < obstacle.x + 0.5f && obstacle.type == 1 && airTime <= 0.5f && skiVelocityY < -2) {
-                        airTime = 2;
-                        skiVelocityY = -6f;
-                        PlaySound(0);
+                    if(skiX > obstacle.x - Constant.SKI_BUMP_COLLISION_RANGE_X && skiX < obstacle.x + Constant.SKI_BUMP_COLLISION_RANGE_X && obstacle.type == Constant.SKI_OBSTACLE_BUMP && airTime <= Constant.SKI_MIN_BUMP_AIR && skiVelocityY < Constant.SKI_JUMP_MIN_SPEED) {
+                        airTime = Constant.SKI_AIR_TIME;
+                        skiVelocityY = Constant.JUMP_SKI_SPEED;
+                        PlaySound(PrefabStore.SND_HOP);
                     }
                     // If the player passes beside a slalom pole
                     if(lastPole != obstacleIndex) {
                         switch(obstacle.type) {
-                            case 3:
+                            case Constant.SKI_OBSTACLE_BLUE_POLE:
                                 if(skiX > obstacle.x) {
-                                    polePoints += 10;
-                                    PlaySound(22);
+                                    polePoints += Constant.SKIING_POLE_POINTS;
+                                    PlaySound(PrefabStore.SND_EXTRA_POINT);
                                     GivePoints(polePoints);
                                 } else {
                                     polePoints = 0;
                                 }
                                 lastPole = obstacleIndex;
                                 break;
-                            case 4:
+                            case Constant.SKI_OBSTACLE_RED_POLE:
                                 if(skiX < obstacle.x) {
-                                    polePoints += 10;
-                                    PlaySound(22);
+                                    polePoints += Constant.SKIING_POLE_POINTS;
+                                    PlaySound(PrefabStore.SND_EXTRA_POINT);
                                     GivePoints(polePoints);
                                 } else {
                                     polePoints = 0;
@@ -373,32 +373,32 @@ public class SkiingGameHandler : MonoBehaviour {
                 }
                 // Obstacles from 10 units downhill to 2 units uphill of the skier are given a
                 // sprite. The onScreen flag makes this happen once per obstacle.
-                if(obstacle.y > skiY + -10 && obstacle.y < skiY + 2) {
+                if(obstacle.y > skiY + Constant.SKI_MIN_OBSTACLE_EXTENT && obstacle.y < skiY + Constant.SKI_MAX_OBSTACLE_EXTENT) {
                     SpawnObstacle(obstacle);
                 }
                 obstacleIndex++;
             }
         }
-        leftBarrier.localPosition = new Vector3(leftBarrier.localPosition.x, (cameraOffsetY - skiY) % 8, leftBarrier.localPosition.z);
-        rightBarrier.localPosition = new Vector3(rightBarrier.localPosition.x, (cameraOffsetY - skiY) % 8, rightBarrier.localPosition.z);
+        leftBarrier.localPosition = new Vector3(leftBarrier.localPosition.x, (cameraOffsetY - skiY) % Constant.SKI_BARRIER_REPEAT, leftBarrier.localPosition.z);
+        rightBarrier.localPosition = new Vector3(rightBarrier.localPosition.x, (cameraOffsetY - skiY) % Constant.SKI_BARRIER_REPEAT, rightBarrier.localPosition.z);
         startLine.localPosition = new Vector3(startLine.localPosition.x, startY + cameraOffsetY - skiY, startLine.localPosition.z);
         finishLine.localPosition = new Vector3(finishLine.localPosition.x, finishY + cameraOffsetY - skiY, finishLine.localPosition.z);
         // Update onscreen obstacles
-        for(int i = 0; i < 48; i++) {
+        for(int i = 0; i < Constant.MAX_ON_SCREEN_OBSTACLES; i++) {
             if(onScreenObstacleTransforms[i] != null && onScreenObstacleRefs[i] != null) {
                 onScreenObstacleTransforms[i].localPosition = new Vector3(onScreenObstacleRefs[i].x, onScreenObstacleRefs[i].y + cameraOffsetY - skiY, onScreenObstacleTransforms[i].localPosition.z);
             }
         }
     }
     private void GivePoints(int amount) {
-        PlaySound(20);
+        PlaySound(PrefabStore.SND_GAIN_POINT);
         SetScore(score + amount);
         gainedPointsLabel.text = "" + amount;
         gainedPointsLabel.rectTransform.localPosition = Vector3.zero;
     }
     private void LosePoints(int amount) {
         polePoints = 0;
-        PlaySound(21);
+        PlaySound(PrefabStore.SND_LOSE_POINT);
         SetScore(score + amount);
         lostPointsLabel.text = "" + amount;
         lostPointsLabel.rectTransform.localPosition = Vector3.zero;
@@ -439,7 +439,7 @@ public class SkiingGameHandler : MonoBehaviour {
             // (0, 1).
             onScreenObstacleTextures[nextObstacle].SetUv(obstacle.type % 4, obstacle.type / 4);
             nextObstacle++;
-            if (nextObstacle >= 48) {
+            if (nextObstacle >= Constant.MAX_ON_SCREEN_OBSTACLES) {
                 nextObstacle = 0;
             }
         }
@@ -461,7 +461,7 @@ public class SkiingGameHandler : MonoBehaviour {
             highScoreBox.gameObject.SetActive(true);
         }
         switch(state) {
-            case 0: // Title screen
+            case Constant.SKIING_STATE_MAIN: // Title screen
                 titleBox.SetActive(true);
                 beginButton.SetActive(true);
                 backButton.SetActive(true);
@@ -482,20 +482,20 @@ public class SkiingGameHandler : MonoBehaviour {
                 skiierSplash.localScale = HIDDEN_SPRAY;
                 skiierShadow.localPosition = SHADOW_START;
                 skiier.localPosition = new Vector3(skiX, cameraOffsetY, skiier.localPosition.z);
-                leftBarrier.localPosition = new Vector3(leftBarrier.localPosition.x, (cameraOffsetY - skiY) % 8, leftBarrier.localPosition.z);
-                rightBarrier.localPosition = new Vector3(rightBarrier.localPosition.x, (cameraOffsetY - skiY) % 8, rightBarrier.localPosition.z);
+                leftBarrier.localPosition = new Vector3(leftBarrier.localPosition.x, (cameraOffsetY - skiY) % Constant.SKI_BARRIER_REPEAT, leftBarrier.localPosition.z);
+                rightBarrier.localPosition = new Vector3(rightBarrier.localPosition.x, (cameraOffsetY - skiY) % Constant.SKI_BARRIER_REPEAT, rightBarrier.localPosition.z);
                 startLine.localPosition = new Vector3(startLine.localPosition.x, startY + cameraOffsetY - skiY, startLine.localPosition.z);
                 finishLine.localPosition = new Vector3(finishLine.localPosition.x, finishY + cameraOffsetY - skiY, finishLine.localPosition.z);
                 lastTree = lastPole = -1;
-                skiVelocityY = -0.5f;
+                skiVelocityY = Constant.MIN_SKI_SPEED;
                 points = 0;
                 polePoints = 0;
                 airTime = 0;
                 SetScore(0);
-                SetPlayerState(0);
+                SetPlayerState(Constant.SKIING_PLAYER_STATE_NORMAL);
                 ClearMap();
                 break;
-            case 1: // Game
+            case Constant.SKIING_STATE_PLAYING: // Game
                 titleBox.SetActive(false);
                 beginButton.SetActive(false);
                 backButton.SetActive(false);
@@ -516,21 +516,21 @@ public class SkiingGameHandler : MonoBehaviour {
                 skiierSplash.localScale = HIDDEN_SPRAY;
                 skiierShadow.localPosition = SHADOW_START;
                 skiier.localPosition = new Vector3(skiX, cameraOffsetY, skiier.localPosition.z);
-                leftBarrier.localPosition = new Vector3(leftBarrier.localPosition.x, (cameraOffsetY - skiY) % 8, leftBarrier.localPosition.z);
-                rightBarrier.localPosition = new Vector3(rightBarrier.localPosition.x, (cameraOffsetY - skiY) % 8, rightBarrier.localPosition.z);
+                leftBarrier.localPosition = new Vector3(leftBarrier.localPosition.x, (cameraOffsetY - skiY) % Constant.SKI_BARRIER_REPEAT, leftBarrier.localPosition.z);
+                rightBarrier.localPosition = new Vector3(rightBarrier.localPosition.x, (cameraOffsetY - skiY) % Constant.SKI_BARRIER_REPEAT, rightBarrier.localPosition.z);
                 startLine.localPosition = new Vector3(startLine.localPosition.x, startY + cameraOffsetY - skiY, startLine.localPosition.z);
                 finishLine.localPosition = new Vector3(finishLine.localPosition.x, finishY + cameraOffsetY - skiY, finishLine.localPosition.z);
                 lastTree = lastPole = -1;
-                skiVelocityY = -0.5f;
+                skiVelocityY = Constant.MIN_SKI_SPEED;
                 points = 0;
                 polePoints = 0;
                 airTime = 0;
                 flashingTime = 0f;
                 SetScore(0);
-                SetPlayerState(0);
+                SetPlayerState(Constant.SKIING_PLAYER_STATE_NORMAL);
                 GenerateMap();
                 break;
-            case 2: // Final screen
+            case Constant.SKIING_STATE_SCORE: // Final screen
                 titleBox.SetActive(false);
                 beginButton.SetActive(false);
                 backButton.SetActive(false);
@@ -546,7 +546,7 @@ public class SkiingGameHandler : MonoBehaviour {
                 AppraiseScore();
                 ClearMap();
                 break;
-            case 3: // Help
+            case Constant.SKIING_STATE_HELP: // Help
                 titleBox.SetActive(false);
                 beginButton.SetActive(false);
                 backButton.SetActive(false);
@@ -566,54 +566,54 @@ public class SkiingGameHandler : MonoBehaviour {
     /// 3. A trophy is given at 1000 or more.
     /// </summary>
     private void AppraiseScore() {
-        if (score < 100) {
-            appraisalLabel.text = GameState.language.GetText("appraisal1") + gameHandler.GetSmiley(3);
-        }else if(score < 250) {
-            appraisalLabel.text = GameState.language.GetText("appraisal2") + gameHandler.GetSmiley(0);
-        } else if (score < 500) {
-            appraisalLabel.text = GameState.language.GetText("appraisal3") + gameHandler.GetSmiley(1);
+        if (score < Constant.SKIING_THRESHOLD_1) {
+            appraisalLabel.text = GameState.language.GetText("appraisal1") + gameHandler.GetSmiley(Constant.SAD);
+        }else if(score < Constant.SKIING_THRESHOLD_2) {
+            appraisalLabel.text = GameState.language.GetText("appraisal2") + gameHandler.GetSmiley(Constant.SMILE);
+        } else if (score < Constant.SKIING_THRESHOLD_3) {
+            appraisalLabel.text = GameState.language.GetText("appraisal3") + gameHandler.GetSmiley(Constant.GRIN);
             gameHandler.IncreaseTokens(1);
-        } else if (score < 1000) {
-            appraisalLabel.text = GameState.language.GetText("appraisal4") + gameHandler.GetSmiley(4);
+        } else if (score < Constant.SKIING_THRESHOLD_4) {
+            appraisalLabel.text = GameState.language.GetText("appraisal4") + gameHandler.GetSmiley(Constant.SURPRISE);
             gameHandler.IncreaseTokens(2);
-        } else if (score < 2000) {
-            appraisalLabel.text = GameState.language.GetText("appraisal5") + gameHandler.GetSmiley(5);
+        } else if (score < Constant.SKIING_THRESHOLD_5) {
+            appraisalLabel.text = GameState.language.GetText("appraisal5") + gameHandler.GetSmiley(Constant.VERY_SURPRISE);
             gameHandler.IncreaseTokens(3);
         } else {
-            appraisalLabel.text = GameState.language.GetText("appraisal6") + gameHandler.GetSmiley(6);
+            appraisalLabel.text = GameState.language.GetText("appraisal6") + gameHandler.GetSmiley(Constant.QUESTION_SURPRISE);
             gameHandler.IncreaseTokens(3);
         }
-        if(score >= 1000) {
-            gameHandler.GiveTrophy(8);
+        if(score >= Constant.SKIING_TROPHY_THRESHOLD) {
+            gameHandler.GiveTrophy(Constant.TROPHY_SKI_1000);
         }
     }
     private void GenerateMap() {
         int poleObstacles = 0;
         // Spawn obstacles
-        for(int i = 0; i < 256; i++) {
+        for(int i = 0; i < Constant.TOTAL_SKI_COURSE_OBSTACLES; i++) {
             float x = Random.Range(minScreenX, maxScreenX);
             // The int overload excludes the upper bound, so y is a whole number from -295 to -11.
-            float y = Random.Range(-295, -10);
+            float y = Random.Range(Constant.MIN_SKI_OBSTACLE_Y, Constant.MAX_SKI_OBSTACLE_Y);
             // Chance for an obstacle along the course to be a ramp
-            int type = (Random.Range(0, 8) == 0 && x > minX && x < maxX) ? 1 : 0;
+            int type = (Random.Range(0, Constant.SKI_BUMP_CHANCE) == 0 && x > minX && x < maxX) ? Constant.SKI_OBSTACLE_BUMP : Constant.SKI_OBSTACLE_TREE;
             // Chance for an ad-hoc obstacle to change type
-            if(type == 0 && x > minX && x < maxX) {
+            if(type == Constant.SKI_OBSTACLE_TREE && x > minX && x < maxX) {
                 // There is a 1 in 4 chance of type 2. The independent 1 in 6 pole roll below
                 // overrides it.
-                if(Random.Range(0, 4) == 0) {
-                    type = 2;
+                if(Random.Range(0, Constant.SKI_SNOWMAN_CHANCE) == 0) {
+                    type = Constant.SKI_OBSTACLE_SNOWMAN;
                 }
                 // Chance for an ad-hoc obstacle to be a slalom pole
-                if(Random.Range(0, 6) == 0) {
+                if(Random.Range(0, Constant.SKI_POLE_CHANCE) == 0) {
                     // Poles are spaced 20 units apart from -295, alternating between a type 4 at
                     // minScreenX / 3 and a type 3 at maxScreenX / 3.
-                    y = -295 + (poleObstacles * 20);
+                    y = Constant.MIN_SKI_OBSTACLE_Y + (poleObstacles * Constant.SKIING_POLE_SEPARATION);
                     if(poleObstacles % 2 == 0) {
                         x = minScreenX / 3;
-                        type = 4;
+                        type = Constant.SKI_OBSTACLE_RED_POLE;
                     } else {
                         x = maxScreenX / 3;
-                        type = 3;
+                        type = Constant.SKI_OBSTACLE_BLUE_POLE;
                     }
                     poleObstacles++;
                 }
@@ -621,8 +621,8 @@ public class SkiingGameHandler : MonoBehaviour {
             obstacles[i] = new Obstacle((byte) type, x , y);
         }
         // Prevent overlaps (with after effects considered)
-        for(int i = 0; i < 256; i++) {
-            for(int j = 0; j < 256; j++) {
+        for(int i = 0; i < Constant.TOTAL_SKI_COURSE_OBSTACLES; i++) {
+            for(int j = 0; j < Constant.TOTAL_SKI_COURSE_OBSTACLES; j++) {
                 if(
                     i != j && 
                     obstacles[i] != null && 
@@ -644,13 +644,13 @@ public class SkiingGameHandler : MonoBehaviour {
     }
     private void ClearMap(){
         // Clear explicit/logical obstacles
-        for(int i = 0; i < 256; i++) {
+        for(int i = 0; i < Constant.TOTAL_SKI_COURSE_OBSTACLES; i++) {
             if(obstacles[i] != null) {
                 obstacles[i] = null;
             }
         }
         // Clear implicit/visual obstacles
-        for(int i = 0; i < 48; i++) {
+        for(int i = 0; i < Constant.MAX_ON_SCREEN_OBSTACLES; i++) {
             onScreenObstacleRefs[i] = null;
             onScreenObstacleTransforms[i].localPosition = OFFSCREEN_OBSTACLE;
         }
@@ -662,22 +662,22 @@ public class SkiingGameHandler : MonoBehaviour {
         // 0 mutes, 1 plays at quarter volume and 2 at full volume. Any other level leaves the
         // volume unchanged.
         switch(GameState.soundLevel) {
-            case 0:
+            case Constant.LEVEL_OFF:
                 sounder.volume = 0;
                 break;
-            case 1:
+            case Constant.LEVEL_LOW:
                 sounder.volume = 0.25f;
                 break;
-            case 2:
+            case Constant.LEVEL_HIGH:
                 sounder.volume = 1;
                 break;
         }
     }
     public void Begin() {
-        SetState(1);
+        SetState(Constant.SKIING_STATE_PLAYING);
     }
     public void GoToMain() {
-        SetState(0);
+        SetState(Constant.SKIING_STATE_MAIN);
     }
     public void Back() {
         // The map is cleared without SetState, so this exit does not update the high score.
@@ -686,6 +686,6 @@ public class SkiingGameHandler : MonoBehaviour {
         gameHandler.ToggleSkiingGame();
     }
     public void Help() {
-        SetState(3);
+        SetState(Constant.SKIING_STATE_HELP);
     }
 }

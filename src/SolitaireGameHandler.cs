@@ -61,10 +61,10 @@ public class SolitaireGameHandler : MonoBehaviour
         // run again without duplicating objects.
         if (marbles == null)
         {
-            marbles = new Transform[7, 7];
-            for (int i = 0; i < 7; ++i)
+            marbles = new Transform[Constant.SOLITAIRE_BOARD_SIZE, Constant.SOLITAIRE_BOARD_SIZE];
+            for (int i = 0; i < Constant.SOLITAIRE_BOARD_SIZE; ++i)
             {
-                for (int j = 0; j < 7; ++j)
+                for (int j = 0; j < Constant.SOLITAIRE_BOARD_SIZE; ++j)
                 {
                     // Builds the cross-shaped English board: the middle three columns run full
                     // height, the middle three rows run full width, giving 33 holes; corner cells
@@ -80,24 +80,24 @@ public class SolitaireGameHandler : MonoBehaviour
 
         if (rimMarbles == null)
         {
-            rimMarbles = new Transform[32];
-            rimMarbleAngles = new float[32];
-            rimMarbleAimAngles = new float[32];
-            for (int i = 0; i < 32; ++i)
+            rimMarbles = new Transform[Constant.SOLITAIRE_MARBLES];
+            rimMarbleAngles = new float[Constant.SOLITAIRE_MARBLES];
+            rimMarbleAimAngles = new float[Constant.SOLITAIRE_MARBLES];
+            for (int i = 0; i < Constant.SOLITAIRE_MARBLES; ++i)
             {
-                rimMarbles[i] = Instantiate(prefabStore.prefabs[3], solitaireGameProps).transform;
-                rimMarbles[i].localPosition = new(0, 4.5f, -0.4f);
+                rimMarbles[i] = Instantiate(prefabStore.prefabs[PrefabStore.GO_MARBLE], solitaireGameProps).transform;
+                rimMarbles[i].localPosition = new(0, Constant.MARBLE_RIM_DISTANCE, Constant.MARBLE_Z);
             }
         }
 
         ResetMarbles();
 
-        SetState(0);
+        SetState(Constant.SOLITAIRE_STATE_PLAYING);
     }
     private void CloneMarble(int x, int y)
     {
-        marbles[x, y] = Instantiate(prefabStore.prefabs[3], solitaireGameProps).transform;
-        marbles[x, y].localPosition = new((x - 3) * 1.0f, (y - 3) * 1.0f, -0.4f);
+        marbles[x, y] = Instantiate(prefabStore.prefabs[PrefabStore.GO_MARBLE], solitaireGameProps).transform;
+        marbles[x, y].localPosition = new((x - Constant.SOLITAIRE_BOARD_OFFSET) * Constant.MARBLE_SEPARATION, (y - Constant.SOLITAIRE_BOARD_OFFSET) * Constant.MARBLE_SEPARATION, Constant.MARBLE_Z);
         marbles[x, y].localEulerAngles = new(0, 0, Random.Range(0, 360));
     }
     private void Update()
@@ -136,7 +136,7 @@ public class SolitaireGameHandler : MonoBehaviour
             screenTouches.Add(mouseTouch);
         }
 
-        if (state == 0 && screenTouches.Count > 0)
+        if (state == Constant.SOLITAIRE_STATE_PLAYING && screenTouches.Count > 0)
         {
             foreach (Touch touch in screenTouches)
             {
@@ -146,11 +146,11 @@ public class SolitaireGameHandler : MonoBehaviour
                     // The board's local units are a tenth of a hole spacing, so scaling by 10
                     // gives hole offsets from the centre; rounding away from zero maps e.g. -1.4
                     // to -1 and 2.6 to 3, and adding 3 turns the offset into a 0..6 array index.
-                    Vector3 pointFixed = (Vector3)board.InverseTransformPoint(hitInfo.point) * 10;
+                    Vector3 pointFixed = board.InverseTransformPoint(hitInfo.point) * 10;
                     int x = pointFixed.x > 0 ? (int)(pointFixed.x + 0.5f) : (int)(pointFixed.x - 0.5f);
                     int y = pointFixed.y > 0 ? (int)(pointFixed.y + 0.5f) : (int)(pointFixed.y - 0.5f);
-                    x += 3;
-                    y += 3;
+                    x += Constant.SOLITAIRE_BOARD_OFFSET;
+                    y += Constant.SOLITAIRE_BOARD_OFFSET;
                     switch (touch.phase)
                     {
                         case TouchPhase.Began:
@@ -165,10 +165,10 @@ public class SolitaireGameHandler : MonoBehaviour
                                     {
                                         pickedX = x;
                                         pickedY = y;
-                                        highlight.localPosition = new((pickedX - 3) * 1.0f, (pickedY - 3) * 1.0f, -0.5f);
+                                        highlight.localPosition = new((pickedX - Constant.SOLITAIRE_BOARD_OFFSET) * Constant.MARBLE_SEPARATION, (pickedY - Constant.SOLITAIRE_BOARD_OFFSET) * Constant.MARBLE_SEPARATION, Constant.MARBLE_HIGHLIGHT_Z);
                                     }
                                 }
-                                PlaySound(19);
+                                PlaySound(PrefabStore.SND_SELECT);
                             }
                             break;
                         case TouchPhase.Ended:
@@ -252,16 +252,16 @@ public class SolitaireGameHandler : MonoBehaviour
 
                 // Rolls back 100 degrees per second and then snaps to the aim angle, so a marble
                 // that overshoots in one frame never ends past its slot.
-                rimMarbleAngles[i] -= 100 * Time.deltaTime;
+                rimMarbleAngles[i] -= Constant.MARBLE_ROLL_SPEED * Time.deltaTime;
             }
             else
             {
                 rimMarbleAngles[i] = rimMarbleAimAngles[i];
             }
-            rimMarbles[i].localPosition = new(Mathf.Sin(rimMarbleAngles[i] * Mathf.Deg2Rad) * 4.5f, Mathf.Cos(rimMarbleAngles[i] * Mathf.Deg2Rad) * 4.5f, -0.4f);
+            rimMarbles[i].localPosition = new(Mathf.Sin(rimMarbleAngles[i] * Mathf.Deg2Rad) * Constant.MARBLE_RIM_DISTANCE, Mathf.Cos(rimMarbleAngles[i] * Mathf.Deg2Rad) * Constant.MARBLE_RIM_DISTANCE, Constant.MARBLE_Z);
             // Spinning ten times the rim angle makes the marble appear to roll as it travels round
             // the rim.
-            rimMarbles[i].localEulerAngles = new(0, 0, rimMarbleAngles[i] * 10);
+            rimMarbles[i].localEulerAngles = new(0, 0, rimMarbleAngles[i] * Constant.MARBLE_ROLL_MOMENT);
 
 
         }
@@ -273,28 +273,28 @@ public class SolitaireGameHandler : MonoBehaviour
             // shown hint always marks a hole the release would accept.
             if (IsOnBoard(pickedX - 1, pickedY) && IsFacing(pickedX - 1, pickedY) && IsOnBoard(pickedX - 2, pickedY) && !IsFacing(pickedX - 2, pickedY))
             {
-                moveHighlight1.localPosition = new((pickedX - 2 - 3) * 1.0f, (pickedY - 3) * 1.0f, -0.5f);
+                moveHighlight1.localPosition = new((pickedX - 2 - Constant.SOLITAIRE_BOARD_OFFSET) * Constant.MARBLE_SEPARATION, (pickedY - Constant.SOLITAIRE_BOARD_OFFSET) * Constant.MARBLE_SEPARATION, Constant.MARBLE_HIGHLIGHT_Z);
             }
             else
             { moveHighlight1.localPosition = OFFSCREEN; }
 
             if (IsOnBoard(pickedX + 1, pickedY) && IsFacing(pickedX + 1, pickedY) && IsOnBoard(pickedX + 2, pickedY) && !IsFacing(pickedX + 2, pickedY))
             {
-                moveHighlight2.localPosition = new((pickedX + 2 - 3) * 1.0f, (pickedY - 3) * 1.0f, -0.5f);
+                moveHighlight2.localPosition = new((pickedX + 2 - Constant.SOLITAIRE_BOARD_OFFSET) * Constant.MARBLE_SEPARATION, (pickedY - Constant.SOLITAIRE_BOARD_OFFSET) * Constant.MARBLE_SEPARATION, Constant.MARBLE_HIGHLIGHT_Z);
             }
             else
             { moveHighlight2.localPosition = OFFSCREEN; }
 
             if (IsOnBoard(pickedX, pickedY - 1) && IsFacing(pickedX, pickedY - 1) && IsOnBoard(pickedX, pickedY - 2) && !IsFacing(pickedX, pickedY - 2))
             {
-                moveHighlight3.localPosition = new((pickedX - 3) * 1.0f, (pickedY - 2 - 3) * 1.0f, -0.5f);
+                moveHighlight3.localPosition = new((pickedX - Constant.SOLITAIRE_BOARD_OFFSET) * Constant.MARBLE_SEPARATION, (pickedY - 2 - Constant.SOLITAIRE_BOARD_OFFSET) * Constant.MARBLE_SEPARATION, Constant.MARBLE_HIGHLIGHT_Z);
             }
             else
             { moveHighlight3.localPosition = OFFSCREEN; }
 
             if (IsOnBoard(pickedX, pickedY + 1) && IsFacing(pickedX, pickedY + 1) && IsOnBoard(pickedX, pickedY + 2) && !IsFacing(pickedX, pickedY + 2))
             {
-                moveHighlight4.localPosition = new((pickedX - 3) * 1.0f, (pickedY + 2 - 3) * 1.0f, -0.5f);
+                moveHighlight4.localPosition = new((pickedX - Constant.SOLITAIRE_BOARD_OFFSET) * Constant.MARBLE_SEPARATION, (pickedY + 2 - Constant.SOLITAIRE_BOARD_OFFSET) * Constant.MARBLE_SEPARATION, Constant.MARBLE_HIGHLIGHT_Z);
             }
             else
             { moveHighlight4.localPosition = OFFSCREEN; }
@@ -304,7 +304,7 @@ public class SolitaireGameHandler : MonoBehaviour
     private bool IsOnBoard(int x, int y)
     {
 
-        return x >= 0 && x < 7 && y >= 0 && y < 7 && marbles[x, y] != null;
+        return x >= 0 && x < Constant.SOLITAIRE_BOARD_SIZE && y >= 0 && y < Constant.SOLITAIRE_BOARD_SIZE && marbles[x, y] != null;
     }
 
     private void CompleteMove(int x, int y)
@@ -338,8 +338,8 @@ public class SolitaireGameHandler : MonoBehaviour
         rimMarbleAngles[lastRimMarble] = 360;
         // Rim marbles are spaced 11.5 degrees apart, so marble 0 rests at the top and marble 31 at
         // 356.5 degrees; each starts at 360 and rolls down to its slot.
-        rimMarbleAimAngles[lastRimMarble] = lastRimMarble * 11.5f;
-        PlaySound(18);
+        rimMarbleAimAngles[lastRimMarble] = lastRimMarble * Constant.RIM_MARBLE_SEPARATION;
+        PlaySound(PrefabStore.SND_MARBLE);
         lastRimMarble++;
     }
     private bool IsFacing(int x, int y)
@@ -358,9 +358,9 @@ public class SolitaireGameHandler : MonoBehaviour
 
         // Runs on every score update, including after each reset, so the trophy call repeats
         // whenever the count stays at three or fewer.
-        if (score <= 3)
+        if (score <= Constant.SOLITAIRE_TROPHY_THRESHOLD)
         {
-            gameHandler.GiveTrophy(10);
+            gameHandler.GiveTrophy(Constant.TROPHY_SOLITAIRE_3);
         }
 
         // The lowest count is kept in shared game state, so it survives leaving and reopening this
@@ -376,7 +376,7 @@ public class SolitaireGameHandler : MonoBehaviour
         // exactly 1.
         if (score == 1)
         {
-            gameHandler.IncreaseTokens(5);
+            gameHandler.IncreaseTokens(Constant.SOLITAIRE_TOKENS);
             gameHandler.Message(GameState.language.GetText("marbleWin"));
         }
     }
@@ -387,12 +387,12 @@ public class SolitaireGameHandler : MonoBehaviour
 
         switch (state)
         {
-            case 0:
+            case Constant.SOLITAIRE_STATE_PLAYING:
             default:
                 helpBox.SetActive(false);
                 helpButton.SetActive(true);
                 break;
-            case 1:
+            case Constant.SOLITAIRE_STATE_HELP:
                 helpBox.SetActive(true);
                 helpButton.SetActive(false);
                 break;
@@ -406,10 +406,10 @@ public class SolitaireGameHandler : MonoBehaviour
             default:
                 sounder.volume = 0f;
                 break;
-            case 1:
+            case Constant.LEVEL_LOW:
                 sounder.volume = 0.25f;
                 break;
-            case 2:
+            case Constant.LEVEL_HIGH:
                 sounder.volume = 1f;
                 break;
         }
@@ -418,9 +418,9 @@ public class SolitaireGameHandler : MonoBehaviour
 
     public void ResetMarbles()
     {
-        for (int i = 0; i < 7; ++i)
+        for (int i = 0; i < Constant.SOLITAIRE_BOARD_SIZE; ++i)
         {
-            for (int j = 0; j < 7; ++j)
+            for (int j = 0; j < Constant.SOLITAIRE_BOARD_SIZE; ++j)
             {
                 if (marbles[i, j] != null)
                 {
@@ -430,10 +430,10 @@ public class SolitaireGameHandler : MonoBehaviour
         }
         // The centre hole starts empty, which is the only opening from which the first jumps are
         // possible.
-        marbles[3, 3].localEulerAngles = FLIPPED + new Vector3(0, 0, Random.Range(0, 360));
+        marbles[Constant.SOLITAIRE_BOARD_OFFSET, Constant.SOLITAIRE_BOARD_OFFSET].localEulerAngles = FLIPPED + new Vector3(0, 0, Random.Range(0, 360));
 
         // reset rim marbles
-        for (int i = 0; i < 32; ++i)
+        for (int i = 0; i < Constant.SOLITAIRE_MARBLES; ++i)
         {
 
             rimMarbles[i].gameObject.SetActive(false);
@@ -441,7 +441,7 @@ public class SolitaireGameHandler : MonoBehaviour
             rimMarbleAimAngles[i] = 0;
         }
 
-        score = 32;
+        score = Constant.SOLITAIRE_MARBLES;
         lastRimMarble = 0;
         UpdateScore();
 
@@ -450,7 +450,7 @@ public class SolitaireGameHandler : MonoBehaviour
     public void GoToMain()
     {
 
-        SetState(0);
+        SetState(Constant.SOLITAIRE_STATE_PLAYING);
     }
 
     public void Back()
@@ -460,6 +460,6 @@ public class SolitaireGameHandler : MonoBehaviour
 
     public void Help()
     {
-        SetState(1);
+        SetState(Constant.SOLITAIRE_STATE_HELP);
     }
 }

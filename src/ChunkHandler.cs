@@ -35,7 +35,6 @@ public class ChunkHandler : MonoBehaviour {
 
     void GenerateGeometry() {
         int[,] map = mapHandler.GetMapData();
-        int emptyTile = mapHandler.emptyTileType;
         // The chunk covers tiles fromX*size up to, but not including, fromX*size+size. For
         // example, size 16 and fromX 2 give 32 to 47.
         for (int i = fromX * size; i < fromX * size + size; i++) {

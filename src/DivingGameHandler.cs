@@ -137,7 +137,6 @@ public class DivingGameHandler : MonoBehaviour
 
     private void HandleInput()
     {
-        int areaSplit = Screen.width / 2;
         List<Touch> touches = new List<Touch>();
         foreach (Touch t in Input.touches)
         {
